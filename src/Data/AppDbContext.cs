@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using PrivaNo.Core.Entities;
 
 namespace PrivaNo.Data
@@ -139,7 +141,7 @@ namespace PrivaNo.Data
                 {
                     Id = 1,
                     Username = "admin",
-                    PasswordHash = "240bff88a6ff34883ae21fbb3cde07044f1cfed2773a759f3054490c1c993f7c",
+                    PasswordHash = "240be518fabd2724ddb6f04eeb1da5967448d7e831c08c8fa822809f74c720a9",
                     NombreCompleto = "Administrador",
                     Rol = "Admin",
                     Activo = true
@@ -152,6 +154,17 @@ namespace PrivaNo.Data
                 .WithMany() // Productos no tienen lista inversa de ventas explícita
                 .HasForeignKey(vd => vd.ProductoId)
                 .IsRequired(false); // Esto es lo importante: FK Nullable
+
+            // SQLite no traduce Sum, comparaciones ni orden sobre decimal: se guardan como double.
+            if (Database.IsSqlite())
+            {
+                var decimalToDouble = new ValueConverter<decimal, double>(v => (double)v, v => (decimal)v);
+                foreach (var property in modelBuilder.Model.GetEntityTypes().SelectMany(t => t.GetProperties())
+                    .Where(p => p.ClrType == typeof(decimal) || p.ClrType == typeof(decimal?)))
+                {
+                    property.SetValueConverter(decimalToDouble);
+                }
+            }
         }
     }
 }

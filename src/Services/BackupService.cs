@@ -53,7 +53,7 @@ namespace PrivaNo.Services
                 content.Add(new StringContent(BACKUP_TOKEN), "token");
                 content.Add(new StringContent(identifier), "identifier");
 
-                var fileBytes = await File.ReadAllBytesAsync(backupPath);
+                var fileBytes = File.ReadAllBytes(backupPath);
                 var fileContent = new ByteArrayContent(fileBytes);
                 fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
                 content.Add(fileContent, "backup", $"backup_{identifier}.db");
