@@ -316,6 +316,8 @@ namespace PrivaNo.Core.Services
                 // ="a""b" becomes a"b.
                 return val.Substring(2, val.Length - 3).Replace("\"\"", "\"");
             }
+            // ParseLine already drops the quotes, so ="valor" usually arrives as =valor
+            if (val.StartsWith("=")) return val.Substring(1);
             return val;
         }
     }

@@ -292,7 +292,7 @@ public class CuentaCorrienteService
 
     /// <summary>
     /// Without a positive credit limit the customer can never buy on account. Otherwise the balance
-    /// minus the purchase must not fall below -limit.
+    /// (positive = owed) plus the purchase must not go over the limit.
     /// </summary>
     public bool PuedeComprar(int clienteId, decimal montoCompra)
     {
@@ -300,6 +300,6 @@ public class CuentaCorrienteService
         var c = ctx.Clientes.Find(clienteId);
         if (c == null) return false;
         if (c.LimiteCredito <= 0) return false;
-        return (GetSaldo(clienteId) - montoCompra) >= -c.LimiteCredito;
+        return (GetSaldo(clienteId) + montoCompra) <= c.LimiteCredito;
     }
 }
