@@ -17,7 +17,7 @@ namespace PrivaNo.Services
         /// </summary>
         private const string WsfeUrl = "https://app.afipsdk.com/api/v1/afip/requests";
 
-        public async Task<(object response, string error)> ConsultarComprobanteAsync(
+        public async Task<(dynamic response, string error)> ConsultarComprobanteAsync(
             string token, string sign, string cuitEmisor,
             int cbteTipo, int ptoVta, long cbteNro)
         {

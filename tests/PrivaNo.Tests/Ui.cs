@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using PrivaNo.Data;
+using PrivaNo.Helpers;
+
+namespace PrivaNo.Tests
+{
+    /// <summary>
+    /// A fresh profile with the database as the program creates it on first start.
+    /// </summary>
+    public abstract class ProfileTest : IDisposable
+    {
+        protected readonly TestProfile Profile = new TestProfile();
+
+        protected ProfileTest()
+        {
+            using (var db = new AppDbContext()) db.Database.EnsureCreated();
+            DatabaseFixer.FixSchema();
+        }
+
+        public void Dispose() => Profile.Dispose();
+    }
+
+    /// <summary>
+    /// Drives windows the way a user does: reads their controls, clicks their buttons and answers
+    /// the modal windows (message boxes, file and input dialogs, the program's own dialogs) they open.
+    /// </summary>
+    public static class Ui
+    {
+        public static T Ctl<T>(object form, string field) where T : class =>
+            (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(form);
+
+        public static void Click(object form, string button) => Ctl<Button>(form, button).PerformClick();
+
+        /// <summary>Message box text (Mono keeps it in a field), else the window title.</summary>
+        public static string Describe(Form f) =>
+            f.Text + ": " + (f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) ?? "");
+
+        public static Action<Form> Answer(DialogResult result) => f => f.DialogResult = result;
+        public static readonly Action<Form> Ok = Answer(DialogResult.OK), Yes = Answer(DialogResult.Yes);
+
+        /// <summary>Types into the first text box (input box) and accepts.</summary>
+        public static Action<Form> Type(string text) => f =>
+        {
+            f.Controls.OfType<TextBox>().First().Text = text;
+            ((Button)f.AcceptButton).PerformClick();
+        };
+
+        /// <summary>Types a full path as the file name of an open or save dialog and accepts it.</summary>
+        public static Action<Form> File(string path) => f =>
+        {
+            f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            f.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        };
+
+        /// <summary>Lets an awaited handler finish by pumping messages until the condition holds.</summary>
+        public static void Until(Func<bool> condition)
+        {
+            var limit = DateTime.Now.AddSeconds(30);
+            while (!condition())
+            {
+                if (DateTime.Now > limit) throw new TimeoutException();
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Answers, in order, each modal window opened while it is alive; a window nobody expected is
+    /// cancelled and fails the test when this is disposed, so a test never hangs on a dialog.
+    /// </summary>
+    public sealed class Modal : IDisposable
+    {
+        private readonly Queue<Action<Form>> _steps;
+        private readonly HashSet<Form> _answered = new HashSet<Form>();
+        private readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 50 };
+        private Exception? _error;
+
+        /// <summary>Title and text of every window answered, in order.</summary>
+        public List<string> Seen { get; } = new List<string>();
+
+        public Modal(params Action<Form>[] steps)
+        {
+            _steps = new Queue<Action<Form>>(steps);
+            _timer.Tick += (s, e) =>
+            {
+                var top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !f.IsDisposed);
+                if (top == null || !_answered.Add(top)) return;
+                Seen.Add(Ui.Describe(top));
+                var step = _steps.Count > 0 ? _steps.Dequeue() : f => throw new InvalidOperationException("Ventana no esperada: " + Ui.Describe(f));
+                // Run from the dialog's own message loop, not inside Tick, so that a dialog the
+                // step opens in turn is answered too.
+                top.BeginInvoke((Action)(() =>
+                {
+                    try { step(top); }
+                    catch (Exception ex)
+                    {
+                        _error ??= ex;
+                        if (!top.IsDisposed) top.DialogResult = DialogResult.Cancel;
+                    }
+                }));
+            };
+            _timer.Start();
+        }
+
+        public void Dispose()
+        {
+            _timer.Dispose();
+            if (_error != null) throw new Exception("Diálogo: " + _error.Message, _error);
+            if (_steps.Count > 0) throw new Exception($"Quedaron {_steps.Count} diálogos sin abrir. Vistos: " + string.Join(" | ", Seen));
+        }
+    }
+}
