@@ -61,6 +61,8 @@ namespace PrivaNo.Forms
                 // This fires SelectedIndexChanged and therefore loads the account. If the id is
                 // not in the filtered list, the combo keeps its current item.
                 cmbCliente.SelectedValue = _preselectedClienteId.Value;
+                // The first customer is already selected, so choosing it raises no change event.
+                if (cmbCliente.SelectedIndex == 0) LoadEstadoCuenta();
             }
         }
 
@@ -203,6 +205,7 @@ namespace PrivaNo.Forms
             var cuotas = _context.MovimientosCuenta
                 .Where(m => (m.Id == selectedId || m.MovimientoPadreId == selectedId) && m.EstadoCuota != "Pagada" && m.EstadoCuota != "Completado")
                 .OrderBy(m => m.CuotaActual)
+                .AsEnumerable() // EF Core 3.1 cannot translate the text built below
                 .Select(m => new 
                 { 
                     m.Id,

@@ -21,8 +21,6 @@ namespace PrivaNo.Tests
             db.SaveChanges();
         }
 
-        private static void Seleccionar(DataGridView grid, int fila) => grid.CurrentCell = grid.Rows[fila].Cells["Nombre"];
-
         [Fact]
         public void List_SearchPagesFiltersLowStock_AndChangesState()
         {

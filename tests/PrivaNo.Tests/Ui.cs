@@ -15,6 +15,7 @@ namespace PrivaNo.Tests
     public abstract class ProfileTest : IDisposable
     {
         protected readonly TestProfile Profile = new TestProfile();
+        private readonly Modal _unexpected = new Modal();
 
         protected ProfileTest()
         {
@@ -22,7 +23,11 @@ namespace PrivaNo.Tests
             DatabaseFixer.FixSchema();
         }
 
-        public void Dispose() => Profile.Dispose();
+        public void Dispose()
+        {
+            Profile.Dispose();
+            _unexpected.Dispose();
+        }
     }
 
     /// <summary>
@@ -36,6 +41,9 @@ namespace PrivaNo.Tests
 
         public static void Click(object form, string button) => Ctl<Button>(form, button).PerformClick();
 
+        public static void Seleccionar(DataGridView grid, int fila) =>
+            grid.CurrentCell = grid.Rows[fila].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+
         /// <summary>Message box text (Mono keeps it in a field), else the window title.</summary>
         public static string Describe(Form f) =>
             f.Text + ": " + (f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) ?? "");
@@ -47,7 +55,7 @@ namespace PrivaNo.Tests
         public static Action<Form> Type(string text) => f =>
         {
             f.Controls.OfType<TextBox>().First().Text = text;
-            ((Button)f.AcceptButton).PerformClick();
+            f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
         };
 
         /// <summary>Types a full path as the file name of an open or save dialog and accepts it.</summary>
@@ -71,14 +79,17 @@ namespace PrivaNo.Tests
     }
 
     /// <summary>
-    /// Answers, in order, each modal window opened while it is alive; a window nobody expected is
-    /// cancelled and fails the test when this is disposed, so a test never hangs on a dialog.
+    /// Answers, in order, each modal window opened while it is alive. A window no step is left
+    /// for is cancelled after two seconds and fails the test on Dispose, so a test never hangs on
+    /// a dialog (every test has one with no steps, see ProfileTest).
     /// </summary>
     public sealed class Modal : IDisposable
     {
+        private static readonly HashSet<Form> Answered = new HashSet<Form>();
         private readonly Queue<Action<Form>> _steps;
-        private readonly HashSet<Form> _answered = new HashSet<Form>();
         private readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 50 };
+        private Form? _waiting;
+        private DateTime _since;
         private Exception? _error;
 
         /// <summary>Title and text of every window answered, in order.</summary>
@@ -90,7 +101,10 @@ namespace PrivaNo.Tests
             _timer.Tick += (s, e) =>
             {
                 var top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !f.IsDisposed);
-                if (top == null || !_answered.Add(top)) return;
+                if (top == null || Answered.Contains(top)) return;
+                if (top != _waiting) { _waiting = top; _since = DateTime.Now; }
+                if (_steps.Count == 0 && DateTime.Now - _since < TimeSpan.FromSeconds(2)) return;
+                Answered.Add(top);
                 Seen.Add(Ui.Describe(top));
                 var step = _steps.Count > 0 ? _steps.Dequeue() : f => throw new InvalidOperationException("Ventana no esperada: " + Ui.Describe(f));
                 // Run from the dialog's own message loop, not inside Tick, so that a dialog the

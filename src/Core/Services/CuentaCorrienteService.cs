@@ -217,11 +217,12 @@ public class CuentaCorrienteService
     /// <summary>
     /// Reaches a target balance by posting the difference through RegistrarMovimiento. A negative
     /// difference is recorded as debt and a positive one as a payment, so the row types follow that
-    /// method's sign rule.
+    /// method's sign rule. The target uses that rule's sign too (a debt of 1500 is -1500), so the
+    /// current balance, positive when owed, is negated.
     /// </summary>
     public void EstablecerSaldo(int clienteId, decimal nuevoSaldoDestino)
     {
-        decimal saldoActual = GetSaldo(clienteId);
+        decimal saldoActual = -GetSaldo(clienteId);
         decimal diferencia = nuevoSaldoDestino - saldoActual;
         if (diferencia != 0)
         {
