@@ -30,7 +30,7 @@ namespace PrivaNo.Forms
             AutoScaleDimensions = new SizeF(7F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = Color.FromArgb(30, 30, 46);
-            ClientSize = new Size(380, 130);
+            ClientSize = new Size(380, 150);
             ControlBox = false;
             Controls.Add(lblTitulo);
             Controls.Add(progressBar);

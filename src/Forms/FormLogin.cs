@@ -162,15 +162,14 @@ namespace PrivaNo.Forms
 
             // LINK RECUPERAR
             lnkRecuperar.ActiveLinkColor = Color.White;
+            lnkRecuperar.AutoSize = true;
             lnkRecuperar.Font = new Font("Segoe UI", 9F);
             lnkRecuperar.LinkColor = Color.LightSkyBlue;
-            lnkRecuperar.Location = new Point(20, 315);
+            lnkRecuperar.Location = new Point(125, 315);
             lnkRecuperar.Name = "lnkRecuperar";
-            lnkRecuperar.Size = new Size(340, 20);
             lnkRecuperar.TabIndex = 3;
             lnkRecuperar.TabStop = true;
             lnkRecuperar.Text = "¿Olvidó su contraseña?";
-            lnkRecuperar.TextAlign = ContentAlignment.MiddleCenter;
 
             // FORM
             AcceptButton = btnIngresar;

@@ -21,6 +21,7 @@ namespace PrivaNo.Forms
             btnGuardar.Click += BtnGuardar_Click;
             btnActivar.Click += BtnActivar_Click;
             gridUsuarios.SelectionChanged += (s, e) => MostrarSeleccionado();
+            gridUsuarios.DataBindingComplete += (s, e) => gridUsuarios.Columns["Id"].Visible = false;
 
             LoadUsuarios();
         }
@@ -39,7 +40,6 @@ namespace PrivaNo.Forms
                     u.Activo,
                     Pregunta = u.PreguntaSeguridad
                 }).ToList();
-                if (gridUsuarios.Columns["Id"] != null) gridUsuarios.Columns["Id"].Visible = false;
             }
             catch (Exception ex)
             {
