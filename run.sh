@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# PrivaNo: ./run.sh test  installs what is missing, builds and runs the tests
+# PrivaNo: ./run.sh test [dotnet test options]  installs what is missing, builds and runs the tests
 #          ./run.sh start installs what is missing, builds and starts the program
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -18,20 +18,42 @@ install_missing() {
     fi
 }
 
+# The stand-in servers (stubs/PrivaNo.Servers: AFIP SDK API, backup upload, MercadoPago, update
+# feed) on 127.0.0.1:$1 (0: any free port), started in the background unless already listening
+# there, keeping their data in $2; the PRIVANO_* settings then point the program at them.
+start_servers() {
+    local url="http://127.0.0.1:$1"
+    if [ "$1" = 0 ] || ! (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; then
+        mkdir -p "$2" && rm -f "$2/url"
+        PRIVANO_SERVERS_DATA="$2" dotnet stubs/PrivaNo.Servers/bin/Debug/net10.0/PrivaNo.Servers.dll --urls "$url" >"$2/servers.log" 2>&1 &
+        SERVERS_PID=$!
+        trap 'kill "$SERVERS_PID" 2>/dev/null || true' EXIT
+        for _ in $(seq 150); do [ -s "$2/url" ] && break; sleep 0.2; done
+        [ -s "$2/url" ] || { cat "$2/servers.log" >&2; exit 1; }
+        url="$(cat "$2/url")"
+    fi
+    export PRIVANO_SERVERS_DATA="$2" PRIVANO_AFIP_URL="$url/afip" PRIVANO_BACKUP_URL="$url/backup/upload" \
+        PRIVANO_MP_URL="$url/mp" PRIVANO_UPDATE_URL="$url/update/manifest.json"
+}
+
 case "${1:-}" in
     test)
         install_missing
         dotnet restore tests/PrivaNo.Tests
         dotnet build --no-restore tests/PrivaNo.Tests
+        dotnet build stubs/PrivaNo.Servers
         # A fresh profile for the whole run: tests never touch the real one.
         export DOTNET_CLI_HOME="${DOTNET_CLI_HOME:-$HOME}" NUGET_PACKAGES="${NUGET_PACKAGES:-$HOME/.nuget/packages}"
         export HOME="$(mktemp -d)"
         export MONO_IOMAP=all
-        xvfb-run -a dotnet test --no-build tests/PrivaNo.Tests
+        start_servers 0 "$HOME/servers"
+        xvfb-run -a dotnet test --no-build tests/PrivaNo.Tests "${@:2}"
         ;;
     start)
         install_missing
         dotnet build src/PrivaNo.csproj
+        dotnet build stubs/PrivaNo.Servers
+        start_servers "${PRIVANO_SERVERS_PORT:-5080}" "${XDG_DATA_HOME:-$HOME/.local/share}/PrivaNo.Servers"
         echo "The program does not start yet: Program.cs and Form1 wait for their missing windows."
         exit 1
         ;;

@@ -8,7 +8,7 @@ namespace PrivaNo.Services
 {
     public class AfipAuthService
     {
-        private const string AuthUrl = "https://app.afipsdk.com/api/v1/afip/auth";
+        private static string AuthUrl => (Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL") ?? "https://app.afipsdk.com/api/v1/afip") + "/auth";
         
         // El usuario ingresará su AccessToken.
         public string? AccessToken { get; set; } = "TU_TOKEN_AQUI";

@@ -9,7 +9,7 @@ namespace PrivaNo.Services
     public class AfipBillingService
     {
         // Endpoint para facturación WSFEv1
-        private const string WsfeUrl = "https://app.afipsdk.com/api/v1/afip/requests";
+        private static string WsfeUrl => (Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL") ?? "https://app.afipsdk.com/api/v1/afip") + "/requests";
 
         /// <summary>
         /// On approval this returns the code and its expiry with a null Error. Every other outcome,

@@ -15,7 +15,7 @@ namespace PrivaNo.Services
         /// Both methods post to this same URL; the operation is chosen by the "method" field in the
         /// JSON body.
         /// </summary>
-        private const string WsfeUrl = "https://app.afipsdk.com/api/v1/afip/requests";
+        private static string WsfeUrl => (Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL") ?? "https://app.afipsdk.com/api/v1/afip") + "/requests";
 
         public async Task<(object response, string error)> ConsultarComprobanteAsync(
             string token, string sign, string cuitEmisor,

@@ -13,7 +13,7 @@ namespace PrivaNo.Services
     /// </summary>
     public class AfipPadronService
     {
-        private const string ApiUrl = "https://app.afipsdk.com/api/v1/afip/requests";
+        private static string ApiUrl => (Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL") ?? "https://app.afipsdk.com/api/v1/afip") + "/requests";
 
         /// <summary>
         /// Returns exactly one of info or error as non-null; token and sign are passed through

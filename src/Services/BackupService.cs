@@ -10,7 +10,7 @@ namespace PrivaNo.Services
 {
     public class BackupService
     {
-        private const string BACKUP_UPLOAD_URL = "https://backup.example/ventas-escritorio/backup_upload.php";
+        private static string BACKUP_UPLOAD_URL => Environment.GetEnvironmentVariable("PRIVANO_BACKUP_URL") ?? "https://backup.example/ventas-escritorio/backup_upload.php";
         private const string BACKUP_TOKEN = "YOUR_BACKUP_TOKEN";
         private static readonly HttpClient _httpClient = new HttpClient();
 

@@ -22,6 +22,7 @@ namespace PrivaNo.Services
     /// </summary>
     public class MercadoPagoService
     {
+        private static string ApiUrl => Environment.GetEnvironmentVariable("PRIVANO_MP_URL") ?? "https://api.mercadopago.com";
         private readonly Configuracion _config;
 
         public MercadoPagoService(Configuracion config)
@@ -131,7 +132,7 @@ namespace PrivaNo.Services
                 throw new Exception("Debe configurar User ID y POS ID para usar QR Fijo.");
 
             // API: https://api.mercadopago.com/instore/qr/seller/collectors/{user_id}/pos/{external_pos_id}/orders
-            var url = $"https://api.mercadopago.com/instore/qr/seller/collectors/{userId}/pos/{posId}/orders";
+            var url = $"{ApiUrl}/instore/qr/seller/collectors/{userId}/pos/{posId}/orders";
             
             // Enviamos la orden con el monto total como un "item"
             var payload = new
@@ -181,7 +182,7 @@ namespace PrivaNo.Services
         /// </summary>
         public async Task<long> GetMerchantUserIdAsync()
         {
-            var url = "https://api.mercadopago.com/users/me";
+            var url = ApiUrl + "/users/me";
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", MercadoPagoConfig.AccessToken);
 
@@ -206,7 +207,7 @@ namespace PrivaNo.Services
         public async Task<List<string>> GetPosExternalIdsAsync()
         {
             // A single page of at most 50 POS is read; any further POS are not listed.
-            var url = "https://api.mercadopago.com/pos?limit=50";
+            var url = ApiUrl + "/pos?limit=50";
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", MercadoPagoConfig.AccessToken);
 
@@ -251,7 +252,7 @@ namespace PrivaNo.Services
             long userId = await GetMerchantUserIdAsync();
             string storeId = await GetOrCreateStoreAsync(userId);
 
-            var url = "https://api.mercadopago.com/pos";
+            var url = ApiUrl + "/pos";
             // Generar alfanumérico puro
             string extId = "NEXUSPOS" + Guid.NewGuid().ToString().Replace("-", "").Substring(0, 10);
             
@@ -291,7 +292,7 @@ namespace PrivaNo.Services
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", MercadoPagoConfig.AccessToken);
 
             // 1. Intentar buscar sucursal existente por external_id
-            var searchUrl = $"https://api.mercadopago.com/users/{userId}/stores/search?external_id=NEXUS_STORE_DEF";
+            var searchUrl = $"{ApiUrl}/users/{userId}/stores/search?external_id=NEXUS_STORE_DEF";
             var searchResponse = await httpClient.GetAsync(searchUrl);
             
             if (searchResponse.IsSuccessStatusCode)
@@ -307,7 +308,7 @@ namespace PrivaNo.Services
             }
 
             // 2. Si no existe, buscar cualquier sucursal (fallback por si ya cambió el external_id)
-            var anySearchUrl = $"https://api.mercadopago.com/users/{userId}/stores/search";
+            var anySearchUrl = $"{ApiUrl}/users/{userId}/stores/search";
             var anySearchResponse = await httpClient.GetAsync(anySearchUrl);
             if (anySearchResponse.IsSuccessStatusCode)
             {
@@ -320,7 +321,7 @@ namespace PrivaNo.Services
             }
 
             // 3. Crear una sucursal por defecto
-            var createUrl = $"https://api.mercadopago.com/users/{userId}/stores";
+            var createUrl = $"{ApiUrl}/users/{userId}/stores";
             // Placeholder store data; the external_id matches the tag searched for in step 1 so
             // the next run finds it.
             var storePayload = new
@@ -363,7 +364,7 @@ namespace PrivaNo.Services
         {
             // externalId is concatenated without URL encoding; ids from CreatePosAsync are
             // alphanumeric, so nothing needs escaping.
-            var url = "https://api.mercadopago.com/pos?external_id=" + externalId;
+            var url = ApiUrl + "/pos?external_id=" + externalId;
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", MercadoPagoConfig.AccessToken);
 
