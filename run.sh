@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-APT_PACKAGES="mono-devel libgdiplus xvfb xauth"
+APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server"
 
 install_missing() {
     local missing=()
@@ -18,9 +18,20 @@ install_missing() {
     fi
 }
 
+# MariaDB on 127.0.0.1 for the MySQL-mode tests: started when not running, with a test user that
+# may create and drop databases named privano_test_*.
+start_mariadb() {
+    local sudo=""; [ "$(id -u)" -ne 0 ] && sudo="sudo"
+    $sudo mariadb-admin ping >/dev/null 2>&1 || $sudo service mariadb start >/dev/null
+    $sudo mariadb -e "CREATE USER IF NOT EXISTS 'privano'@'127.0.0.1' IDENTIFIED BY 'privano';
+        GRANT ALL PRIVILEGES ON \`privano\\_test\\_%\`.* TO 'privano'@'127.0.0.1';"
+    export PRIVANO_TEST_MYSQL="Server=127.0.0.1;User=privano;Password=privano"
+}
+
 case "${1:-}" in
     test)
         install_missing
+        start_mariadb
         dotnet restore tests/PrivaNo.Tests
         dotnet build --no-restore tests/PrivaNo.Tests
         # A fresh profile for the whole run: tests never touch the real one.

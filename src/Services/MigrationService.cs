@@ -46,8 +46,11 @@ namespace PrivaNo.Services
             {
                 OnProgress?.Invoke("Creando estructura en MySQL...");
                 // EnsureCreated builds the schema from the model only when the database does not
-                // exist; it does not apply migrations or alter existing tables.
-                destContext.Database.EnsureCreated();
+                // exist; it does not apply migrations or alter existing tables. A new schema comes
+                // with the model's seed rows (admin, Consumidor Final, ...): they make way for the
+                // source's own rows, so those tables count as empty below.
+                if (destContext.Database.EnsureCreated())
+                    destContext.Database.ExecuteSqlRaw("DELETE FROM Usuarios; DELETE FROM Configuraciones; DELETE FROM Clientes; DELETE FROM Proveedores; DELETE FROM Categorias;");
 
                 // 2. Migrar Catalogos
                 if (!destContext.Categorias.Any())
@@ -81,14 +84,6 @@ namespace PrivaNo.Services
                     OnProgress?.Invoke("Migrando Cuentas Corrientes...");
                     var ccs = sourceContext.CuentasCorrientes.AsNoTracking().ToList();
                     destContext.CuentasCorrientes.AddRange(ccs);
-                    destContext.SaveChanges();
-                }
-
-                if (!destContext.MovimientosCuenta.Any())
-                {
-                    OnProgress?.Invoke("Migrando Historial de Cuentas Corrientes...");
-                    var movs = sourceContext.MovimientosCuenta.AsNoTracking().ToList();
-                    destContext.MovimientosCuenta.AddRange(movs);
                     destContext.SaveChanges();
                 }
 
@@ -174,6 +169,15 @@ namespace PrivaNo.Services
                     // with their detail rows in a single SaveChanges.
                     var ventas = sourceContext.Ventas.AsNoTracking().Include(v => v.Detalles).ToList();
                     destContext.Ventas.AddRange(ventas);
+                    destContext.SaveChanges();
+                }
+
+                if (!destContext.MovimientosCuenta.Any())
+                {
+                    // After the sales: a movement may point at the sale it comes from.
+                    OnProgress?.Invoke("Migrando Historial de Cuentas Corrientes...");
+                    var movs = sourceContext.MovimientosCuenta.AsNoTracking().ToList();
+                    destContext.MovimientosCuenta.AddRange(movs);
                     destContext.SaveChanges();
                 }
 

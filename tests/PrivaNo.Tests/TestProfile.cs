@@ -14,6 +14,12 @@ namespace PrivaNo.Tests
         public TestProfile()
         {
             Directory.CreateDirectory(Root);
+            Activate();
+        }
+
+        /// <summary>Makes this the current profile again (e.g. two registers' profiles in one test).</summary>
+        public void Activate()
+        {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
         }

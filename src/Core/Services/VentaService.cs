@@ -8,7 +8,8 @@ using PrivaNo.Data;
 namespace PrivaNo.Core.Services
 {
     /// <summary>
-    /// Owns one AppDbContext for its whole lifetime, so tracked entities stay cached across calls.
+    /// Owns one AppDbContext for its whole lifetime, so tracked entities stay cached across calls
+    /// until a sale is finalized.
     /// </summary>
     public class VentaService
     {
@@ -70,6 +71,10 @@ namespace PrivaNo.Core.Services
                 {
                     try
                     {
+                        // Other registers may sell on the same database: rows cached by earlier
+                        // sales (or left by a failed one) are dropped, so stock is read fresh.
+                        foreach (var entry in _context.ChangeTracker.Entries().ToList()) entry.State = EntityState.Detached;
+
                         // 1. Update Stock
                         var movimientos = new List<MovimientoStock>();
                         foreach (var detalle in venta.Detalles)
@@ -144,8 +149,10 @@ namespace PrivaNo.Core.Services
 
                         // The ticket number comes from the Configuracion row with Id 1 and is only
                         // incremented inside this transaction, so each committed sale gets the
-                        // next number.
-                        config.UltimoNumeroTicket++;
+                        // next number. The database raises it (holding the row until commit), so
+                        // registers selling at the same moment never share a number.
+                        _context.Database.ExecuteSqlRaw("UPDATE Configuraciones SET UltimoNumeroTicket = UltimoNumeroTicket + 1 WHERE Id = 1");
+                        _context.Entry(config).Reload();
                         venta.NumeroFactura = config.UltimoNumeroTicket;
                         venta.Fecha = DateTime.Now;
 
