@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server"
+APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server fonts-liberation"
 
 install_missing() {
     local missing=()

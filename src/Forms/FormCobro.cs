@@ -401,10 +401,10 @@ namespace PrivaNo.Forms
                 // The check uses the total with interest, so interest counts against the limit.
                 if (!cuentaService.PuedeComprar(_clienteId.Value, _montoTotal))
                 {
-                    // Example: limit 5000 and balance -3000 leave 2000 available.
-                    decimal disponible = limite + saldoActual; // saldoActual es negativo si hay deuda
+                    // Example: limit 5000 and a debt of 3000 leave 2000 available.
+                    decimal disponible = limite - saldoActual; // saldoActual es la deuda (positivo)
                     MessageBox.Show($"El cliente no tiene crédito suficiente.\n\n" +
-                        $"Saldo actual: $ {saldoActual:N2} (negativo = deuda)\n" +
+                        $"Saldo actual: $ {saldoActual:N2} (positivo = deuda)\n" +
                         $"Esta compra: $ {_montoTotal:N2}\n" +
                         $"Límite de crédito: $ {limite:N2}\n" +
                         $"Disponible: $ {disponible:N2}",

@@ -428,8 +428,9 @@ namespace PrivaNo.Forms
                     formsPlot2.Plot.Axes.Left.Label.Text = "Cant. Vendida";
                     formsPlot2.Plot.Axes.Left.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
                     
-                    // Only the bottom and top are set, so the X range stays on the automatic fit
-                    // around the bars. The 20% headroom keeps the value labels inside the plot.
+                    // The X range is fitted around the bars; then only the bottom and top are set.
+                    // The 20% headroom keeps the value labels inside the plot.
+                    formsPlot2.Plot.Axes.AutoScaleX();
                     formsPlot2.Plot.Axes.SetLimits(bottom: -0.5, top: tProd.Max(d => d.Cantidad) * 1.2);
                 }
                 
@@ -459,7 +460,6 @@ namespace PrivaNo.Forms
                     double[] mediosValues = vMedios.Select(x => (double)x.Total).ToArray();
                     var pie = formsPlot3.Plot.Add.Pie(mediosValues);
                     pie.ExplodeFraction = 0;
-                    pie.ShowSliceLabels = true;
 
                     var slicesColors = new[] { 
                         ScottPlot.Color.FromHex("#00D9A5"), 

@@ -9,6 +9,8 @@ using iText.Layout.Element;
 using iText.Layout.Properties;
 using PrivaNo.Core.Entities;
 using PrivaNo.Core.Models;
+using HorizontalAlignment = iText.Layout.Properties.HorizontalAlignment;
+using Image = iText.Layout.Element.Image;
 
 namespace PrivaNo.Services
 {
