@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using PrivaNo.Core.Entities;
 using PrivaNo.Core.Services;
@@ -41,7 +40,6 @@ namespace PrivaNo.Tests
                 db.SaveChanges();
             }
 
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             using var form = new FormReportes();
             form.Show();
             var grid = Ctl<DataGridView>(form, "dgvResultados");
@@ -70,7 +68,7 @@ namespace PrivaNo.Tests
 
             Generar(0);
             Seleccionar(grid, 2);
-            using (new Modal(f =>
+            using (var modal = new Modal(f =>
             {
                 Assert.Equal("Pago: Efectivo", Ctl<Label>(f, "lblMetodoPago").Text);
                 Assert.Equal(2, Ctl<DataGridView>(f, "dgvDetalles").Rows.Count);
@@ -78,8 +76,7 @@ namespace PrivaNo.Tests
             }))
             {
                 Click(form, "btnVerDetalles");
-                Until(() => Application.OpenForms.OfType<FormDetalleVenta>().Any());
-                Until(() => !Application.OpenForms.OfType<FormDetalleVenta>().Any());
+                Until(() => modal.Seen.Count == 1 && !Application.OpenForms.OfType<FormDetalleVenta>().Any());
             }
         }
     }
