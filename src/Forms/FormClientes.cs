@@ -29,6 +29,8 @@ namespace PrivaNo.Forms
             // the same text.
             this.txtBuscar.TextChanged += (s, e) => LoadClientes(txtBuscar.Text);
             this.chkMostrarInactivos.CheckedChanged += (s, e) => LoadClientes(txtBuscar.Text);
+            // Mono builds the columns again when the window is shown, dropping the styling.
+            this.gridClientes.DataBindingComplete += (s, e) => StyleGrid();
 
             // An empty search applies no text filter, so this lists every active client.
             LoadClientes("");

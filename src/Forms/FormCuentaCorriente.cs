@@ -55,6 +55,8 @@ namespace PrivaNo.Forms
             // first selection does not load an account by itself.
             cmbCliente.SelectedIndexChanged += (s, e) => LoadEstadoCuenta();
             gridMovimientos.SelectionChanged += GridMovimientos_SelectionChanged;
+            // Mono builds the columns again when the window is shown, showing the Id.
+            gridMovimientos.DataBindingComplete += (s, e) => { if (gridMovimientos.Columns["Id"] != null) gridMovimientos.Columns["Id"].Visible = false; };
 
             if (_preselectedClienteId.HasValue)
             {

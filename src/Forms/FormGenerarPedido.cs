@@ -38,6 +38,13 @@ namespace PrivaNo.Forms
             lblTitulo.Text = $"Pedido a: {nombre}";
 
             chkSoloBajoStock.CheckedChanged += (s, e) => LoadProductos();
+            // Mono builds the columns again when the window is shown, so they are set up after each
+            // binding: only the quantity is typed in.
+            gridItems.DataBindingComplete += (s, e) =>
+            {
+                foreach (DataGridViewColumn col in gridItems.Columns) col.ReadOnly = col.Name != "CantidadPedir";
+                if (gridItems.Columns["Id"] != null) gridItems.Columns["Id"].Visible = false;
+            };
             btnImprimir.Click += BtnImprimir_Click;
             btnPdf.Click += BtnPdf_Click;
             LoadProductos();
@@ -57,8 +64,6 @@ namespace PrivaNo.Forms
                 CantidadPedir = Math.Max(0, p.StockMinimo - p.StockActual)
             }).ToList();
             gridItems.DataSource = _items;
-            foreach (DataGridViewColumn col in gridItems.Columns) col.ReadOnly = col.Name != "CantidadPedir";
-            if (gridItems.Columns["Id"] != null) gridItems.Columns["Id"].Visible = false;
         }
 
         /// <summary>
@@ -111,6 +116,8 @@ namespace PrivaNo.Forms
 
         private void InitializeComponent()
         {
+            // Sized first: anchored controls keep their distances to the edges from here on.
+            ClientSize = new Size(784, 480);
             lblTitulo = new Label { Font = new Font("Segoe UI", 12F, FontStyle.Bold), ForeColor = Color.White, Location = new Point(12, 12), AutoSize = true };
             chkSoloBajoStock = new CheckBox { Text = "Solo productos con stock bajo", Checked = true, Font = new Font("Segoe UI", 9F), ForeColor = Color.White, Location = new Point(12, 45), AutoSize = true };
 
@@ -144,7 +151,6 @@ namespace PrivaNo.Forms
             CancelButton = btnCerrar;
             Text = "Generar Pedido";
             BackColor = Color.FromArgb(30, 30, 46);
-            ClientSize = new Size(784, 480);
             StartPosition = FormStartPosition.CenterParent;
         }
     }

@@ -77,6 +77,8 @@ namespace PrivaNo.Forms
             btnEditar.Click += btnEditar_Click;
             btnEstado.Click += btnEstado_Click;
             gridProductos.CellEndEdit += GridProductos_CellEndEdit;
+            // Mono builds the columns again when the window is shown, dropping the styling.
+            gridProductos.DataBindingComplete += (s, e) => StyleGrid();
             // Cancelling stops the grid's default error dialog when a typed value cannot be
             // converted. The edit is then checked in CellEndEdit.
             gridProductos.DataError += (s, e) => { e.Cancel = true; }; // Suppress data errors in grid

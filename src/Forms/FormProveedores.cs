@@ -29,6 +29,8 @@ namespace PrivaNo.Forms
             // Toggling the checkbox only re-runs the load with the current search text;
             // LoadProveedores never reads the checkbox, so the list comes from GetAll either way.
             chkMostrarInactivos.CheckedChanged += (s, e) => LoadProveedores(txtBuscar.Text);
+            // Mono builds the columns again when the window is shown, dropping the styling.
+            gridProveedores.DataBindingComplete += (s, e) => StyleGrid();
 
             LoadProveedores();
         }

@@ -44,7 +44,6 @@ namespace PrivaNo.Forms
                 var lista = _service.GetProductosBajoStock(proveedorId);
                 gridProductos.DataSource = lista.Select(p => new
                 {
-                    p.Id,
                     Proveedor = p.Proveedor != null ? p.Proveedor.Nombre : "Sin Proveedor",
                     p.Codigo,
                     p.Nombre,
@@ -52,7 +51,6 @@ namespace PrivaNo.Forms
                     Minimo = p.StockMinimo,
                     Faltante = p.StockMinimo - p.StockActual
                 }).ToList();
-                if (gridProductos.Columns["Id"] != null) gridProductos.Columns["Id"].Visible = false;
                 lblTotal.Text = $"Productos a reponer: {lista.Count}";
             }
             catch (Exception ex)
@@ -63,6 +61,8 @@ namespace PrivaNo.Forms
 
         private void InitializeComponent()
         {
+            // Sized first: anchored controls keep their distances to the edges from here on.
+            ClientSize = new Size(784, 470);
             lblTitulo = new Label { Text = "Reabastecimiento (Stock Bajo)", Font = new Font("Segoe UI", 12F, FontStyle.Bold), ForeColor = Color.White, Location = new Point(12, 12), AutoSize = true };
             lblProveedor = new Label { Text = "Proveedor:", Font = new Font("Segoe UI", 10F), ForeColor = Color.White, Location = new Point(12, 50), AutoSize = true };
             cmbProveedor = new ComboBox { Location = new Point(95, 47), Size = new Size(250, 25), DropDownStyle = ComboBoxStyle.DropDownList, Font = new Font("Segoe UI", 10F), BackColor = Color.FromArgb(40, 40, 60), ForeColor = Color.White };
@@ -92,7 +92,6 @@ namespace PrivaNo.Forms
             CancelButton = btnCerrar;
             Text = "Reabastecer";
             BackColor = Color.FromArgb(30, 30, 46);
-            ClientSize = new Size(784, 470);
             StartPosition = FormStartPosition.CenterParent;
         }
     }

@@ -11,43 +11,80 @@ namespace PrivaNo.Tests
     [Collection("Profile")]
     public class ProveedoresTests : ProfileTest
     {
+        private static string Nombres(DataGridView grid) => string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Nombre"].Value));
+
         [Fact]
-        public void Supplier_NewEdit_DuplicateCuitRefused()
+        public void Suppliers_NewEditDelete_DuplicateCuitRefused()
         {
-            using (var form = new FormProveedor())
-            {
-                form.Show();
-                Ctl<TextBox>(form, "txtNombre").Text = "Lácteos del Sur";
-                Ctl<TextBox>(form, "txtCuit").Text = "30-71234567-8";
-                Click(form, "btnGuardar");
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-            }
-            int id;
-            using (var db = new AppDbContext()) id = db.Proveedores.Single(p => p.Nombre == "Lácteos del Sur").Id;
+            using var form = new FormProveedores();
+            form.Show();
+            var grid = Ctl<DataGridView>(form, "gridProveedores");
 
-            using (var form = new FormProveedor())
-            using (var modal = new Modal(Ok))
+            using (var modal = new Modal(f =>
             {
-                form.Show();
-                Ctl<TextBox>(form, "txtNombre").Text = "Otro";
-                Ctl<TextBox>(form, "txtCuit").Text = "30-71234567-8";
-                Click(form, "btnGuardar");
-                Assert.Equal("Validación: Ya existe un proveedor con este CUIT.", modal.Seen.Single());
-                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Ctl<TextBox>(f, "txtNombre").Text = "Lácteos del Sur";
+                Ctl<TextBox>(f, "txtCuit").Text = "00-00000000-0";
+                Click(f, "btnGuardar");
+                Ctl<TextBox>(f, "txtCuit").Text = "30-71234567-8";
+                Click(f, "btnGuardar");
+            }, Ok))
+            {
+                Click(form, "btnNuevo");
+                Assert.Equal("Validación: Ya existe un proveedor con este CUIT.", modal.Seen[1]);
             }
+            Assert.Equal("Lácteos del Sur,Proveedor General", Nombres(grid));
 
-            using (var form = new FormProveedor(id))
+            Seleccionar(grid, 0);
+            using (new Modal(f =>
             {
-                form.Show();
-                Assert.Equal("30-71234567-8", Ctl<TextBox>(form, "txtCuit").Text);
-                Ctl<TextBox>(form, "txtTelefono").Text = "0341-4000000";
-                Click(form, "btnGuardar");
-            }
+                Assert.Equal("30-71234567-8", Ctl<TextBox>(f, "txtCuit").Text);
+                Ctl<TextBox>(f, "txtTelefono").Text = "0341-4000000";
+                Click(f, "btnGuardar");
+            }))
+                Click(form, "btnEditar");
+
+            Seleccionar(grid, 1);
+            using (new Modal(Yes)) Click(form, "btnEliminar");
+            Assert.Equal("Lácteos del Sur", Nombres(grid));
+            using var db = new AppDbContext();
+            Assert.Equal("0341-4000000", db.Proveedores.Single(p => p.CUIT == "30-71234567-8").Telefono);
+            Assert.False(db.Proveedores.Find(1).Activo);
+        }
+
+        [Fact]
+        public void PurchaseOrder_PrintedAndSavedAsPdf()
+        {
             using (var db = new AppDbContext())
             {
-                Assert.Equal("0341-4000000", db.Proveedores.Find(id).Telefono);
-                Assert.Equal(2, db.Proveedores.Count());
+                db.Productos.AddRange(
+                    new Producto { Codigo = "779001", Nombre = "Yerba 1kg", StockActual = 2, StockMinimo = 10, ProveedorId = 1 },
+                    new Producto { Codigo = "779002", Nombre = "Azúcar 1kg", StockActual = 30, StockMinimo = 10, ProveedorId = 1 });
+                db.SaveChanges();
             }
+            string pdf = System.IO.Path.Combine(Profile.Root, "pedido.pdf");
+            using var form = new FormProveedores();
+            form.Show();
+            Seleccionar(Ctl<DataGridView>(form, "gridProveedores"), 0);
+
+            using (var modal = new Modal(f =>
+            {
+                var items = Ctl<DataGridView>(f, "gridItems");
+                Assert.Equal(("Yerba 1kg", 8m), (items.Rows[0].Cells["Nombre"].Value, items.Rows[0].Cells["CantidadPedir"].Value));
+                Assert.Equal(1, items.Rows.Count);
+                Click(f, "btnImprimir");
+                Click(f, "btnPdf");
+                Click(f, "btnCerrar");
+            }, Answer(DialogResult.Cancel), File(pdf), Ok))
+            {
+                Click(form, "btnGenerarPedido");
+                Assert.StartsWith("Print", modal.Seen[1]);
+            }
+
+            using var doc = UglyToad.PdfPig.PdfDocument.Open(pdf);
+            string text = string.Join(" ", doc.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+            Assert.Contains("Razón Social: Proveedor General", text);
+            Assert.Contains("779001 Yerba 1kg 2 10 8", text);
+            Assert.DoesNotContain("Azúcar", text);
         }
 
         [Fact]

@@ -21,6 +21,13 @@ namespace PrivaNo.Tests
         {
             using (var db = new AppDbContext()) db.Database.EnsureCreated();
             DatabaseFixer.FixSchema();
+            // Mono's WindowsFormsSynchronizationContext hands every awaited continuation to one
+            // control, made on the first thread that built a window. Tests run on several threads,
+            // so it is made again on this one, the single UI thread the program has.
+            var invoke = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            var control = new Control();
+            control.CreateControl();
+            invoke?.SetValue(null, control);
         }
 
         public void Dispose()
