@@ -116,7 +116,7 @@ namespace PrivaNo.Services
             using (var context = new AppDbContext())
             {
                 var config = context.Configuraciones.FirstOrDefault();
-                if (config == null || !config.BackupActivo)
+                if (config == null || !config.BackupActivo || DateTime.Today.DayOfWeek != (DayOfWeek)config.BackupDiaSemana)
                     return false;
                 if (config.UltimoBackup.HasValue)
                 {
