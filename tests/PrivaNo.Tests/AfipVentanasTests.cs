@@ -65,14 +65,12 @@ namespace PrivaNo.Tests
             using (var modal = new Modal(f =>
             {
                 var grid = Ctl<DataGridView>(f, "dgvComprobantes");
-                Click(f, "btnUltimo");
-                Until(() => Ctl<Button>(f, "btnUltimo").Enabled);
+                RunUntil(() => Click(f, "btnUltimo"), () => Ctl<Button>(f, "btnUltimo").Enabled);
                 var ultimo = grid.Rows.Cast<DataGridViewRow>().Last(r => !r.IsNewRow);
                 Assert.Equal((cae, 1210.0, "B"), (ultimo.Cells["CAE"].Value, ultimo.Cells["Total"].Value, ultimo.Cells["Tipo"].Value));
 
                 Environment.SetEnvironmentVariable("PRIVANO_AFIP_URL", "http://127.0.0.1:9");
-                Click(f, "btnUltimo");
-                Until(() => Ctl<Button>(f, "btnUltimo").Enabled);
+                RunUntil(() => Click(f, "btnUltimo"), () => Ctl<Button>(f, "btnUltimo").Enabled);
                 f.Close();
             }, Ok))
             {

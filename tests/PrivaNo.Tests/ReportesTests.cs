@@ -49,8 +49,7 @@ namespace PrivaNo.Tests
             void Generar(int indice)
             {
                 tipo.SelectedIndex = indice;
-                Click(form, "btnGenerar");
-                Until(() => Ctl<Button>(form, "btnGenerar").Enabled);
+                RunUntil(() => Click(form, "btnGenerar"), () => Ctl<Button>(form, "btnGenerar").Enabled);
             }
 
             Generar(0);
@@ -75,8 +74,7 @@ namespace PrivaNo.Tests
                 Click(f, "btnCerrar");
             }))
             {
-                Click(form, "btnVerDetalles");
-                Until(() => modal.Seen.Count == 1 && !Application.OpenForms.OfType<FormDetalleVenta>().Any());
+                RunUntil(() => Click(form, "btnVerDetalles"), () => modal.Seen.Count == 1 && !Application.OpenForms.OfType<FormDetalleVenta>().Any());
             }
         }
     }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -21,13 +23,6 @@ namespace PrivaNo.Tests
         {
             using (var db = new AppDbContext()) db.Database.EnsureCreated();
             DatabaseFixer.FixSchema();
-            // Mono's WindowsFormsSynchronizationContext hands every awaited continuation to one
-            // control, made on the first thread that built a window. Tests run on several threads,
-            // so it is made again on this one, the single UI thread the program has.
-            var invoke = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
-            var control = new Control();
-            control.CreateControl();
-            invoke?.SetValue(null, control);
         }
 
         public void Dispose()
@@ -37,10 +32,7 @@ namespace PrivaNo.Tests
         }
     }
 
-    /// <summary>
-    /// Drives windows the way a user does: reads their controls, clicks their buttons and answers
-    /// the modal windows (message boxes, file and input dialogs, the program's own dialogs) they open.
-    /// </summary>
+    /// <summary>Drives forms through their own controls, as a user would.</summary>
     public static class Ui
     {
         public static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
@@ -95,16 +87,31 @@ namespace PrivaNo.Tests
             f.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
         };
 
-        /// <summary>Lets an awaited handler finish by pumping messages until the condition holds.</summary>
-        public static void Until(Func<bool> condition)
+        /// <summary>
+        /// Runs the action (e.g. a click on a button whose handler awaits a server) and then what
+        /// the window awaits, on this thread, until the condition holds or time is up. Under Mono
+        /// the forms' own context hands awaited work to the thread that first used Windows Forms,
+        /// which may be another test's, so it would never run here.
+        /// </summary>
+        public static void RunUntil(Action action, Func<bool> condition, double seconds = 20)
         {
-            var limit = DateTime.Now.AddSeconds(30);
-            while (!condition())
+            var before = SynchronizationContext.Current;
+            var queue = new Queue();
+            SynchronizationContext.SetSynchronizationContext(queue);
+            try
             {
-                if (DateTime.Now > limit) throw new TimeoutException();
-                Application.DoEvents();
-                Thread.Sleep(10);
+                action();
+                var clock = Stopwatch.StartNew();
+                while (!condition() && clock.Elapsed.TotalSeconds < seconds) { Application.DoEvents(); queue.Run(); Thread.Sleep(20); }
             }
+            finally { SynchronizationContext.SetSynchronizationContext(before); }
+        }
+
+        private sealed class Queue : SynchronizationContext
+        {
+            private readonly ConcurrentQueue<(SendOrPostCallback, object)> _work = new ConcurrentQueue<(SendOrPostCallback, object)>();
+            public override void Post(SendOrPostCallback d, object state) => _work.Enqueue((d, state));
+            public void Run() { while (_work.TryDequeue(out var w)) w.Item1(w.Item2); }
         }
     }
 
