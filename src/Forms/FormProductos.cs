@@ -305,7 +305,9 @@ namespace PrivaNo.Forms
                                        PrecioVenta = p.PrecioVenta,
                                        UnidadMedida = p.UnidadMedida,
                                        Activo = p.Activo,
-                                       Categoria = p.Categoria != null ? p.Categoria.Nombre : "Sin Categoría"
+                                       Categoria = p.Categoria != null ? p.Categoria.Nombre : "Sin Categoría",
+                                       Descripcion = p.Descripcion,
+                                       Costo = p.Costo
                                    })
                                    .ToList();
 

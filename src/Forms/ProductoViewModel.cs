@@ -1,9 +1,11 @@
+using System.ComponentModel;
+
 namespace PrivaNo.Forms
 {
     /// <summary>
     /// One row of FormProductos' grid. The grid builds its columns from these properties and the
     /// form looks them up by name ("Id", "StockActual", "PrecioVenta", "Activo"); the CSV export
-    /// reads the same names.
+    /// reads the same names, and Descripcion and Costo too, so that importing the file back keeps them.
     /// </summary>
     public class ProductoViewModel
     {
@@ -15,5 +17,9 @@ namespace PrivaNo.Forms
         public string UnidadMedida { get; set; } = "";
         public decimal PrecioVenta { get; set; }
         public bool Activo { get; set; }
+
+        // Read by the CSV export only, so the grid makes no column for them.
+        [Browsable(false)] public string? Descripcion { get; set; }
+        [Browsable(false)] public decimal? Costo { get; set; }
     }
 }

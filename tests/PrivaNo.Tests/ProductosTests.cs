@@ -170,10 +170,23 @@ namespace PrivaNo.Tests
             }
             Assert.Equal("Mostrando 1-2 de 2", Ctl<Label>(form, "lblTotalProductos").Text);
 
+            using (var db = new AppDbContext())
+            {
+                var yerba = db.Productos.Single(p => p.Codigo == "779001");
+                (yerba.Costo, yerba.Descripcion) = (1800m, "Paquete");
+                db.SaveChanges();
+            }
+            Click(form, "btnBuscar");
+
+            Assert.DoesNotContain(Ctl<DataGridView>(form, "gridProductos").Columns.Cast<DataGridViewColumn>(), c => c.Name == "Costo");
             using (new Modal(File(exportado), Ok)) Click(form, "btnExportar");
             var lineas = System.IO.File.ReadAllLines(exportado);
             Assert.Equal(4, lineas.Length);
             Assert.Contains(lineas, l => l.StartsWith("=\"779002\";Lavandina;"));
+            // Exported and imported back, the cost and description stay.
+            using (new Modal(File(exportado), Ok)) Click(form, "btnImportar");
+            using (var db = new AppDbContext())
+                Assert.Equal((1800m, "Paquete"), (db.Productos.Single(p => p.Codigo == "779001").Costo, db.Productos.Single(p => p.Codigo == "779001").Descripcion));
         }
 
         [Fact]
