@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server fonts-liberation"
+APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server fonts-liberation cups printer-driver-cups-pdf"
 
 install_missing() {
     local missing=()
@@ -46,10 +46,21 @@ start_mariadb() {
     export PRIVANO_TEST_MYSQL="Server=127.0.0.1;User=privano;Password=privano"
 }
 
+# The ticket printer: CUPS running, with cups-pdf's "PDF" printer as the default one. It writes
+# each printed page as a PDF to ~/PDF of the printing user.
+start_cups() {
+    local sudo=""; [ "$(id -u)" -ne 0 ] && sudo="sudo"
+    [ "$(lpstat -r 2>/dev/null || true)" = "scheduler is running" ] || $sudo service cups start >/dev/null
+    for _ in $(seq 50); do [ "$(lpstat -r 2>/dev/null || true)" = "scheduler is running" ] && break; sleep 0.2; done
+    lpstat -p PDF >/dev/null 2>&1 || $sudo lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
+    [ "$(lpstat -d 2>/dev/null || true)" = "system default destination: PDF" ] || $sudo lpadmin -d PDF
+}
+
 case "${1:-}" in
     test)
         install_missing
         start_mariadb
+        start_cups
         dotnet restore tests/PrivaNo.Tests
         dotnet build --no-restore tests/PrivaNo.Tests
         dotnet build stubs/PrivaNo.Servers
@@ -62,6 +73,7 @@ case "${1:-}" in
         ;;
     start)
         install_missing
+        start_cups
         dotnet build src/PrivaNo.csproj
         dotnet build stubs/PrivaNo.Servers
         start_servers "${PRIVANO_SERVERS_PORT:-5080}" "${XDG_DATA_HOME:-$HOME/.local/share}/PrivaNo.Servers"

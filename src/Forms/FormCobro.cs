@@ -92,6 +92,7 @@ namespace PrivaNo.Forms
             btnTransferencia.Click += (s, e) => SelectMetodo("Transferencia");
             
             btnConfirmar.Click += BtnConfirmar_Click;
+            AcceptButton = btnConfirmar; // "CONFIRMAR VENTA (Enter)"
             btnCancelar.Click += (s, e) => { DialogResult = DialogResult.Cancel; Close(); };
             
             tmrVerificacion.Tick += TmrVerificacion_Tick;

@@ -1,5 +1,6 @@
 using PrivaNo.Core;
 using PrivaNo.Core.Entities;
+using PrivaNo.Core.Services;
 using PrivaNo.Helpers;
 using System;
 using System.Drawing;
@@ -70,7 +71,9 @@ namespace PrivaNo.Forms
 
         private void btnImprimir_Click(object sender, EventArgs e)
         {
-            MessageBox.Show("Funcionalidad de reimpresión pendiente.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            var config = new VentaService().GetConfiguracion();
+            if (!PrintHelper.Imprimir(config, new TicketPrinter(_venta, config).Print))
+                MessageBox.Show("La impresora de tickets está desactivada en la configuración.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         protected override void Dispose(bool disposing)

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using UglyToad.PdfPig;
 
 namespace PrivaNo.Tests
 {
@@ -29,6 +32,59 @@ namespace PrivaNo.Tests
             timer.Start();
             action();
             return captions;
+        }
+
+        /// <summary>A key pressed on the control: its KeyDown handlers run.</summary>
+        public static void Press(Control control, Keys key) =>
+            typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+
+        /// <summary>
+        /// Runs the action and, once a dialog of type T is shown (modal, so the action waits for
+        /// it), hands it to <paramref name="drive"/>, which should close it.
+        /// </summary>
+        public static void Drive<T>(Action action, Action<T> drive) where T : Form
+        {
+            using var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Stop();
+                drive(dialog);
+            };
+            timer.Start();
+            action();
+        }
+
+        /// <summary>
+        /// The words of the page printed since <paramref name="desde"/> that holds the text: the
+        /// default printer is CUPS' cups-pdf, which writes each job as a PDF to ~/PDF of the
+        /// printing user (the home in the user database, not $HOME). The file is removed.
+        /// </summary>
+        public static string Printed(DateTime desde, string texto)
+        {
+            string home = File.ReadLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
+            string dir = Path.Combine(home, "PDF");
+            var reloj = Stopwatch.StartNew();
+            while (reloj.Elapsed.TotalSeconds < 30)
+            {
+                var nuevos = Directory.Exists(dir) ? new DirectoryInfo(dir).GetFiles("*.pdf").Where(f => f.LastWriteTime >= desde) : Enumerable.Empty<FileInfo>();
+                foreach (var file in nuevos)
+                {
+                    string text;
+                    try
+                    {
+                        using var pdf = PdfDocument.Open(file.FullName);
+                        text = string.Join(" ", pdf.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                    }
+                    catch (Exception) { continue; } // still being written
+                    if (!text.Contains(texto)) continue;
+                    file.Delete();
+                    return text;
+                }
+                System.Threading.Thread.Sleep(200);
+            }
+            throw new Xunit.Sdk.XunitException($"No printed page holding \"{texto}\" reached {dir}. Printing goes to the default CUPS printer (cups-pdf); ./run.sh test starts cupsd and adds it.");
         }
     }
 }
