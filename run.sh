@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # PrivaNo: ./run.sh test [dotnet test options]  installs what is missing, builds and runs the tests
-#          ./run.sh start installs what is missing, builds and starts the program
+#          ./run.sh start installs what is missing, builds and starts the program (with the
+#                         stand-in servers; under Xvfb when there is no display)
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -77,8 +78,12 @@ case "${1:-}" in
         dotnet build src/PrivaNo.csproj
         dotnet build stubs/PrivaNo.Servers
         start_servers "${PRIVANO_SERVERS_PORT:-5080}" "${XDG_DATA_HOME:-$HOME/.local/share}/PrivaNo.Servers"
-        echo "The program does not start yet: Program.cs and Form1 wait for their missing windows."
-        exit 1
+        # Under Mono, backslash paths stay as they are; the shop's own culture (Argentina) unless
+        # one is set; Xvfb where there is no display.
+        export MONO_IOMAP=all
+        case "${LANG:-C}" in C|C.*|POSIX) export LANG=es_AR.UTF-8 ;; esac
+        if [ -n "${DISPLAY:-}" ]; then mono src/bin/Debug/net48/PrivaNo.exe
+        else xvfb-run -a -s "-screen 0 1366x768x24" mono src/bin/Debug/net48/PrivaNo.exe; fi
         ;;
     *)
         echo "usage: $0 test|start" >&2
