@@ -5,7 +5,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server fonts-liberation cups printer-driver-cups-pdf"
+APT_PACKAGES="mono-devel libgdiplus xvfb xauth mariadb-server fonts-liberation cups printer-driver-cups-pdf fonts-symbola"
 
 install_missing() {
     local missing=()
