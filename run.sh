@@ -21,7 +21,8 @@ install_missing() {
 
 # The stand-in servers (stubs/PrivaNo.Servers: AFIP SDK API, backup upload, MercadoPago, update
 # feed) on 127.0.0.1:$1 (0: any free port), started in the background unless already listening
-# there, keeping their data in $2; the PRIVANO_* settings then point the program at them.
+# there, keeping their data in $2; the PRIVANO_* settings then point the program at them (an
+# update feed already set, even empty for none, is kept).
 start_servers() {
     local url="http://127.0.0.1:$1"
     if [ "$1" = 0 ] || ! (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; then
@@ -34,7 +35,7 @@ start_servers() {
         url="$(cat "$2/url")"
     fi
     export PRIVANO_SERVERS_DATA="$2" PRIVANO_AFIP_URL="$url/afip" PRIVANO_BACKUP_URL="$url/backup/upload" \
-        PRIVANO_MP_URL="$url/mp" PRIVANO_UPDATE_URL="$url/update/manifest.json"
+        PRIVANO_MP_URL="$url/mp" PRIVANO_UPDATE_URL="${PRIVANO_UPDATE_URL-$url/update/manifest.json}"
 }
 
 # MariaDB on 127.0.0.1 for the MySQL-mode tests: started when not running, with a test user that

@@ -571,6 +571,7 @@ namespace PrivaNo.Forms
 
                 // Guardar en Escritorio
                 string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                Directory.CreateDirectory(desktop); // Under Mono the Desktop folder may not exist yet
                 // Dashes are removed from the hardware id for the file name. Generating the ticket
                 // again on the same machine overwrites the same file.
                 string fileName = $"Nexus_Ticket_ID_{hardwareId.Replace("-","")}.txt";

@@ -69,6 +69,7 @@ public class PdfTicketService
             
             // Ruta del escritorio
             string desktopPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), nombreArchivo);
+            Directory.CreateDirectory(Path.GetDirectoryName(desktopPath)); // Under Mono the Desktop folder may not exist yet
 
             // === OBTENER DATOS DE NEGOCIO ===
             string nombreNegocio = "Mi Negocio";
