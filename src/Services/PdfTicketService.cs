@@ -69,6 +69,8 @@ public class PdfTicketService
             
             // Ruta del escritorio
             string desktopPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), nombreArchivo);
+            // A new profile may have no desktop folder yet (Mono names it without creating it).
+            Directory.CreateDirectory(Path.GetDirectoryName(desktopPath));
 
             // === OBTENER DATOS DE NEGOCIO ===
             string nombreNegocio = "Mi Negocio";

@@ -28,7 +28,7 @@ app.MapPost("/backup/upload", async (HttpRequest req) =>
         return Results.Text("Faltan el identificador o el archivo", statusCode: 400);
     string dir = Path.Combine(data, "backups", id);
     Directory.CreateDirectory(dir);
-    using (var f = File.Create(Path.Combine(dir, $"{DateTime.Now:yyyyMMdd_HHmmss}_{Path.GetFileName(file.FileName)}")))
+    using (var f = File.Create(Path.Combine(dir, $"{DateTime.Now:yyyyMMdd_HHmmss_fff}_{Path.GetFileName(file.FileName)}")))
         await file.CopyToAsync(f);
     return Results.Text("OK");
 });

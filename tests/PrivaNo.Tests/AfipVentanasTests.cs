@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using PrivaNo.Data;
@@ -46,6 +48,74 @@ namespace PrivaNo.Tests
             }
             using var db = new AppDbContext();
             Assert.Equal(3, db.Configuraciones.Single().AfipPuntoVenta);
+        }
+
+        [Fact]
+        public void Invoice_LookupBAndC_NextNumbersAndPdf_ConsultedAndPrinted_NoServerShowsTheError()
+        {
+            const string cuit = "20000000001";
+            AfipConfig.Cuit = cuit;
+            AfipConfig.AccessToken = Environment.GetEnvironmentVariable("PRIVANO_SERVERS_AFIP_TOKEN") ?? "privano-afip-token";
+            (AfipConfig.Token, AfipConfig.Sign) = (null, null); // the window opens its own session
+            var (token, sign, _) = Task.Run(() => new AfipAuthService { AccessToken = AfipConfig.AccessToken }.GetTokenAsync(cuit)).Result;
+            long Ultimo(int tipo) => Task.Run(() => new AfipConsultService().ObtenerUltimoComprobanteAsync(token, sign, cuit, tipo, 1)).Result.ultimoNro;
+            string docs = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); // $HOME under Mono
+
+            using var form = new FormGenerarFactura();
+            form.Show();
+            var buscar = Ctl<Button>(form, "btnBuscarCuit");
+            Ctl<TextBox>(form, "txtDocNro").Text = "30-71234567-1";
+            RunUntil(buscar.PerformClick, () => buscar.Enabled);
+            Assert.Equal("DISTRIBUIDORA DEL SUR S.A.", Ctl<TextBox>(form, "txtNombreCliente").Text);
+            Assert.StartsWith("AV. RIVADAVIA 4520, CABALLITO", Ctl<TextBox>(form, "txtDomicilio").Text);
+            Assert.Equal(1, Ctl<ComboBox>(form, "cmbTipoComprobante").SelectedIndex); // A for a registered taxpayer
+            Ctl<TextBox>(form, "txtDocNro").Text = "20-11111111-2";
+            using (var modal = new Modal(Ok))
+            {
+                RunUntil(buscar.PerformClick, () => buscar.Enabled);
+                Assert.Contains("No existe persona con ese Id: 20111111112", modal.Seen.Single());
+            }
+
+            var generar = Ctl<Button>(form, "btnGenerar");
+            (long nro, string cae) = (0, null);
+            foreach (var (indice, letra, tipo) in new[] { (0, "B", 6), (2, "C", 11) })
+            {
+                nro = Ultimo(tipo) + 1;
+                string pdf = Path.Combine(docs, $"Factura_{letra}_{nro}.pdf");
+                Ctl<ComboBox>(form, "cmbTipoComprobante").SelectedIndex = indice;
+                Ctl<TextBox>(form, "txtMonto").Text = "1210";
+                // "Yes" to the PDF; after it, the window asks the desktop to open it (under Mono,
+                // with no viewer, that fails with a message).
+                var cajas = AnswerMessageBoxes(() => RunUntil(generar.PerformClick, () => System.IO.File.Exists(pdf)));
+                Assert.Equal(new[] { "Éxito", "PDF Generado" }, cajas.Take(2));
+                cae = Regex.Match(Ctl<RichTextBox>(form, "txtResultados").Text, "CAE: ([0-9]{14})").Groups[1].Value;
+                Assert.Contains("CAE: " + cae, PdfTests.Read(pdf).Text);
+                System.IO.File.Delete(pdf);
+            }
+
+            // The C invoice, consulted by its number and printed again.
+            using (var consulta = new FormConsultarComprobantes())
+            {
+                consulta.Show();
+                Ctl<ComboBox>(consulta, "cmbTipoFactura").SelectedIndex = 2;
+                Ctl<TextBox>(consulta, "txtDesde").Text = Ctl<TextBox>(consulta, "txtHasta").Text = nro.ToString();
+                var consultar = Ctl<Button>(consulta, "btnConsultar");
+                RunUntil(consultar.PerformClick, () => consultar.Enabled);
+                var grid = Ctl<DataGridView>(consulta, "dgvComprobantes");
+                Assert.Equal(cae, grid.Rows.Cast<DataGridViewRow>().Single().Cells["CAE"].Value);
+                Seleccionar(grid, 0);
+                AnswerMessageBoxes(() => Click(consulta, "btnImprimir"));
+                string pdf = Path.Combine(docs, $"Factura_C_{nro}.pdf");
+                Assert.Contains("CAE: " + cae, PdfTests.Read(pdf).Text);
+                System.IO.File.Delete(pdf);
+            }
+
+            string url = Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL");
+            Environment.SetEnvironmentVariable("PRIVANO_AFIP_URL", "http://127.0.0.1:9");
+            try { using (new Modal(Ok)) RunUntil(generar.PerformClick, () => generar.Enabled); }
+            finally { Environment.SetEnvironmentVariable("PRIVANO_AFIP_URL", url); }
+            Assert.StartsWith("Error al generar factura:", Ctl<RichTextBox>(form, "txtResultados").Text);
+            Assert.Contains("No se pudo obtener el último comprobante", Ctl<RichTextBox>(form, "txtResultados").Text);
         }
 
         [Fact]

@@ -103,6 +103,35 @@ namespace PrivaNo.Tests
         }
 
         [Fact]
+        public void Start_OpensTheAfipSession_OffersTheUpdate_RunsTheDueWeeklyBackup_FirstWritesTheTicket()
+        {
+            // The identification ticket goes to the desktop: point it into the profile, at a folder not made yet.
+            string escritorio = Path.Combine(_profile.Root, "Escritorio");
+            Directory.CreateDirectory(Path.Combine(_profile.Root, "config"));
+            File.WriteAllText(Path.Combine(_profile.Root, "config", "user-dirs.dirs"), $"XDG_DESKTOP_DIR=\"{escritorio}\"\n");
+            using (var db = new AppDbContext())
+            {
+                var config = db.Configuraciones.Find(1);
+                (config.Cuit, config.AfipAccessToken) = ("20000000001", Environment.GetEnvironmentVariable("PRIVANO_SERVERS_AFIP_TOKEN") ?? "privano-afip-token");
+                (config.BackupActivo, config.BackupDiaSemana) = (true, (int)DateTime.Today.DayOfWeek);
+                db.SaveChanges();
+            }
+            AfipConfig.Token = AfipConfig.Sign = null;
+            Action<Form> answer = f => f.DialogResult = f.Text == "Actualización Disponible" ? DialogResult.No : DialogResult.OK;
+
+            using (var form = new Form1())
+            using (var modal = new Modal(answer, answer))
+            {
+                Ui.RunUntil(form.Show, () => modal.Seen.Count == 2 && AfipConfig.Token != null);
+                Assert.Contains(modal.Seen, s => s.StartsWith("Actualización Disponible: ¡Nueva versión disponible!"));
+                Assert.Contains(modal.Seen, s => s.StartsWith("Backup Automático"));
+            }
+            Assert.NotNull(AfipConfig.Sign);
+            Assert.Equal(DateTime.Today, BackupService.GetLastBackupDate()?.Date);
+            Assert.Single(Directory.GetFiles(escritorio, "Nexus_Ticket_ID_*.pdf"));
+        }
+
+        [Fact]
         public void BackupNow_ServerRefuses_ReportsFailure_LastDateKept()
         {
             Environment.SetEnvironmentVariable("PRIVANO_BACKUP_URL", (_uploadUrl ?? "http://127.0.0.1:9/backup/upload") + "-no-existe");

@@ -29,7 +29,7 @@ namespace PrivaNo.Tests
         }
 
         /// <summary>Words of every page, and the number of images on each page.</summary>
-        private static (string Text, int[] Images) Read(string path)
+        internal static (string Text, int[] Images) Read(string path)
         {
             using var pdf = PdfDocument.Open(path);
             var pages = pdf.GetPages().ToList();

@@ -190,6 +190,28 @@ namespace PrivaNo.Tests
         }
 
         [Fact]
+        public void Labels_SheetOfTheChosenProductsAndCopies_NoneChosenRefused()
+        {
+            AddProductos(("779001", "Yerba 1kg", 3000m, 5m), ("779002", "Azúcar 1kg", 900m, 5m));
+            string pdf = Path.Combine(Profile.Root, "etiquetas.pdf");
+            using var form = new FormEtiquetas();
+            form.Show();
+            using (var modal = new Modal(Ok))
+            {
+                Click(form, "btnGenerarPdf");
+                Assert.StartsWith("Aviso", modal.Seen.Single());
+            }
+            var fila = Ctl<DataGridView>(form, "gridProductos").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colCodigo"].Value == "779001");
+            (fila.Cells["colSeleccionar"].Value, fila.Cells["colCantidad"].Value) = (true, 3);
+            // Once saved, the window asks the desktop to open the PDF (under Mono, with no viewer, that fails with a message).
+            var cajas = AnswerMessageBoxes(() => { using (new Modal(File(pdf))) Click(form, "btnGenerarPdf"); });
+            Assert.Equal("Éxito", cajas.First());
+            string texto = PdfTests.Read(pdf).Text;
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(texto, "Yerba 1kg").Count);
+            Assert.DoesNotContain("Azúcar", texto);
+        }
+
+        [Fact]
         public void BulkPriceChange_OnlyOnTheFilteredProducts_ZeroRefused()
         {
             AddProductos(("Y1", "Yerba A", 100m, 5m), ("Y2", "Yerba B", 200m, 5m), ("A1", "Azúcar", 50m, 5m));

@@ -153,13 +153,20 @@ namespace PrivaNo.Tests
             var before = SynchronizationContext.Current;
             var queue = new Queue();
             SynchronizationContext.SetSynchronizationContext(queue);
+            // Mono's Control constructor would put the forms' context back (e.g. for a message box
+            // shown halfway through a handler), sending what is awaited after it elsewhere.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             try
             {
                 action();
                 var clock = Stopwatch.StartNew();
                 while (!condition() && clock.Elapsed.TotalSeconds < seconds) { Application.DoEvents(); queue.Run(); Thread.Sleep(20); }
             }
-            finally { SynchronizationContext.SetSynchronizationContext(before); }
+            finally
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
         }
 
         private sealed class Queue : SynchronizationContext

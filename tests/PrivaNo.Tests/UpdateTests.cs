@@ -14,7 +14,9 @@ namespace PrivaNo.Tests
     [Collection("Profile")]
     public class UpdateTests : IDisposable
     {
-        public void Dispose() => Environment.SetEnvironmentVariable("PRIVANO_UPDATE_URL", null);
+        private readonly string _feed = Environment.GetEnvironmentVariable("PRIVANO_UPDATE_URL");
+
+        public void Dispose() => Environment.SetEnvironmentVariable("PRIVANO_UPDATE_URL", _feed);
 
         private class Recorder : IProgress<int>
         {
