@@ -22,9 +22,11 @@ namespace PrivaNo.Forms
             Helpers.FormIconHelper.ApplyIcon(this);
         }
 
+        // Each screen is disposed once closed: under Mono, a closed but undisposed dialog that
+        // showed a message box can take the program down when the collector finalizes them.
         private void btnGenerarFactura_Click(object sender, EventArgs e)
         {
-            var frm = new FormGenerarFactura();
+            using var frm = new FormGenerarFactura();
             // ShowDialog blocks until the dialog closes, so only one screen is open from this menu
             // at a time.
             frm.ShowDialog();
@@ -32,13 +34,13 @@ namespace PrivaNo.Forms
 
         private void btnConsultarComprobantes_Click(object sender, EventArgs e)
         {
-            var frm = new FormConsultarComprobantes();
+            using var frm = new FormConsultarComprobantes();
             frm.ShowDialog();
         }
 
         private void btnConfiguracion_Click(object sender, EventArgs e)
         {
-            var frm = new FormConfigAfip();
+            using var frm = new FormConfigAfip();
             frm.ShowDialog();
         }
 

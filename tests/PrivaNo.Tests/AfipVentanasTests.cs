@@ -132,8 +132,10 @@ namespace PrivaNo.Tests
             using var menu = new FormFacturacionArca();
             menu.Show();
             string url = Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL");
+            Form consulta = null;
             using (var modal = new Modal(f =>
             {
+                consulta = f;
                 var grid = Ctl<DataGridView>(f, "dgvComprobantes");
                 RunUntil(() => Click(f, "btnUltimo"), () => Ctl<Button>(f, "btnUltimo").Enabled);
                 var ultimo = grid.Rows.Cast<DataGridViewRow>().Last(r => !r.IsNewRow);
@@ -148,6 +150,7 @@ namespace PrivaNo.Tests
                 finally { Environment.SetEnvironmentVariable("PRIVANO_AFIP_URL", url); }
                 Assert.StartsWith("Error: Error: Excepción:", modal.Seen[1]);
             }
+            Assert.True(consulta.IsDisposed);
         }
     }
 }
