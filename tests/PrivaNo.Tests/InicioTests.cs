@@ -14,6 +14,7 @@ namespace PrivaNo.Tests
     public class InicioTests : IDisposable
     {
         private readonly TestProfile _profile = new TestProfile();
+        private readonly string _feed = Environment.GetEnvironmentVariable("PRIVANO_UPDATE_URL");
 
         public InicioTests()
         {
@@ -21,7 +22,11 @@ namespace PrivaNo.Tests
             Environment.SetEnvironmentVariable("PRIVANO_UPDATE_URL", null); // no feed: the update check stays silent
         }
 
-        public void Dispose() => _profile.Dispose();
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PRIVANO_UPDATE_URL", _feed);
+            _profile.Dispose();
+        }
 
         private static void Start(Action<Form1> main) =>
             Drive<Form1>(() => typeof(Form1).Assembly.EntryPoint.Invoke(null, null), f => f.BeginInvoke(main, f));
