@@ -38,12 +38,17 @@ start_servers() {
 }
 
 # MariaDB on 127.0.0.1 for the MySQL-mode tests: started when not running, with a test user that
-# may create and drop databases named privano_test_*.
+# may create and drop databases named privano_test_*, and, as the start-up configuration window
+# does on the register that holds the database, hand on its rights on the database `PrivaNo` to
+# its account for the other registers ('privano'@'%') and flush the privileges.
 start_mariadb() {
     local sudo=""; [ "$(id -u)" -ne 0 ] && sudo="sudo"
     $sudo mariadb-admin ping >/dev/null 2>&1 || $sudo service mariadb start >/dev/null
     $sudo mariadb -e "CREATE USER IF NOT EXISTS 'privano'@'127.0.0.1' IDENTIFIED BY 'privano';
-        GRANT ALL PRIVILEGES ON \`privano\\_test\\_%\`.* TO 'privano'@'127.0.0.1';"
+        GRANT ALL PRIVILEGES ON \`privano\\_test\\_%\`.* TO 'privano'@'127.0.0.1';
+        CREATE USER IF NOT EXISTS 'privano'@'%' IDENTIFIED BY 'privano';
+        GRANT ALL PRIVILEGES ON \`PrivaNo\`.* TO 'privano'@'127.0.0.1' WITH GRANT OPTION;
+        GRANT RELOAD ON *.* TO 'privano'@'127.0.0.1';"
     export PRIVANO_TEST_MYSQL="Server=127.0.0.1;User=privano;Password=privano"
 }
 

@@ -626,6 +626,8 @@ namespace PrivaNo.Forms
                     // Creates the schema when the destination database has none, so the DELETE and
                     // INSERT steps below have tables to act on.
                     destContext.Database.EnsureCreated();
+                    // One session for every step: SET FOREIGN_KEY_CHECKS lasts only as long as it.
+                    destContext.Database.OpenConnection();
 
                     using (var sqliteConn = new SqliteConnection($"Data Source={sqlitePath}"))
                     {

@@ -627,7 +627,8 @@ namespace PrivaNo.Forms
             int actualizados = 0;
 
             // One transaction covers the category saves inside the loop and the final product
-            // save.
+            // save. It runs inside the execution strategy, as MySQL mode (retries on) requires.
+            _context.Database.CreateExecutionStrategy().Execute(() => {
             using (var transaction = _context.Database.BeginTransaction())
             {
                 try
@@ -696,6 +697,7 @@ namespace PrivaNo.Forms
                     MessageBox.Show("Error al procesar datos en base de datos: " + ex.Message, "Error de BD", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
+            });
         }
 
         /// <summary>

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using PrivaNo.Core.Entities;
+using PrivaNo.Core.Services;
 using PrivaNo.Data;
 using PrivaNo.Forms;
 using PrivaNo.Helpers;
@@ -78,6 +81,64 @@ namespace PrivaNo.Tests
                 Assert.Equal("Mi Negocio", db.Configuraciones.Find(1).NombreNegocio);
             }
             Assert.True(new AuthService().Login("admin", "admin123"));
+        }
+
+        [Fact]
+        public void MigrationToMySql_CopiesTheLocalDatabase_EvenRowsWhoseParentIsGone()
+        {
+            using (var db = new AppDbContext())
+            {
+                db.Categorias.Add(new Categoria { Nombre = "Almacén" });
+                db.Clientes.Add(new Cliente { Nombre = "Ana Gómez", Documento = "27111222", LimiteCredito = 10000m });
+                db.Productos.Add(new Producto { Codigo = "779001", Nombre = "Yerba Mate 1kg", PrecioVenta = 2000m, StockActual = 10m, CategoriaId = 1, ProveedorId = 1 });
+                db.Productos.Add(new Producto { Codigo = "779002", Nombre = "Galletitas", PrecioVenta = 500m, StockActual = 5m, CategoriaId = 2, ProveedorId = 1 });
+                db.SaveChanges();
+            }
+            // An older database, kept without foreign keys: a category deleted under its products.
+            using (var sqlite = new SqliteConnection("Data Source=" + System.IO.Path.Combine(_profile.DataFolder, "PrivaNo_v3.db")))
+            {
+                sqlite.Open();
+                new SqliteCommand("PRAGMA foreign_keys = OFF; DELETE FROM Categorias WHERE Id = 2", sqlite).ExecuteNonQuery();
+            }
+            new CajaService().AbrirCaja(0m, "admin");
+            var venta = new Venta { MetodoPago = "Cuenta Corriente", Cajero = "admin", NumeroCaja = 1, ClienteId = 2 };
+            venta.Detalles.Add(new VentaDetalle { ProductoId = 1, Codigo = "779001", NombreProducto = "Yerba Mate 1kg", Cantidad = 1.5m, PrecioUnitario = 2000m, Subtotal = 3000m });
+            var ventas = new VentaService();
+            ventas.CalcularTotales(venta);
+            ventas.FinalizarVenta(venta);
+            var cc = new CuentaCorrienteService();
+            cc.RegistrarMovimiento(2, -venta.Total, "Venta #1", 2, venta.Id);
+            cc.RegistrarMovimiento(2, 1000m, "Pago");
+
+            MySqlTests.UseMySql(MySqlTests.NewDatabase(), 1);
+            try
+            {
+                Enter("<ADMIN_TOOLS_PASSWORD>");
+                Assert.Equal(new[] { "Confirmar Migración", "Éxito" }, Ui.AnswerMessageBoxes(Tool("MIGRAR DATOS").PerformClick));
+                using (var db = new AppDbContext())
+                {
+                    Assert.Equal(new[] { (8.5m, "General"), (5m, (string)null) }, db.Productos.Include(p => p.Categoria).OrderBy(p => p.Id).AsEnumerable().Select(p => (p.StockActual, p.Categoria?.Nombre)));
+                    var migrada = db.Ventas.Include(v => v.Detalles).Include(v => v.Cliente).Single();
+                    Assert.Equal(("Ana Gómez", 1, 1.5m), (migrada.Cliente.Nombre, migrada.NumeroFactura, migrada.Detalles.Single().Cantidad));
+                }
+                Assert.Equal(2000m, new CuentaCorrienteService().GetSaldo(2));
+                Assert.True(new AuthService().Login("admin", "admin123"));
+            }
+            finally { MySqlTests.DropDatabase(); }
+        }
+
+        [Fact]
+        public void EngineSwitch_ToMySql_NeedsASavedConnection()
+        {
+            // With one saved, the switch saves the choice and restarts the program, which a test
+            // host cannot do.
+            Enter("<ADMIN_TOOLS_PASSWORD>");
+            using (var modal = new Modal(Ui.Ok))
+            {
+                Tool("CAMBIAR A MYSQL").PerformClick();
+                Assert.Contains("No hay una conexión a Servidor MySQL guardada", modal.Seen.Single());
+            }
+            Assert.Equal("SQLite", new LocalConfigService().LoadConfig().DatabaseProvider);
         }
     }
 }

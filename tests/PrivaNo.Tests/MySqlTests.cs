@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.EntityFrameworkCore;
 using PrivaNo.Core.Entities;
 using PrivaNo.Core.Models;
 using PrivaNo.Core.Services;
 using PrivaNo.Data;
+using PrivaNo.Forms;
 using PrivaNo.Services;
+using MySqlConnector;
 using Xunit;
 
 namespace PrivaNo.Tests
@@ -18,15 +22,15 @@ namespace PrivaNo.Tests
     [Collection("Profile")]
     public class MySqlTests
     {
-        private static string NewDatabase()
+        internal static string NewDatabase()
             => (Environment.GetEnvironmentVariable("PRIVANO_TEST_MYSQL") ?? "Server=127.0.0.1;User=privano;Password=privano").TrimEnd(';')
                + ";Database=privano_test_" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
         // The local config file as the start-up window writes it for a register on the server.
-        private static void UseMySql(string connectionString, int numeroCaja)
+        internal static void UseMySql(string connectionString, int numeroCaja)
             => new LocalConfigService().SaveConfig(new LocalConfig { DatabaseProvider = "MySQL", ConnectionString = connectionString, NumeroCaja = numeroCaja });
 
-        private static void DropDatabase()
+        internal static void DropDatabase()
         {
             using var db = new AppDbContext();
             db.Database.EnsureDeleted();
@@ -251,6 +255,77 @@ namespace PrivaNo.Tests
                 Assert.Equal(2, Vender(new VentaService(), NuevaVenta(yerba, 1m, 1)).NumeroFactura);
             }
             finally { DropDatabase(); }
+        }
+
+        [Fact]
+        public void MySql_ProductCsvImport_RunsInItsTransaction()
+        {
+            using var profile = new TestProfile();
+            UseMySql(NewDatabase(), 1);
+            try
+            {
+                using (var db = new AppDbContext()) db.Database.EnsureCreated();
+                string csv = Path.Combine(profile.Root, "importar.csv");
+                File.WriteAllText(csv, "Codigo;Nombre;PrecioVenta;StockActual;Categoria\n779001;Yerba 1kg;3500;8;Almacén\n779002;Lavandina;900;4;Limpieza\n");
+                Assert.True(new AuthService().Login("admin", "admin123"));
+                using var form = new FormProductos();
+                form.Show();
+                using (var modal = new Modal(Ui.File(csv), Ui.Ok))
+                {
+                    Ui.Click(form, "btnImportar");
+                    Assert.Contains("Nuevos: 2", modal.Seen.Last());
+                }
+                using (var db = new AppDbContext())
+                    Assert.Equal("Limpieza", db.Productos.Include(p => p.Categoria).Single(p => p.Codigo == "779002").Categoria!.Nombre);
+            }
+            finally { DropDatabase(); }
+        }
+
+        [Fact]
+        public void StartupWindow_TerminalKeepsRegister_ServerGrantsRemoteAccess_EmptyServerOrUserRefused()
+        {
+            using var profile = new TestProfile();
+            var server = new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("PRIVANO_TEST_MYSQL") ?? "Server=127.0.0.1;User=privano;Password=privano");
+            var form = new FormConfiguracionInicial();
+            form.Show();
+            void Guardar(string esperado)
+            {
+                using (var modal = new Modal(Ui.Ok))
+                {
+                    form.Controls.OfType<Button>().Single(b => b.Text == "Guardar y Continuar").PerformClick();
+                    Assert.Contains(esperado, modal.Seen.Single());
+                }
+            }
+
+            Ui.Ctl<RadioButton>(form, "rbClient").Checked = true;
+            Guardar("Ingrese IP del servidor");
+            Ui.Ctl<TextBox>(form, "txtServer").Text = "192.168.0.10";
+            Ui.Ctl<TextBox>(form, "txtUser").Text = " ";
+            Guardar("Ingrese Usuario");
+            Assert.Equal("SQLite", new LocalConfigService().LoadConfig().DatabaseProvider);
+            Ui.Ctl<TextBox>(form, "txtUser").Text = "caja";
+            Ui.Ctl<TextBox>(form, "txtPassword").Text = "clave";
+            Ui.Ctl<NumericUpDown>(form, "numCaja").Value = 3;
+            Guardar("Configuración guardada");
+            var config = new LocalConfigService().LoadConfig();
+            Assert.Equal(("MySQL", 3), (config.DatabaseProvider, config.NumeroCaja));
+            Assert.Equal("Server=192.168.0.10;Database=PrivaNo;User=caja;Password=clave;", config.ConnectionString);
+
+            // The register that holds the database: register 1, and its user may connect from the
+            // other registers.
+            form = new FormConfiguracionInicial();
+            form.Show();
+            Ui.Ctl<RadioButton>(form, "rbServer").Checked = true;
+            Ui.Ctl<TextBox>(form, "txtUser").Text = server.UserID;
+            Ui.Ctl<TextBox>(form, "txtPassword").Text = server.Password;
+            Guardar("Configuración guardada");
+            config = new LocalConfigService().LoadConfig();
+            Assert.Equal(($"Server=localhost;Database=PrivaNo;User={server.UserID};Password={server.Password};", 1), (config.ConnectionString, config.NumeroCaja));
+            Assert.Equal(config.ConnectionString, config.LastMysqlConnectionString);
+            using var conn = new MySqlConnection(server.ConnectionString);
+            conn.Open();
+            // Revoked again for the next run; MariaDB refuses to revoke a grant that is not there.
+            new MySqlCommand($"REVOKE ALL PRIVILEGES ON `PrivaNo`.* FROM '{server.UserID}'@'%'", conn).ExecuteNonQuery();
         }
     }
 }
