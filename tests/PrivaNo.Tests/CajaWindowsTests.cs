@@ -10,18 +10,12 @@ using Xunit;
 namespace PrivaNo.Tests
 {
     [Collection("Profile")]
-    public class CajaWindowsTests : IDisposable
+    public class CajaWindowsTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
         public CajaWindowsTests()
         {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
             new AuthService().Login("admin", "admin123");
         }
-
-        public void Dispose() => _profile.Dispose();
 
         private static T Open<T>() where T : Form, new()
         {

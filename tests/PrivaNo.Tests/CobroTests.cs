@@ -13,18 +13,8 @@ using Xunit;
 namespace PrivaNo.Tests
 {
     [Collection("Profile")]
-    public class CobroTests : IDisposable
+    public class CobroTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
-        public CobroTests()
-        {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
-        }
-
-        public void Dispose() => _profile.Dispose();
-
         private static FormCobro Open(decimal total, int? clienteId = null)
         {
             var form = new FormCobro(total, clienteId);

@@ -14,18 +14,8 @@ namespace PrivaNo.Tests
     /// server that ./run.sh test starts (PRIVANO_MP_URL).
     /// </summary>
     [Collection("Profile")]
-    public class ConfigTests : IDisposable
+    public class ConfigTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
-        public ConfigTests()
-        {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
-        }
-
-        public void Dispose() => _profile.Dispose();
-
         private static FormConfig Open()
         {
             var form = new FormConfig();

@@ -9,18 +9,12 @@ using Xunit;
 namespace PrivaNo.Tests
 {
     [Collection("Profile")]
-    public class LoginTests : IDisposable
+    public class LoginTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
         public LoginTests()
         {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
             new AuthService().Logout();
         }
-
-        public void Dispose() => _profile.Dispose();
 
         private static FormLogin Login(string usuario, string password, bool recordar)
         {

@@ -10,18 +10,12 @@ using Xunit;
 namespace PrivaNo.Tests
 {
     [Collection("Profile")]
-    public class UsuariosTests : IDisposable
+    public class UsuariosTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
         public UsuariosTests()
         {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
             new AuthService().Login("admin", "admin123");
         }
-
-        public void Dispose() => _profile.Dispose();
 
         [Fact]
         public void Cashier_CreatedWithQuestion_RecoversPassword_DeactivatedCannotEnter()

@@ -15,18 +15,12 @@ using Xunit;
 namespace PrivaNo.Tests
 {
     [Collection("Profile")]
-    public class VentasTests : IDisposable
+    public class VentasTests : ProfileTest
     {
-        private readonly TestProfile _profile = new TestProfile();
-
         public VentasTests()
         {
-            using (var db = new AppDbContext()) db.Database.EnsureCreated();
-            DatabaseFixer.FixSchema();
             new AuthService().Login("admin", "admin123");
         }
-
-        public void Dispose() => _profile.Dispose();
 
         private static Producto AddProducto(string codigo, string nombre, decimal precio, Action<Producto> extra = null)
         {
