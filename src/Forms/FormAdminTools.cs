@@ -337,10 +337,13 @@ namespace PrivaNo.Forms
                     if (cfg != null) cfg.UltimoNumeroTicket = 0;
 
                     // These statements target SQLite's sequence table, so the next id in each
-                    // table starts again at 1.
-                    db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'Ventas'");
-                    db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'VentaDetalles'");
-                    db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'CajaMovimientos'");
+                    // table starts again at 1. MySQL has no such table.
+                    if (db.Database.IsSqlite())
+                    {
+                        db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'Ventas'");
+                        db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'VentaDetalles'");
+                        db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'CajaMovimientos'");
+                    }
                     
                     db.SaveChanges();
                     MessageBox.Show("Ventas y caja limpiadas correctamente.");
@@ -361,7 +364,7 @@ namespace PrivaNo.Forms
                     
                     // Eliminar productos
                     db.Database.ExecuteSqlRaw("DELETE FROM Productos");
-                    db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'Productos'");
+                    if (db.Database.IsSqlite()) db.Database.ExecuteSqlRaw("UPDATE sqlite_sequence SET seq = 0 WHERE name = 'Productos'");
                     
                     db.SaveChanges();
                     MessageBox.Show("Productos eliminados.");
@@ -509,14 +512,17 @@ namespace PrivaNo.Forms
                             UltimoBackup = NULL
                         WHERE Id = 1");
                     
-                    // 12. Resetear auto-incrementos (excepto Usuarios que necesita ID 1)
-                    db.Database.ExecuteSqlRaw("DELETE FROM sqlite_sequence");
-                    // Restaurar secuencias mínimas para que los siguientes IDs sean correctos
-                    db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Clientes', 1)");
-                    db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Proveedores', 1)");
-                    db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Categorias', 1)");
-                    db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Usuarios', 1)");
-                    db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Configuraciones', 1)");
+                    // 12. Resetear auto-incrementos (excepto Usuarios que necesita ID 1), en SQLite
+                    if (db.Database.IsSqlite())
+                    {
+                        db.Database.ExecuteSqlRaw("DELETE FROM sqlite_sequence");
+                        // Restaurar secuencias mínimas para que los siguientes IDs sean correctos
+                        db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Clientes', 1)");
+                        db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Proveedores', 1)");
+                        db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Categorias', 1)");
+                        db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Usuarios', 1)");
+                        db.Database.ExecuteSqlRaw("INSERT INTO sqlite_sequence (name, seq) VALUES ('Configuraciones', 1)");
+                    }
                     
                     db.SaveChanges();
                     // The shown credentials assume the user row with Id 1 still holds them. This

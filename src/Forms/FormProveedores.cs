@@ -26,8 +26,6 @@ namespace PrivaNo.Forms
             // Every keystroke re-reads the full list from the service and filters it in memory;
             // nothing is debounced.
             txtBuscar.TextChanged += (s, e) => LoadProveedores(txtBuscar.Text);
-            // Toggling the checkbox only re-runs the load with the current search text;
-            // LoadProveedores never reads the checkbox, so the list comes from GetAll either way.
             chkMostrarInactivos.CheckedChanged += (s, e) => LoadProveedores(txtBuscar.Text);
             // Mono builds the columns again when the window is shown, dropping the styling.
             gridProveedores.DataBindingComplete += (s, e) => StyleGrid();
@@ -39,7 +37,7 @@ namespace PrivaNo.Forms
         {
             try
             {
-                var lista = _service.GetAll();
+                var lista = _service.GetAll(chkMostrarInactivos.Checked);
                 if (!string.IsNullOrWhiteSpace(busqueda))
                 {
                     // Name and e-mail are compared lower-cased, but CUIT is matched as typed, so

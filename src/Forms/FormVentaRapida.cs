@@ -95,7 +95,6 @@ namespace PrivaNo.Forms
                 Minimum = 1,
                 Maximum = 9999,
                 Value = 1,
-                DecimalPlaces = 0,
                 Font = new Font("Segoe UI", 10F)
             };
             this.Controls.Add(numCantidad);

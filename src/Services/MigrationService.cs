@@ -172,6 +172,15 @@ namespace PrivaNo.Services
                     destContext.SaveChanges();
                 }
 
+                if (!destContext.CajaMovimientos.Any())
+                {
+                    // After the sessions and sales they belong to.
+                    OnProgress?.Invoke("Migrando Movimientos de Caja...");
+                    var cajaMovs = sourceContext.CajaMovimientos.AsNoTracking().ToList();
+                    destContext.CajaMovimientos.AddRange(cajaMovs);
+                    destContext.SaveChanges();
+                }
+
                 if (!destContext.MovimientosCuenta.Any())
                 {
                     // After the sales: a movement may point at the sale it comes from.

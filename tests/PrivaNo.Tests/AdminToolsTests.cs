@@ -181,6 +181,11 @@ namespace PrivaNo.Tests
                 }
                 Assert.Equal(2000m, new CuentaCorrienteService().GetSaldo(2));
                 Assert.True(new AuthService().Login("admin", "admin123"));
+
+                // Cleaning the sales on MySQL, which has no sqlite_sequence, restarts the numbering.
+                Assert.Equal(new[] { "⚠️ PELIGRO", "" }, Ui.AnswerMessageBoxes(Tool("LIMPIAR VENTAS").PerformClick));
+                using (var db = new AppDbContext())
+                    Assert.Equal((0, 0, 0), (db.Ventas.Count(), db.CajaMovimientos.Count(), db.Configuraciones.Find(1).UltimoNumeroTicket));
             }
             finally { MySqlTests.DropDatabase(); }
         }

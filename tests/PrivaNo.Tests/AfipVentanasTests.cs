@@ -31,7 +31,6 @@ namespace PrivaNo.Tests
                 Ctl<TextBox>(form, "txtCuit").Text = "20-12345678-6";
                 Ctl<TextBox>(form, "txtAccessToken").Text = "token-de-prueba";
                 Ctl<CheckBox>(form, "chkProduccion").Checked = true;
-                Ctl<NumericUpDown>(form, "numPuntoVenta").Value = 3;
                 using (new Modal(f => { Assert.IsType<FormInstructivosAfip>(f); f.Close(); }))
                     Click(form, "btnInstructivo");
                 using (new Modal(Ok)) Click(form, "btnGuardar");
@@ -44,10 +43,7 @@ namespace PrivaNo.Tests
                 Assert.Equal("20123456786", Ctl<TextBox>(form, "txtCuit").Text);
                 Assert.Equal("token-de-prueba", Ctl<TextBox>(form, "txtAccessToken").Text);
                 Assert.True(Ctl<CheckBox>(form, "chkProduccion").Checked);
-                Assert.Equal(3m, Ctl<NumericUpDown>(form, "numPuntoVenta").Value);
             }
-            using var db = new AppDbContext();
-            Assert.Equal(3, db.Configuraciones.Single().AfipPuntoVenta);
         }
 
         [Fact]

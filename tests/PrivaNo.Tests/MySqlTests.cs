@@ -233,6 +233,9 @@ namespace PrivaNo.Tests
             cc.RegistrarMovimiento(2, -fiada.Total, "Venta #1", 2, fiada.Id);
             cc.RegistrarMovimiento(2, 1000m, "Pago");
             var saldo = cc.GetSaldo(2);
+            var caja = new CajaService();
+            caja.AbrirCaja(100m, "admin");
+            caja.RegistrarMovimiento("Egreso", 30m, "Flete");
 
             UseMySql(database, 1);
             try
@@ -250,8 +253,10 @@ namespace PrivaNo.Tests
                 }
                 Assert.Equal(saldo, new CuentaCorrienteService().GetSaldo(2));
                 Assert.True(new AuthService().Login("caja1", "clave1"));
+                // The open register came along with its cash movement.
+                var metricas = new CajaService().ObtenerMetricasSesionActual();
+                Assert.Equal((70m, 30m), (metricas.saldoSistema, metricas.egresos));
                 // The numbering carries on from the migrated sales.
-                new CajaService().AbrirCaja(0m, "caja1");
                 Assert.Equal(2, Vender(new VentaService(), NuevaVenta(yerba, 1m, 1)).NumeroFactura);
             }
             finally { DropDatabase(); }

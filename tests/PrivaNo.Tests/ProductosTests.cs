@@ -143,6 +143,15 @@ namespace PrivaNo.Tests
         [Fact]
         public void Csv_TemplateImportAndExport_ThroughTheWindow()
         {
+            // In the shop's culture, where the decimal separator is a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-AR");
+            try { CsvThroughTheWindow(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        private void CsvThroughTheWindow()
+        {
             AddProductos(("779001", "Yerba 1kg", 3000m, 5m));
             string plantilla = Path.Combine(Profile.Root, "plantilla.csv");
             string importar = Path.Combine(Profile.Root, "importar.csv");
@@ -173,7 +182,7 @@ namespace PrivaNo.Tests
             using (var db = new AppDbContext())
             {
                 var yerba = db.Productos.Single(p => p.Codigo == "779001");
-                (yerba.Costo, yerba.Descripcion) = (1800m, "Paquete");
+                (yerba.Costo, yerba.PrecioVenta, yerba.Descripcion) = (1800m, 1234.50m, "Paquete");
                 db.SaveChanges();
             }
             Click(form, "btnBuscar");
@@ -183,10 +192,14 @@ namespace PrivaNo.Tests
             var lineas = System.IO.File.ReadAllLines(exportado);
             Assert.Equal(4, lineas.Length);
             Assert.Contains(lineas, l => l.StartsWith("=\"779002\";Lavandina;"));
-            // Exported and imported back, the cost and description stay.
+            Assert.Contains(lineas, l => l.StartsWith("=\"779001\";Yerba 1kg;Paquete;1234.50;1800.00;8.00;"));
+            // Exported and imported back, the price, cost and description stay.
             using (new Modal(File(exportado), Ok)) Click(form, "btnImportar");
             using (var db = new AppDbContext())
-                Assert.Equal((1800m, "Paquete"), (db.Productos.Single(p => p.Codigo == "779001").Costo, db.Productos.Single(p => p.Codigo == "779001").Descripcion));
+            {
+                var yerba = db.Productos.Single(p => p.Codigo == "779001");
+                Assert.Equal((1234.50m, 1800m, 8m, "Paquete"), (yerba.PrecioVenta, yerba.Costo, yerba.StockActual, yerba.Descripcion));
+            }
         }
 
         [Fact]

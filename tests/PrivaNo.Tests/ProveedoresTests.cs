@@ -42,10 +42,16 @@ namespace PrivaNo.Tests
                 Click(f, "btnGuardar");
             }))
                 Click(form, "btnEditar");
+            // The list shows the edit, also after a new search.
+            Ctl<TextBox>(form, "txtBuscar").Text = "lácteos";
+            Assert.Equal("0341-4000000", grid.Rows[0].Cells["Telefono"].Value);
+            Ctl<TextBox>(form, "txtBuscar").Text = "";
 
             Seleccionar(grid, 1);
             using (new Modal(Yes)) Click(form, "btnEliminar");
             Assert.Equal("Lácteos del Sur", Nombres(grid));
+            Ctl<CheckBox>(form, "chkMostrarInactivos").Checked = true;
+            Assert.Equal("Lácteos del Sur,Proveedor General", Nombres(grid));
             using var db = new AppDbContext();
             Assert.Equal("0341-4000000", db.Proveedores.Single(p => p.CUIT == "30-71234567-8").Telefono);
             Assert.False(db.Proveedores.Find(1).Activo);

@@ -114,19 +114,20 @@ namespace PrivaNo.Tests
                 });
                 Ui.Drive<FormVentaRapida>(() => Click(form, "btnVentaRapida"), f =>
                 {
+                    f.Controls.OfType<NumericUpDown>().Single(n => n.Maximum == 9999).Text = "3"; // typed
                     f.Controls.OfType<NumericUpDown>().Single(n => n.Maximum == 9999999).Value = 250m;
                     f.Controls.OfType<Button>().Single(b => b.Text == "Agregar").PerformClick();
                 });
                 ElegirCliente(form, "Ana");
 
                 Assert.Equal(new[] { "Yerba Mate", "Galletitas Dulces", "Remera (Talle L)", "Golosinas" }, Columna(form, "Producto"));
-                Assert.Equal($"$ {7350m:N2}", Total(form));
+                Assert.Equal($"$ {7850m:N2}", Total(form));
             }
 
             using (var form = Open())
             {
                 Assert.Equal(4, Columna(form, "Producto").Length);
-                Assert.Equal($"$ {7350m:N2}", Total(form));
+                Assert.Equal($"$ {7850m:N2}", Total(form));
                 Assert.Equal("Cliente: Ana Gómez", Ui.Find<Label>(form, "lblCliente").Text);
 
                 var desde = DateTime.Now;
@@ -137,24 +138,24 @@ namespace PrivaNo.Tests
                     Click(c, "btnConfirmar");
                 })));
                 Assert.Empty(Columna(form, "Producto"));
-                Assert.Contains($"Vuelto: $ {650m:N2}", Ui.Find<Label>(form, "lblEstado").Text);
+                Assert.Contains($"Vuelto: $ {150m:N2}", Ui.Find<Label>(form, "lblEstado").Text);
 
                 string ticket = Ui.Printed(desde, "Ticket: 00000001");
-                foreach (string linea in new[] { "Cliente: Ana Gómez", "2 x Yerba Mate", $"$ {3600m:N2}", "1 x Remera (Talle L)", "1 x Golosinas", "TOTAL:", $"$ {7350m:N2}", "PAGO: EFECTIVO" })
+                foreach (string linea in new[] { "Cliente: Ana Gómez", "2 x Yerba Mate", $"$ {3600m:N2}", "1 x Remera (Talle L)", "3 x Golosinas", "TOTAL:", $"$ {7850m:N2}", "PAGO: EFECTIVO" })
                     Assert.Contains(linea, ticket);
             }
 
             using (var db = new AppDbContext())
             {
                 var venta = db.Ventas.Include(v => v.Detalles).Single();
-                Assert.Equal((1, "COMPLETADA", "admin", anaId, "Efectivo", 7350m, 1), (venta.NumeroFactura, venta.Estado, venta.Cajero, venta.ClienteId, venta.MetodoPago, venta.Total, venta.NumeroCaja));
+                Assert.Equal((1, "COMPLETADA", "admin", anaId, "Efectivo", 7850m, 1), (venta.NumeroFactura, venta.Estado, venta.Cajero, venta.ClienteId, venta.MetodoPago, venta.Total, venta.NumeroCaja));
                 Assert.Equal(400m, venta.Detalles.Single(d => d.ProductoId == yerba.Id).DescuentoOferta);
                 Assert.Null(venta.Detalles.Single(d => d.NombreProducto == "Golosinas").ProductoId);
                 Assert.Equal(1, db.Configuraciones.First().UltimoNumeroTicket);
                 Assert.Equal((8m, 9m, 9m), (db.Productos.Find(yerba.Id).StockActual, db.Productos.Find(dulces.Id).StockActual, db.Productos.Find(remera.Id).StockActual));
                 Assert.Equal(2m, db.VariantesArticulo.Find(talleL).Stock);
                 var mov = db.CajaMovimientos.Single();
-                Assert.Equal(("Venta", 7350m, (int?)venta.Id), (mov.Tipo, mov.Monto, mov.VentaId));
+                Assert.Equal(("Venta", 7850m, (int?)venta.Id), (mov.Tipo, mov.Monto, mov.VentaId));
             }
             Assert.Null(new CartService().LoadCart());
         }

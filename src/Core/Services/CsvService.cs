@@ -42,14 +42,12 @@ namespace PrivaNo.Core.Services
             foreach (dynamic p in productos)
             {
                 var line = new List<string>();
-                // Every value arrives from GetProp as a string, so the FormatDecimal calls below
-                // never match a numeric branch and pass the text through unchanged.
                 line.Add(FormatForExcel(GetProp(p, "Codigo")));
                 line.Add(Escape(GetProp(p, "Nombre")));
                 line.Add(Escape(GetProp(p, "Descripcion")));
-                line.Add(FormatDecimal(GetProp(p, "PrecioVenta")));
-                line.Add(FormatDecimal(GetProp(p, "Costo")));
-                line.Add(FormatDecimal(GetProp(p, "StockActual")));
+                line.Add(FormatDecimal(GetPropValue(p, "PrecioVenta")));
+                line.Add(FormatDecimal(GetPropValue(p, "Costo")));
+                line.Add(FormatDecimal(GetPropValue(p, "StockActual")));
                 line.Add(Escape(GetProp(p, "UnidadMedida")));
                 line.Add(Escape(GetProp(p, "Categoria")));
                 line.Add(Escape(GetProp(p, "Activo")));
@@ -259,15 +257,15 @@ namespace PrivaNo.Core.Services
         /// A missing property, a null value or any reflection failure all give an empty string, so
         /// one bad record never stops the export.
         /// </summary>
-        private static string GetProp(object obj, string propName)
+        private static string GetProp(object obj, string propName) => GetPropValue(obj, propName)?.ToString() ?? "";
+
+        private static object GetPropValue(object obj, string propName)
         {
             try
             {
-                var val = obj.GetType().GetProperty(propName)?.GetValue(obj, null);
-                if (val != null) return val.ToString();
-                return "";
+                return obj.GetType().GetProperty(propName)?.GetValue(obj, null);
             }
-            catch { return ""; }
+            catch { return null; }
         }
 
         private static string FormatDecimal(object val)

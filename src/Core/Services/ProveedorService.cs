@@ -19,10 +19,13 @@ public class ProveedorService
         _context = new AppDbContext();
     }
 
-    public List<Proveedor> GetAll()
+    /// <summary>
+    /// Read untracked, so the list shows what other windows saved since.
+    /// </summary>
+    public List<Proveedor> GetAll(bool incluirInactivos = false)
     {
-        return _context.Proveedores
-            .Where(p => p.Activo)
+        return _context.Proveedores.AsNoTracking()
+            .Where(p => incluirInactivos || p.Activo)
             .OrderBy(p => p.Nombre)
             .ToList();
     }
