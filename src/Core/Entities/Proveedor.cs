@@ -3,7 +3,8 @@ using System.ComponentModel.DataAnnotations;
 namespace PrivaNo.Core.Entities
 {
     /// <summary>
-    /// Supplier. ProveedorService lists active ones unless asked for all, and deactivates instead of deleting.
+    /// Supplier. ProveedorService lists active ones unless asked for all, and deactivates instead
+    /// of deleting.
     /// </summary>
     public class Proveedor
     {
