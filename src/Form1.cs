@@ -186,7 +186,7 @@ namespace PrivaNo
             {
                 if (Services.BackupService.ShouldAutoBackup())
                 {
-                    var (success, _) = await Services.BackupService.CreateAndUploadBackupAsync();
+                    var (success, mensaje) = await Services.BackupService.CreateAndUploadBackupAsync();
                     if (success)
                     {
                         BeginInvoke(new Action(() =>
@@ -194,6 +194,11 @@ namespace PrivaNo
                             MessageBox.Show("✅ Backup semanal realizado automáticamente.",
                                 "Backup Automático", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }));
+                    }
+                    else
+                    {
+                        BeginInvoke(new Action(() => MessageBox.Show("No se pudo realizar el backup semanal:\n" + mensaje,
+                            "Backup Automático", MessageBoxButtons.OK, MessageBoxIcon.Warning)));
                     }
                 }
             }
@@ -524,6 +529,7 @@ namespace PrivaNo
             var localConfigService = new LocalConfigService();
             var config = localConfigService.LoadConfig();
             config.RememberedUsername = "";
+            config.RememberedToken = "";
             localConfigService.SaveConfig(config);
             this.Close();
         }

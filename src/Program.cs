@@ -83,8 +83,9 @@ namespace PrivaNo
                             // EnsureCreated para asegurar que existan las tablas en el servidor si es la primera vez
                             ctx.Database.EnsureCreated(); 
                         } 
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            MessageBox.Show("No se pudo preparar la base de datos MySQL:\n\n" + ex.Message, "Error de Base de Datos", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                 }
@@ -135,7 +136,7 @@ namespace PrivaNo
                 if (!string.IsNullOrEmpty(localConfig.RememberedUsername))
                 {
                     var auth = new AuthService();
-                    if (auth.ForceLogin(localConfig.RememberedUsername))
+                    if (auth.ForceLogin(localConfig.RememberedUsername, localConfig.RememberedToken))
                     {
                         autoLoginSuccess = true;
                     }

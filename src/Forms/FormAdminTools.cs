@@ -478,8 +478,9 @@ namespace PrivaNo.Forms
                     // 9. Eliminar categorías (excepto ID 1 - General)
                     db.Database.ExecuteSqlRaw("DELETE FROM Categorias WHERE Id > 1");
                     
-                    // 10. Eliminar usuarios (excepto ID 1 - admin)
+                    // 10. Eliminar usuarios (excepto ID 1 - admin, que vuelve a admin / admin123)
                     db.Database.ExecuteSqlRaw("DELETE FROM Usuarios WHERE Id > 1");
+                    db.Database.ExecuteSqlRaw("UPDATE Usuarios SET Username = 'admin', PasswordHash = {0}, Rol = 'Admin', Activo = 1 WHERE Id = 1", Services.AuthService.HashPassword("admin123"));
                     
                     // 11. Resetear configuración global
                     db.Database.ExecuteSqlRaw(@"
@@ -525,8 +526,7 @@ namespace PrivaNo.Forms
                     }
                     
                     db.SaveChanges();
-                    // The shown credentials assume the user row with Id 1 still holds them. This
-                    // method never changes that row.
+                    // Step 10 set the user row with Id 1 back to these credentials.
                     MessageBox.Show("✅ Sistema reseteado a fábrica exitosamente.\n\nUsuario: admin\nContraseña: admin123", "Reset Completado", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -617,7 +617,7 @@ namespace PrivaNo.Forms
                 sqlitePath = Path.Combine(Application.StartupPath, "PrivaNo_v3.db");
                 if (!File.Exists(sqlitePath))
                 {
-                    OpenFileDialog ofd = new OpenFileDialog { Title = "Seleccione la base de datos SQLite antigua", Filter = "SQLite Database|*.db" };
+                    using OpenFileDialog ofd = new OpenFileDialog { Title = "Seleccione la base de datos SQLite antigua", Filter = "SQLite Database|*.db" };
                     if (ofd.ShowDialog() == DialogResult.OK) sqlitePath = ofd.FileName;
                     else return;
                 }

@@ -64,7 +64,7 @@ namespace PrivaNo.Forms
             grpMode.Size = new Size(390, 100); // Expanded
 
             // MySQL Config Panel
-            pnlMySQL = new Panel { Location = new Point(20, 200), Size = new Size(390, 130), BorderStyle = BorderStyle.FixedSingle, Enabled = false };
+            pnlMySQL = new Panel { Location = new Point(20, 200), Size = new Size(390, 160), BorderStyle = BorderStyle.FixedSingle, Enabled = false };
             this.Controls.Add(pnlMySQL);
 
             var lblServer = new Label { Text = "Servidor (IP):", Location = new Point(10, 15), AutoSize = true };
@@ -89,17 +89,17 @@ namespace PrivaNo.Forms
             pnlMySQL.Controls.Add(chkEnableRemote);
 
             // Caja Number
-            var lblCaja = new Label { Text = "Número de Caja / Terminal:", Location = new Point(20, 390), AutoSize = true, Font = new Font("Segoe UI", 10, FontStyle.Bold) };
+            var lblCaja = new Label { Text = "Número de Caja / Terminal:", Location = new Point(20, 415), AutoSize = true, Font = new Font("Segoe UI", 10, FontStyle.Bold) };
             this.Controls.Add(lblCaja);
             
-            numCaja = new NumericUpDown { Location = new Point(280, 388), Size = new Size(60, 25), Minimum = 1, Maximum = 99, Value = 1 };
+            numCaja = new NumericUpDown { Location = new Point(280, 413), Size = new Size(60, 25), Minimum = 1, Maximum = 99, Value = 1 };
             this.Controls.Add(numCaja);
 
             // Helper Controls
-            lblServerIPHelp = new Label { Location = new Point(20, 340), AutoSize = true, Font = new Font("Segoe UI", 9, FontStyle.Bold), ForeColor = Color.DarkGreen, Visible = false };
+            lblServerIPHelp = new Label { Location = new Point(20, 365), AutoSize = true, Font = new Font("Segoe UI", 9, FontStyle.Bold), ForeColor = Color.DarkGreen, Visible = false };
             this.Controls.Add(lblServerIPHelp);
 
-            chkFixIP = new CheckBox { Text = "Fijar esta IP como Estática en Windows (Recomendado)", Location = new Point(20, 360), AutoSize = true, Font = new Font("Segoe UI", 9), ForeColor = Color.Brown, Visible = false };
+            chkFixIP = new CheckBox { Text = "Fijar esta IP como Estática en Windows (Recomendado)", Location = new Point(20, 385), AutoSize = true, Font = new Font("Segoe UI", 9), ForeColor = Color.Brown, Visible = false };
             this.Controls.Add(chkFixIP);
 
             // Force initial update
@@ -108,7 +108,7 @@ namespace PrivaNo.Forms
             // Save Button
             var btnSave = new Button {
                 Text = "Guardar y Continuar",
-                Location = new Point(120, 410),
+                Location = new Point(120, 445),
                 Size = new Size(200, 40),
                 BackColor = Color.FromArgb(0, 122, 204),
                 ForeColor = Color.White,
@@ -171,6 +171,7 @@ namespace PrivaNo.Forms
                 // Show Local IP
                 string localIP = GetLocalIPAddress();
                 lblServerIPHelp.Text = "Tu IP Local es: " + localIP + "  <-- ÚSALA EN TUS OTRAS CAJAS";
+                lblServerIPHelp.ForeColor = Color.DarkGreen;
                 lblServerIPHelp.Visible = true;
                 chkFixIP.Visible = true;
             }
@@ -229,25 +230,24 @@ namespace PrivaNo.Forms
             // AUTO-CONFIGURE MYSQL REMOTE ACCESS
             if (rbServer.Checked && chkEnableRemote.Checked)
             {
+                // The '%' account is reachable from the whole network, so it needs a password.
+                if (string.IsNullOrEmpty(txtPassword.Text)) { MessageBox.Show("Ingrese una contraseña para habilitar el acceso desde otras Cajas.\n(Sin contraseña, destilde esa opción: la base solo se usará en esta PC)."); return; }
                 try
                 {
                     // No Database key here, so the connection opens before the PrivaNo schema
                     // has to exist.
-                    using (var conn = new MySqlConnection($"Server={txtServer.Text};User={txtUser.Text};Password={txtPassword.Text};"))
+                    using (var conn = new MySqlConnection(new MySqlConnectionStringBuilder { Server = txtServer.Text, UserID = txtUser.Text, Password = txtPassword.Text }.ConnectionString))
                     {
                         conn.Open();
                         using (var cmd = conn.CreateCommand())
                         {
                             string safeUser = EscapeSqlLiteral(txtUser.Text);
-                            // An empty password yields an empty string here, not IDENTIFIED BY '',
-                            // so the CREATE statement stays valid.
-                            string passClause = string.IsNullOrEmpty(txtPassword.Text) ? "" : $"IDENTIFIED BY '{EscapeSqlLiteral(txtPassword.Text)}'";
+                            // The password box is not empty here (checked above).
+                            string passClause = $"IDENTIFIED BY '{EscapeSqlLiteral(txtPassword.Text)}'";
                             
                             // Try creating user first (for MySQL 8+)
                             try {
-                                // The password clause is omitted when the box is empty, so the '%'
-                                // user is created with no IDENTIFIED BY part; IF NOT EXISTS leaves
-                                // an existing account's password unchanged.
+                                // IF NOT EXISTS leaves an existing account's password unchanged.
                                 cmd.CommandText = $"CREATE USER IF NOT EXISTS '{safeUser}'@'%' {passClause};";
                                 cmd.ExecuteNonQuery();
                             } catch { /* Ignore if already exists or MySQL 5.7 (grant creates it) */ }
@@ -270,7 +270,10 @@ namespace PrivaNo.Forms
             if (rbServer.Checked && chkFixIP.Checked)
             {
                  string ip = GetLocalIPAddress();
-                 if (ip != "Desconocida" && ip.StartsWith("192.168."))
+                 // Only the adapter that holds this address is set (netsh takes its name).
+                 string? adapter = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces()
+                     .FirstOrDefault(n => n.GetIPProperties().UnicastAddresses.Any(a => a.Address.ToString() == ip))?.Name;
+                 if (ip != "Desconocida" && ip.StartsWith("192.168.") && adapter != null)
                  {
                      ProcessStartInfo psi = new ProcessStartInfo();
                      psi.FileName = "netsh";
@@ -278,8 +281,7 @@ namespace PrivaNo.Forms
                      string[] parts = ip.Split('.');
                      string gateway = $"{parts[0]}.{parts[1]}.{parts[2]}.1";
 
-                     // We apply to Wi-Fi and Ethernet generic connections
-                     psi.Arguments = $"interface ip set address name=\"Wi-Fi\" static {ip} 255.255.255.0 {gateway}";
+                     psi.Arguments = $"interface ip set address name=\"{adapter}\" static {ip} 255.255.255.0 {gateway}";
                      psi.Verb = "runas"; // Request Admin
                      psi.CreateNoWindow = true;
                      // The runas verb is only honored with UseShellExecute true; declining the
@@ -288,12 +290,8 @@ namespace PrivaNo.Forms
 
                      try
                      {
-                         // Each netsh call is awaited so the Ethernet attempt starts after the
-                         // Wi-Fi one. netsh's exit code is not read, so the success message
-                         // appears even if an adapter with that name does not exist.
-                         Process.Start(psi)?.WaitForExit();
-                         // Also try Ethernet just in case
-                         psi.Arguments = $"interface ip set address name=\"Ethernet\" static {ip} 255.255.255.0 {gateway}";
+                         // netsh's exit code is not read, so the success message appears even
+                         // if netsh refuses the address.
                          Process.Start(psi)?.WaitForExit();
                          
                          MessageBox.Show($"¡IP Estática configurada exitosamente en {ip}!", "Red Configurda", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -334,7 +332,7 @@ namespace PrivaNo.Forms
                 // The server-mode string carries Database=PrivaNo while the grant connection
                 // above has none; the grant targets the PrivaNo schema by name, so both must
                 // name the same database.
-                string connStr = $"Server={txtServer.Text};Database=PrivaNo;User={txtUser.Text};Password={txtPassword.Text};";
+                string connStr = new MySqlConnectionStringBuilder { Server = txtServer.Text, Database = "PrivaNo", UserID = txtUser.Text, Password = txtPassword.Text }.ConnectionString;
                 config.ConnectionString = connStr;
                 // Also stored as the last MySQL string, so it survives later switches to SQLite.
                 config.LastMysqlConnectionString = connStr; // Save as preferred connection
@@ -370,7 +368,7 @@ namespace PrivaNo.Forms
                 {
                     // Built the same way as the saved connection string, so migration targets the
                     // same PrivaNo database the app will use.
-                    string connStr = $"Server={txtServer.Text};Database=PrivaNo;User={txtUser.Text};Password={txtPassword.Text};";
+                    string connStr = new MySqlConnectionStringBuilder { Server = txtServer.Text, Database = "PrivaNo", UserID = txtUser.Text, Password = txtPassword.Text }.ConnectionString;
                     var service = new MigrationService();
                     
                     // Show busy cursor

@@ -4,8 +4,9 @@ using PrivaNo.Helpers;
 namespace PrivaNo.Forms
 {
     /// <summary>
-    /// Inicio de sesión. "Recordar usuario" guarda el nombre en LocalConfig.RememberedUsername,
-    /// que Program usa para entrar sin este formulario en el próximo inicio; sin tildar, lo borra.
+    /// Inicio de sesión. "Recordar usuario" guarda el nombre en LocalConfig.RememberedUsername, con
+    /// su prueba en RememberedToken, que Program usa para entrar sin este formulario en el próximo
+    /// inicio; sin tildar, lo borra.
     /// </summary>
     public class FormLogin : Form
     {
@@ -43,6 +44,7 @@ namespace PrivaNo.Forms
                 var configService = new LocalConfigService();
                 var config = configService.LoadConfig();
                 config.RememberedUsername = chkRecordar.Checked ? usuario : "";
+                config.RememberedToken = chkRecordar.Checked ? AuthService.RememberToken(AuthService.UsuarioActual) : "";
                 configService.SaveConfig(config);
             }
             catch (Exception ex)

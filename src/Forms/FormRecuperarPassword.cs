@@ -106,7 +106,7 @@ namespace PrivaNo.Forms
                     if (userDb != null)
                     {
                         // USAR AUTH SERVICE para el Hash
-                        userDb.PasswordHash = AuthService.ComputeSha256Hash(txtNewPass.Text);
+                        userDb.PasswordHash = AuthService.HashPassword(txtNewPass.Text);
                         context.SaveChanges();
 
                         MessageBox.Show("Contraseña actualizada correctamente.\nAhora puede iniciar sesión.", "Éxito");

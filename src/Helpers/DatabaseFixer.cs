@@ -114,18 +114,10 @@ namespace PrivaNo.Helpers
                     try { db.Database.ExecuteSqlRaw("ALTER TABLE \"MovimientosCuenta\" RENAME COLUMN \"SaldoHistorico\" TO \"SaldoNuevo\";"); }
                     catch { /* Ignorar */ }
 
-                    // If TienePromocionCantidad has just been added by the first block, this
-                    // rename turns it into TieneVariantes. That makes the order of the two blocks
-                    // matter.
-                    try { db.Database.ExecuteSqlRaw("ALTER TABLE \"Productos\" RENAME COLUMN \"TienePromocionCantidad\" TO \"TieneVariantes\";"); }
-                    catch
-                    {
-                        // Reached when the rename fails, for example because the source column is
-                        // absent or TieneVariantes already exists. In the second case this ADD
-                        // also fails and is ignored.
-                        try { db.Database.ExecuteSqlRaw("ALTER TABLE \"Productos\" ADD \"TieneVariantes\" INTEGER NOT NULL DEFAULT 0;"); }
-                        catch { /* Ignorar */ }
-                    }
+                    // TieneVariantes is a column of its own: TienePromocionCantidad (first block)
+                    // keeps the quantity promotion's flag.
+                    try { db.Database.ExecuteSqlRaw("ALTER TABLE \"Productos\" ADD \"TieneVariantes\" INTEGER NOT NULL DEFAULT 0;"); }
+                    catch { /* Ignorar si ya existe */ }
 
                     // 4. Crear tablas nuevas si las faltan
                     try

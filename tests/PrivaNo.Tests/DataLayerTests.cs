@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using PrivaNo.Core.Entities;
 using PrivaNo.Core.Services;
 using PrivaNo.Data;
@@ -48,6 +49,26 @@ namespace PrivaNo.Tests
             Assert.False(auth.Login("admin", "otra"));
             Assert.True(auth.Login("admin", "admin123"));
             Assert.Equal("Admin", AuthService.UsuarioActual.Rol);
+            // The factory hash (bare SHA-256) is replaced by a salted one at the first login.
+            using (var db = new AppDbContext()) Assert.StartsWith("pbkdf2$", db.Usuarios.Single(u => u.Username == "admin").PasswordHash);
+            Assert.True(auth.Login("admin", "admin123"));
+        }
+
+        [Fact]
+        public void SchemaFix_DatabaseWithoutVariantsColumn_KeepsPromotionFlag()
+        {
+            var p = AddProducto("P1", 100m, 5m);
+            using (var db = new AppDbContext())
+            {
+                db.Database.ExecuteSqlRaw("UPDATE Productos SET TienePromocionCantidad = 1");
+                db.Database.ExecuteSqlRaw("ALTER TABLE Productos DROP COLUMN TieneVariantes");
+            }
+            DatabaseFixer.FixSchema();
+            using (var db = new AppDbContext())
+            {
+                var fijado = db.Productos.Single(x => x.Id == p.Id);
+                Assert.Equal((true, false), (fijado.TienePromocionCantidad, fijado.TieneVariantes));
+            }
         }
 
         [Fact]

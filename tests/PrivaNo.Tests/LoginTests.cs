@@ -35,7 +35,11 @@ namespace PrivaNo.Tests
                 Assert.Equal(DialogResult.OK, login.DialogResult);
             }
             Assert.Equal("admin", AuthService.UsuarioActual.Username);
-            Assert.Equal("admin", new LocalConfigService().LoadConfig().RememberedUsername);
+            var config = new LocalConfigService().LoadConfig();
+            Assert.Equal("admin", config.RememberedUsername);
+            // The next start enters with the proof the login wrote, not with the bare name.
+            Assert.True(new AuthService().ForceLogin("admin", config.RememberedToken));
+            Assert.False(new AuthService().ForceLogin("admin", ""));
 
             using (var login = Login("admin", "admin123", false))
             {

@@ -314,7 +314,8 @@ namespace PrivaNo.Tests
             Guardar("Configuración guardada");
             var config = new LocalConfigService().LoadConfig();
             Assert.Equal(("MySQL", 3), (config.DatabaseProvider, config.NumeroCaja));
-            Assert.Equal("Server=192.168.0.10;Database=PrivaNo;User=caja;Password=clave;", config.ConnectionString);
+            var guardada = new MySqlConnectionStringBuilder(config.ConnectionString);
+            Assert.Equal(("192.168.0.10", "PrivaNo", "caja", "clave"), (guardada.Server, guardada.Database, guardada.UserID, guardada.Password));
 
             // The register that holds the database: register 1, and its user may connect from the
             // other registers.
@@ -322,10 +323,14 @@ namespace PrivaNo.Tests
             form.Show();
             Ui.Ctl<RadioButton>(form, "rbServer").Checked = true;
             Ui.Ctl<TextBox>(form, "txtUser").Text = server.UserID;
+            // The remote-access box shows inside its panel; with it ticked, no password is refused.
+            Assert.True(Ui.Ctl<Panel>(form, "pnlMySQL").ClientRectangle.Contains(Ui.Ctl<CheckBox>(form, "chkEnableRemote").Bounds));
+            Guardar("Ingrese una contraseña");
             Ui.Ctl<TextBox>(form, "txtPassword").Text = server.Password;
             Guardar("Configuración guardada");
             config = new LocalConfigService().LoadConfig();
-            Assert.Equal(($"Server=localhost;Database=PrivaNo;User={server.UserID};Password={server.Password};", 1), (config.ConnectionString, config.NumeroCaja));
+            guardada = new MySqlConnectionStringBuilder(config.ConnectionString);
+            Assert.Equal(("localhost", "PrivaNo", server.UserID, server.Password, 1), (guardada.Server, guardada.Database, guardada.UserID, guardada.Password, config.NumeroCaja));
             Assert.Equal(config.ConnectionString, config.LastMysqlConnectionString);
             using var conn = new MySqlConnection(server.ConnectionString);
             conn.Open();

@@ -17,6 +17,15 @@ namespace PrivaNo.Tests
             new AuthService().Login("admin", "admin123");
         }
 
+        // Stored salted, not as the bare SHA-256 of the password.
+        private static void AssertSalted(string usuario, string password)
+        {
+            using var db = new AppDbContext();
+            string hash = db.Usuarios.Single(u => u.Username == usuario).PasswordHash;
+            Assert.StartsWith("pbkdf2$", hash);
+            Assert.NotEqual(AuthService.ComputeSha256Hash(password), hash);
+        }
+
         [Fact]
         public void Cashier_CreatedWithQuestion_RecoversPassword_DeactivatedCannotEnter()
         {
@@ -32,6 +41,7 @@ namespace PrivaNo.Tests
                 Ui.Find<Button>(frm, "btnCrear").PerformClick();
                 Assert.Contains(Ui.Find<DataGridView>(frm, "gridUsuarios").Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["Usuario"].Value == "ana");
             }
+            AssertSalted("ana", "clave1");
             Assert.True(new AuthService().Login("ana", "clave1"));
             Assert.Equal("Cajero", AuthService.UsuarioActual.Rol);
 
@@ -48,6 +58,7 @@ namespace PrivaNo.Tests
                 Ui.Find<TextBox>(rec, "txtNewPass").Text = "nueva2";
                 Ui.AnswerMessageBoxes(Ui.Find<Button>(rec, "btnGuardar").PerformClick);
             }
+            AssertSalted("ana", "nueva2");
             Assert.False(new AuthService().Login("ana", "clave1"));
             Assert.True(new AuthService().Login("ana", "nueva2"));
 

@@ -54,6 +54,9 @@ namespace PrivaNo.Core.Entities
 
         public bool OfertaActiva { get; set; }
 
+        /// <summary>Quantity promotion on (CantidadPromocion, TipoPromocion, DatoPromocion).</summary>
+        public bool TienePromocionCantidad { get; set; }
+
         [Column(TypeName = "decimal(18,2)")]
         public decimal CantidadPromocion { get; set; }
 

@@ -3,8 +3,9 @@ using System.ComponentModel.DataAnnotations;
 namespace PrivaNo.Core.Entities
 {
     /// <summary>
-    /// User of the program. PasswordHash and RespuestaSeguridadHash are SHA-256 hex strings
-    /// (AuthService.ComputeSha256Hash); the answer is hashed trimmed and in lower case.
+    /// User of the program. PasswordHash is salted (AuthService.HashPassword; an older SHA-256 hex
+    /// string is still accepted and replaced at login). RespuestaSeguridadHash is a SHA-256 hex
+    /// string (AuthService.ComputeSha256Hash) of the answer, trimmed and in lower case.
     /// </summary>
     public class Usuario
     {

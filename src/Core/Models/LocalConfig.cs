@@ -5,7 +5,7 @@ namespace PrivaNo.Core.Models
 {
     /// <summary>
     /// Per-machine settings, apart from the database. DefaultSQLite gives the same values as the
-    /// property defaults, except that ImpresoraTicket and RememberedUsername keep their defaults.
+    /// property defaults, except that ImpresoraTicket and the remembered user keep their defaults.
     /// </summary>
     public class LocalConfig
     {
@@ -28,5 +28,6 @@ namespace PrivaNo.Core.Models
         
         // Remember credentials
         public string RememberedUsername { get; set; } = "";
+        public string RememberedToken { get; set; } = ""; // AuthService.RememberToken
     }
 }
