@@ -787,6 +787,7 @@ namespace PrivaNo.Forms
                             PrecioOferta = (r.HasColumn("PrecioOferta") && r["PrecioOferta"] != DBNull.Value) ? r.ToDecimalSafe("PrecioOferta") : 0m,
                             OfertaActiva = (r.HasColumn("OfertaActiva") && r["OfertaActiva"] != DBNull.Value) ? Convert.ToBoolean(r["OfertaActiva"]) : false,
                             TieneVariantes = (r.HasColumn("TieneVariantes") && r["TieneVariantes"] != DBNull.Value) ? Convert.ToBoolean(r["TieneVariantes"]) : false,
+                            TienePromocionCantidad = (r.HasColumn("TienePromocionCantidad") && r["TienePromocionCantidad"] != DBNull.Value) ? Convert.ToBoolean(r["TienePromocionCantidad"]) : false,
                             CantidadPromocion = (r.HasColumn("CantidadPromocion") && r["CantidadPromocion"] != DBNull.Value) ? r.ToDecimalSafe("CantidadPromocion") : 0m,
                             TipoPromocion = (r.HasColumn("TipoPromocion") && r["TipoPromocion"] != DBNull.Value) ? r["TipoPromocion"].ToString() ?? "Porcentaje" : "Porcentaje",
                             DatoPromocion = (r.HasColumn("DatoPromocion") && r["DatoPromocion"] != DBNull.Value) ? r.ToDecimalSafe("DatoPromocion") : 0m

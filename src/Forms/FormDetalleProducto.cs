@@ -357,7 +357,7 @@ namespace PrivaNo.Forms
                 chkOferta.Checked = p.OfertaActiva;
                 numPrecioOferta.Value = p.PrecioOferta;
 
-                chkPromoCantidad.Checked = p.TieneVariantes;
+                chkPromoCantidad.Checked = p.TienePromocionCantidad;
                 numCantidadPromo.Value = p.CantidadPromocion;
                 // Any value other than "PrecioFijo", including null, loads as a percentage
                 // promotion.
@@ -381,10 +381,8 @@ namespace PrivaNo.Forms
             // An empty array is treated the same as no image and shows the default picture.
             if (imageBytes != null && imageBytes.Length > 0)
             {
-                using (var ms = new MemoryStream(imageBytes))
-                {
-                    pbxImagen.Image = Image.FromStream(ms);
-                }
+                // The stream stays open: the image reads from it while it is shown.
+                pbxImagen.Image = Image.FromStream(new MemoryStream(imageBytes));
             }
             else
             {
@@ -510,7 +508,7 @@ namespace PrivaNo.Forms
                 p.PrecioOferta = numPrecioOferta.Value;
 
                 // New: Promoción por Cantidad
-                p.TieneVariantes = chkTieneVariantes.Checked;
+                p.TienePromocionCantidad = chkPromoCantidad.Checked;
                 p.CantidadPromocion = numCantidadPromo.Value;
                 p.TipoPromocion = rbPrecioFijo.Checked ? "PrecioFijo" : "Porcentaje";
                 p.DatoPromocion = numDatoPromo.Value;

@@ -15,6 +15,8 @@ namespace PrivaNo.Forms
         private AppDbContext _context;
         private LabelService _labelService;
         private List<Producto> _productos;
+        // Tick and copy count per product Id, kept while the search reloads the grid.
+        private readonly Dictionary<int, (bool seleccionado, object cantidad)> _marcas = new Dictionary<int, (bool, object)>();
 
         public FormEtiquetas()
         {
@@ -23,13 +25,15 @@ namespace PrivaNo.Forms
             _context = new AppDbContext();
             _labelService = new LabelService();
             
-            // The search reloads from the database on every keystroke. Rebuilding the grid
-            // discards any ticks and copy counts the user already entered.
+            // The search reloads from the database on every keystroke; the ticks and copy counts
+            // already entered are kept (_marcas).
             txtBuscar.TextChanged += (s, e) => LoadProductos(txtBuscar.Text);
             btnGenerarPdf.Click += BtnGenerarPdf_Click;
             btnSeleccionarTodos.Click += BtnSeleccionarTodos_Click;
             btnLimpiar.Click += BtnLimpiar_Click;
             gridProductos.CellValueChanged += GridProductos_CellValueChanged;
+            // A checkbox click is committed at once, so the totals follow it.
+            gridProductos.CellContentClick += (s, e) => { if (gridProductos.CurrentCell is DataGridViewCheckBoxCell) gridProductos.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             // Edits to a text cell are only committed when editing ends, so the totals are
             // refreshed here as well as on value changes.
             gridProductos.CellEndEdit += (s, e) => UpdateInfo();
@@ -101,12 +105,15 @@ namespace PrivaNo.Forms
                 // looks products up here by the Id stored in the hidden column.
                 _productos = query.OrderBy(p => p.Nombre).ToList();
                 
+                foreach (DataGridViewRow row in gridProductos.Rows)
+                    _marcas[Convert.ToInt32(row.Cells["colId"].Value)] = (Convert.ToBoolean(row.Cells["colSeleccionar"].Value ?? false), row.Cells["colCantidad"].Value);
                 gridProductos.Rows.Clear();
                 foreach (var p in _productos)
                 {
                     // Cell order must follow the designer column order: check, Id, code, name,
                     // price text, copy count. Each product starts with one copy.
-                    gridProductos.Rows.Add(false, p.Id, p.Codigo, p.Nombre, $"$ {p.PrecioVenta:N2}", 1);
+                    var marca = _marcas.TryGetValue(p.Id, out var m) ? m : (false, 1);
+                    gridProductos.Rows.Add(marca.seleccionado, p.Id, p.Codigo, p.Nombre, $"$ {p.PrecioVenta:N2}", marca.cantidad);
                 }
                 UpdateInfo();
             }
@@ -233,6 +240,7 @@ namespace PrivaNo.Forms
 
         private void BtnLimpiar_Click(object sender, EventArgs e)
         {
+            _marcas.Clear();
             foreach (DataGridViewRow row in gridProductos.Rows)
             {
                 row.Cells["colSeleccionar"].Value = false;

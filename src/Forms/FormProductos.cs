@@ -502,6 +502,7 @@ namespace PrivaNo.Forms
 
                     if (producto != null)
                     {
+                        _context.Entry(producto).Reload(); // the detail window may have changed it
                         var nuevoEstado = !producto.Activo;
                         var estadoTexto = nuevoEstado ? "ACTIVAR" : "DESACTIVAR";
                         if (MessageBox.Show($"¿Desea {estadoTexto} el producto '{producto.Nombre}'?",
@@ -642,7 +643,8 @@ namespace PrivaNo.Forms
                         // Rows are matched to products by exact Codigo. A match updates every
                         // listed field, including StockActual and Activo. No match creates a new
                         // product.
-                        var productoExistente = _context.Productos.FirstOrDefault(p => p.Codigo == dto.Codigo);
+                        // A code repeated in the file finds the product its earlier row added.
+                        var productoExistente = _context.Productos.Local.FirstOrDefault(p => p.Codigo == dto.Codigo) ?? _context.Productos.FirstOrDefault(p => p.Codigo == dto.Codigo);
 
                         if (productoExistente == null)
                         {
@@ -692,8 +694,10 @@ namespace PrivaNo.Forms
                 catch (Exception ex)
                 {
                     // Any failure, including one from a category save, undoes the whole import.
-                    // The counters shown are then not reported.
+                    // The counters shown are then not reported. The context forgets the import's
+                    // entities, so a later save in this window does not write them.
                     transaction.Rollback();
+                    foreach (var entry in _context.ChangeTracker.Entries().ToList()) entry.State = EntityState.Detached;
                     MessageBox.Show("Error al procesar datos en base de datos: " + ex.Message, "Error de BD", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
@@ -723,6 +727,8 @@ namespace PrivaNo.Forms
                         var producto = _context.Productos.Find(id);
                         if (producto != null)
                         {
+                            // Read again: the detail window saves through its own context.
+                            _context.Entry(producto).Reload();
                             // The previous stock is captured before the change so the adjustment
                             // entry records both values.
                             decimal stockPrevio = producto.StockActual;
@@ -802,6 +808,7 @@ namespace PrivaNo.Forms
             {
                 components.Dispose();
             }
+            if (disposing) _context?.Dispose();
             base.Dispose(disposing);
         }
 

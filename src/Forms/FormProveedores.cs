@@ -19,7 +19,7 @@ namespace PrivaNo.Forms
             _service = new ProveedorService();
 
             btnNuevo.Click += BtnNuevo_Click;
-            btnReabastecer.Click += (s, e) => { new FormReabastecer().ShowDialog(); };
+            btnReabastecer.Click += (s, e) => { using (var f = new FormReabastecer()) f.ShowDialog(); };
             btnEditar.Click += BtnEditar_Click;
             btnEliminar.Click += BtnEliminar_Click;
             btnGenerarPedido.Click += BtnGenerarPedido_Click;

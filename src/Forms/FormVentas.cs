@@ -131,7 +131,7 @@ namespace PrivaNo.Forms
             {
                 d.PrecioUnitario = p.PrecioVenta;
                 d.DescuentoOferta = 0;
-                if (p.TieneVariantes && p.CantidadPromocion > 0)
+                if (p.TienePromocionCantidad && p.CantidadPromocion > 0)
                 {
                     // Each group's discount goes to the line that completes it.
                     decimal grupos = Math.Floor((acumulado + d.Cantidad) / p.CantidadPromocion) - Math.Floor(acumulado / p.CantidadPromocion);

@@ -177,8 +177,8 @@ namespace PrivaNo.Services
 
             if (esFormatoOferta)
             {
-                // Priorizar Promoción por Variantes sobre Oferta Simple si ambas están, o Promoción Variante si tiene los flags
-                if (producto.TieneVariantes && producto.CantidadPromocion > 0)
+                // Priorizar la Promoción por Cantidad sobre la Oferta Simple si ambas están
+                if (producto.TienePromocionCantidad && producto.CantidadPromocion > 0)
                 {
                     string unidad = string.IsNullOrWhiteSpace(producto.UnidadMedida) || producto.UnidadMedida.Equals("Unidad", StringComparison.OrdinalIgnoreCase) ? "u." : producto.UnidadMedida;
                     

@@ -17,9 +17,9 @@ namespace PrivaNo.Services
         public void GenerarOrdenCompra(string dest, Proveedor proveedor, List<OrdenItem> items, string nombreComercio, string direccionComercio, string telefonoComercio)
         {
             // The file at dest is created or overwritten here; an exception later in the method
-            // leaves the writer open, because only document.Close below releases it.
-            PdfWriter writer = new PdfWriter(dest);
-            PdfDocument pdf = new PdfDocument(writer);
+            // still closes the writer and its file (using).
+            using PdfWriter writer = new PdfWriter(dest);
+            using PdfDocument pdf = new PdfDocument(writer);
             Document document = new Document(pdf, PageSize.A4);
             document.SetMargins(30, 30, 30, 30);
 

@@ -200,7 +200,8 @@ namespace PrivaNo.Tests
                 ";Sin precio;abc\n");
 
             var result = CsvService.ImportProductos(origen);
-            Assert.Equal(3, result.Productos.Count);
+            Assert.Equal(2, result.Productos.Count);
+            Assert.Equal(new[] { "Fila 4: Número inválido: abc" }, result.Errors);
             Assert.Equal(3500.50m, result.Productos[0].PrecioVenta);
             Assert.Equal("Galletitas; surtidas", result.Productos[1].Nombre);
             Assert.Equal("Unidad", result.Productos[0].UnidadMedida);

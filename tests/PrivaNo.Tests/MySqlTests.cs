@@ -282,6 +282,23 @@ namespace PrivaNo.Tests
                 }
                 using (var db = new AppDbContext())
                     Assert.Equal("Limpieza", db.Productos.Include(p => p.Categoria).Single(p => p.Codigo == "779002").Categoria!.Nombre);
+
+                // MySQL compares codes without case: "ab1" and "AB1" clash and the import is undone;
+                // a later change of state in the window saves only itself.
+                File.WriteAllText(csv, "Codigo;Nombre;PrecioVenta\nab1;Uno;10\nAB1;Dos;20\n");
+                using (var modal = new Modal(Ui.File(csv), Ui.Ok))
+                {
+                    Ui.Click(form, "btnImportar");
+                    Assert.StartsWith("Error de BD", modal.Seen.Last());
+                }
+                Ui.Seleccionar(Ui.Ctl<DataGridView>(form, "gridProductos"), 0);
+                using (var modal = new Modal(Ui.Yes))
+                {
+                    Ui.Click(form, "btnEstado");
+                    Assert.Single(modal.Seen);
+                }
+                using (var db = new AppDbContext())
+                    Assert.Equal(new[] { "779001" }, db.Productos.Where(p => p.Activo).Select(p => p.Codigo).ToArray());
             }
             finally { DropDatabase(); }
         }

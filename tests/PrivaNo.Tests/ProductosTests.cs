@@ -49,6 +49,21 @@ namespace PrivaNo.Tests
             Seleccionar(grid, 0);
             using (new Modal(Yes)) Click(form, "btnEstado");
             using (var db = new AppDbContext()) Assert.True(db.Productos.Single(p => p.Codigo == "P01").Activo);
+
+            // Stock set to 15 in the detail window, then typed in the grid: logged from 15.
+            Ctl<CheckBox>(form, "chkStockBajo").Checked = false;
+            Seleccionar(grid, 0);
+            using (new Modal(f => { Ctl<NumericUpDown>(f, "numStock").Value = 15; Click(f, "btnGuardar"); }, Answer(DialogResult.No)))
+                Click(form, "btnEditar");
+            var celda = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Codigo"].Value == "P01").Cells["StockActual"];
+            celda.Value = 20m;
+            typeof(DataGridView).GetMethod("OnCellEndEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(celda.ColumnIndex, celda.RowIndex) });
+            using (var db = new AppDbContext())
+            {
+                var ultimo = db.MovimientosStock.OrderBy(m => m.Id).Last();
+                Assert.Equal((15m, 20m), (ultimo.StockAnterior, ultimo.StockNuevo));
+            }
         }
 
         [Fact]
@@ -95,6 +110,7 @@ namespace PrivaNo.Tests
             Assert.Equal(("Agua 500ml", "Bebidas", "Distribuidora Sur"), (p.Nombre, p.Categoria!.Nombre, p.Proveedor!.Nombre));
             Assert.Equal((200m, 300m, 12m), (p.Costo!.Value, p.PrecioVenta, p.StockActual));
             Assert.Equal((true, 250m, 3m, "PrecioFijo", 800m), (p.OfertaActiva, p.PrecioOferta, p.CantidadPromocion, p.TipoPromocion, p.DatoPromocion));
+            Assert.Equal((true, false), (p.TienePromocionCantidad, p.TieneVariantes));
             Assert.Equal(System.IO.File.ReadAllBytes(imagen), p.Imagen);
             Assert.Equal(12m, db.MovimientosStock.Single(m => m.ProductoId == p.Id).StockNuevo);
             Assert.Equal(50m, db.Configuraciones.Find(1).PorcentajeGanancia);
@@ -138,6 +154,10 @@ namespace PrivaNo.Tests
             var p = check.Productos.Find(id);
             Assert.Equal(("Remera lisa", 10m, true), (p.Nombre, p.StockActual, p.TieneVariantes));
             Assert.Equal(new[] { "Talle L", "Talle M" }, check.VariantesArticulo.Where(v => v.ProductoId == id).Select(v => v.Nombre).OrderBy(n => n).ToArray());
+            // Opened again: variants on, the quantity promotion still off.
+            using var otra = new FormDetalleProducto(id);
+            otra.Show();
+            Assert.Equal((true, false), (Ctl<CheckBox>(otra, "chkTieneVariantes").Checked, Ctl<CheckBox>(otra, "chkPromoCantidad").Checked));
         }
 
         [Fact]
@@ -165,12 +185,16 @@ namespace PrivaNo.Tests
             System.IO.File.WriteAllText(importar,
                 "Codigo;Nombre;PrecioVenta;StockActual;Categoria\n" +
                 "779001;Yerba 1kg;3500;8;Almacén\n" +
-                "779002;Lavandina;900;4;Limpieza\n");
+                "779002;Lavandina;900;4;Limpieza\n" +
+                "779002;Lavandina 1L;900,50;4;Limpieza\n");
             using (var modal = new Modal(File(importar), Ok))
             {
                 Click(form, "btnImportar");
-                Assert.Contains("Nuevos: 1", modal.Seen.Last());
+                Assert.Contains("Nuevos: 1\nActualizados: 2", modal.Seen.Last());
             }
+            // The repeated code updates the product its first row added; "900,50" is the comma decimal.
+            using (var db = new AppDbContext())
+                Assert.Equal(("Lavandina 1L", 900.50m), db.Productos.Where(p => p.Codigo == "779002").AsEnumerable().Select(p => (p.Nombre, p.PrecioVenta)).Single());
             using (var db = new AppDbContext())
             {
                 var yerba = db.Productos.Include(p => p.Categoria).Single(p => p.Codigo == "779001");
@@ -182,7 +206,7 @@ namespace PrivaNo.Tests
             using (var db = new AppDbContext())
             {
                 var yerba = db.Productos.Single(p => p.Codigo == "779001");
-                (yerba.Costo, yerba.PrecioVenta, yerba.Descripcion) = (1800m, 1234.50m, "Paquete");
+                (yerba.Costo, yerba.PrecioVenta, yerba.Descripcion) = (1800m, 1234.50m, "Paquete\nde 1 kg");
                 db.SaveChanges();
             }
             Click(form, "btnBuscar");
@@ -190,15 +214,16 @@ namespace PrivaNo.Tests
             Assert.DoesNotContain(Ctl<DataGridView>(form, "gridProductos").Columns.Cast<DataGridViewColumn>(), c => c.Name == "Costo");
             using (new Modal(File(exportado), Ok)) Click(form, "btnExportar");
             var lineas = System.IO.File.ReadAllLines(exportado);
-            Assert.Equal(4, lineas.Length);
-            Assert.Contains(lineas, l => l.StartsWith("=\"779002\";Lavandina;"));
-            Assert.Contains(lineas, l => l.StartsWith("=\"779001\";Yerba 1kg;Paquete;1234.50;1800.00;8.00;"));
+            Assert.Equal(5, lineas.Length);
+            Assert.Contains(lineas, l => l.StartsWith("=\"779002\";Lavandina 1L;"));
+            Assert.Contains(lineas, l => l.StartsWith("=\"779001\";Yerba 1kg;\"Paquete"));
+            Assert.Contains(lineas, l => l.StartsWith("de 1 kg\";1234.50;1800.00;8.00;"));
             // Exported and imported back, the price, cost and description stay.
             using (new Modal(File(exportado), Ok)) Click(form, "btnImportar");
             using (var db = new AppDbContext())
             {
                 var yerba = db.Productos.Single(p => p.Codigo == "779001");
-                Assert.Equal((1234.50m, 1800m, 8m, "Paquete"), (yerba.PrecioVenta, yerba.Costo, yerba.StockActual, yerba.Descripcion));
+                Assert.Equal((1234.50m, 1800m, 8m, "Paquete\nde 1 kg"), (yerba.PrecioVenta, yerba.Costo, yerba.StockActual, yerba.Descripcion));
             }
         }
 
@@ -216,6 +241,9 @@ namespace PrivaNo.Tests
             }
             var fila = Ctl<DataGridView>(form, "gridProductos").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["colCodigo"].Value == "779001");
             (fila.Cells["colSeleccionar"].Value, fila.Cells["colCantidad"].Value) = (true, 3);
+            // A search in between keeps the tick and the copies.
+            Ctl<TextBox>(form, "txtBuscar").Text = "azú";
+            Ctl<TextBox>(form, "txtBuscar").Text = "";
             // Once saved, the window asks the desktop to open the PDF (under Mono, with no viewer, that fails with a message).
             var cajas = AnswerMessageBoxes(() => { using (new Modal(File(pdf))) Click(form, "btnGenerarPdf"); });
             Assert.Equal("Éxito", cajas.First());

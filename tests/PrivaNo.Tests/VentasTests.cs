@@ -248,8 +248,8 @@ namespace PrivaNo.Tests
         {
             // LabelService: "OFERTA: $ 800", "LLEVÁ 3 u. CON 50% OFF", "LLEVÁ 2 u. POR $ 1500".
             AddProducto("1", "Oferta", 1000m, p => { p.OfertaActiva = true; p.PrecioOferta = 800m; });
-            AddProducto("2", "Promo Porcentaje", 600m, p => { p.TieneVariantes = true; p.CantidadPromocion = 3; p.DatoPromocion = 50; p.TipoPromocion = "Porcentaje"; });
-            AddProducto("3", "Promo Precio Fijo", 800m, p => { p.TieneVariantes = true; p.CantidadPromocion = 2; p.DatoPromocion = 1500; p.TipoPromocion = "PrecioFijo"; p.OfertaActiva = true; p.PrecioOferta = 100m; });
+            AddProducto("2", "Promo Porcentaje", 600m, p => { p.TienePromocionCantidad = true; p.CantidadPromocion = 3; p.DatoPromocion = 50; p.TipoPromocion = "Porcentaje"; });
+            AddProducto("3", "Promo Precio Fijo", 800m, p => { p.TienePromocionCantidad = true; p.CantidadPromocion = 2; p.DatoPromocion = 1500; p.TipoPromocion = "PrecioFijo"; p.OfertaActiva = true; p.PrecioOferta = 100m; });
 
             using var form = Open();
             Agregar(form, "1", 2);

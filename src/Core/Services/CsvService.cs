@@ -158,6 +158,9 @@ namespace PrivaNo.Core.Services
             for (int i = startIndex + 1; i < lines.Length; i++)
             {
                 var line = lines[i];
+                // A quoted field may hold line breaks (Escape keeps them): the record goes on
+                // until its quotes are balanced.
+                while (line.Count(ch => ch == '"') % 2 == 1 && i + 1 < lines.Length) line += "\n" + lines[++i];
                 if (string.IsNullOrWhiteSpace(line)) continue;
 
                 try
@@ -190,8 +193,8 @@ namespace PrivaNo.Core.Services
         }
 
         /// <summary>
-        /// Quote characters toggle quoted mode and are never copied into the value, so a semicolon
-        /// inside quotes stays part of the field.
+        /// Quote characters toggle quoted mode, so a semicolon inside quotes stays part of the
+        /// field; a doubled quote inside quotes (as Escape writes it) is one quote of the value.
         /// </summary>
         private static List<string> ParseLine(string line)
         {
@@ -204,7 +207,8 @@ namespace PrivaNo.Core.Services
                 char c = line[i];
                 if (c == '\"')
                 {
-                    inQuotes = !inQuotes;
+                    if (inQuotes && i + 1 < line.Length && line[i + 1] == '\"') { current.Append(c); i++; }
+                    else inQuotes = !inQuotes;
                 }
                 else if (c == ';' && !inQuotes)
                 {
@@ -280,13 +284,13 @@ namespace PrivaNo.Core.Services
 
         private static decimal ParseDecimal(string val)
         {
-            // The invariant culture is tried first, then the current culture. Text that neither
-            // can parse becomes 0 without adding an error.
-            if (decimal.TryParse(val, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out decimal res))
+            // The invariant culture (no thousands separator, so "10,5" is not 105) is tried first,
+            // then the current culture. Text that neither can parse is a row error.
+            if (decimal.TryParse(val, System.Globalization.NumberStyles.Any & ~System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out decimal res))
                 return res;
             if (decimal.TryParse(val, out decimal res2)) // Fallback current culture
                 return res2;
-            return 0;
+            throw new FormatException($"Número inválido: {val}");
         }
 
         private static bool ParseBool(string val)

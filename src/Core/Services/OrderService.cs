@@ -36,10 +36,10 @@ public class OrderService
         // previous one.
         _siguienteItem = 0;
 
-        PrintDocument pd = new PrintDocument();
+        using PrintDocument pd = new PrintDocument();
         pd.PrintPage += new PrintPageEventHandler(PrintPage);
 
-        PrintDialog printDiag = new PrintDialog { Document = pd };
+        using PrintDialog printDiag = new PrintDialog { Document = pd };
 
         if (printDiag.ShowDialog() == DialogResult.OK)
         {
@@ -57,12 +57,12 @@ public class OrderService
     private void PrintPage(object sender, PrintPageEventArgs e)
     {
         Graphics g = e.Graphics;
-        Font titleFont = new Font("Segoe UI", 16, FontStyle.Bold);
-        Font headerFont = new Font("Segoe UI", 12, FontStyle.Bold);
-        Font normalFont = new Font("Segoe UI", 10, FontStyle.Regular);
-        Font boldFont = new Font("Segoe UI", 10, FontStyle.Bold);
+        using Font titleFont = new Font("Segoe UI", 16, FontStyle.Bold);
+        using Font headerFont = new Font("Segoe UI", 12, FontStyle.Bold);
+        using Font normalFont = new Font("Segoe UI", 10, FontStyle.Regular);
+        using Font boldFont = new Font("Segoe UI", 10, FontStyle.Bold);
         Brush brush = Brushes.Black;
-        Pen borderPen = new Pen(Color.Black, 1);
+        using Pen borderPen = new Pen(Color.Black, 1);
 
         float y = 50;
         float x = 50;
