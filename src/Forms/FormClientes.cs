@@ -181,6 +181,7 @@ namespace PrivaNo.Forms
                     
                     if (c != null)
                     {
+                         _context.Entry(c).Reload(); // drops a state a failed save left here
                          // The new state comes from the entity, not from the grid cell.
                          bool nuevoEstado = !c.Activo;
                          string mensaje = nuevoEstado ? "ACTIVAR" : "DESACTIVAR";

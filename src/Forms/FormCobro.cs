@@ -272,7 +272,8 @@ namespace PrivaNo.Forms
                         
                         lblEstadoQR.Text = "POS Sincronizado OK. Esperando pago...";
                         lblInfoPago.Text = "ORDEN ENVIADA.\nEscanee el QR del MOSTRADOR con su billetera (MP, Uala, etc.)";
-                        tmrVerificacion.Start();
+                        // The cashier may have chosen another method while the order was sent.
+                        if (MetodoPago == "QR") tmrVerificacion.Start();
                         // Returning here skips the on-screen QR; the customer pays at the counter
                         // QR and the same reference is polled.
                         return; // EXITO: Salimos del método
@@ -305,7 +306,7 @@ namespace PrivaNo.Forms
                 string sugerencia = _config.MpModoQrFijo ? "\n(Caja Sincronizada)" : "";
                 lblInfoPago.Text = "Escanee el código en pantalla para pagar." + sugerencia;
                 lblEstadoQR.Text = "Esperando Pago...";
-                tmrVerificacion.Start();
+                if (MetodoPago == "QR") tmrVerificacion.Start();
              }
              catch (Exception ex)
              {
@@ -323,7 +324,7 @@ namespace PrivaNo.Forms
             if (string.IsNullOrEmpty(_mpExternalReference)) return;
 
             string status = await _mpService.CheckPaymentStatusAsync(_mpExternalReference);
-            if (status == "approved")
+            if (status == "approved" && MetodoPago == "QR")
             {
                 tmrVerificacion.Stop();
                 _pagoAprobado = true;

@@ -52,7 +52,7 @@ namespace PrivaNo.Forms
 
             LoadClientes();
             // This handler is attached only after LoadClientes has set SelectedIndex to 0, so that
-            // first selection does not load an account by itself.
+            // first selection does not load an account by itself; it is loaded below.
             cmbCliente.SelectedIndexChanged += (s, e) => LoadEstadoCuenta();
             gridMovimientos.SelectionChanged += GridMovimientos_SelectionChanged;
             // Mono builds the columns again when the window is shown, showing the Id.
@@ -63,9 +63,9 @@ namespace PrivaNo.Forms
                 // This fires SelectedIndexChanged and therefore loads the account. If the id is
                 // not in the filtered list, the combo keeps its current item.
                 cmbCliente.SelectedValue = _preselectedClienteId.Value;
-                // The first customer is already selected, so choosing it raises no change event.
-                if (cmbCliente.SelectedIndex == 0) LoadEstadoCuenta();
             }
+            // The first customer is already selected, so choosing it raises no change event.
+            if (cmbCliente.SelectedIndex == 0) LoadEstadoCuenta();
         }
 
         private void LoadClientes()
@@ -101,6 +101,7 @@ namespace PrivaNo.Forms
 
             // A new context is used on every load because the service writes through its own
             // instance. Without it, entities already tracked here would show old amounts.
+            _context.Dispose();
             _context = new AppDbContext();
             var cliente = _context.Clientes.Find(clienteId);
             if (cliente == null) return;
@@ -442,7 +443,7 @@ namespace PrivaNo.Forms
             // This figure is only a preview for the confirmation. The service computes the fee
             // itself from the percentage. For example, a balance of 2000 at 5% shows 100.
             decimal montoMora = saldoActual * (porcentaje / 100);
-            if (MessageBox.Show($"¿Aplicar mora del {porcentaje:N0}% sobre el saldo de $ {saldoActual:N2}?\nMonto de mora: $ {montoMora:N2}", "Confirmar Mora", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            if (MessageBox.Show($"¿Aplicar mora del {porcentaje:0.##}% sobre el saldo de $ {saldoActual:N2}?\nMonto de mora: $ {montoMora:N2}", "Confirmar Mora", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 _cuentaService.AplicarRecargoMensual(clienteId, porcentaje);
                 LoadEstadoCuenta();
@@ -464,7 +465,7 @@ namespace PrivaNo.Forms
                     // a debt of 1500 is sent as -1500.
                     decimal nuevoSaldo = -deuda;
 
-                    if (MessageBox.Show($"Se ajustará el saldo para que la Deuda sea $ {deuda:N2}.\n\nEl saldo quedará en $ {nuevoSaldo:N2}.\n\n¿Continuar?", "Confirmar Ajuste", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
+                    if (MessageBox.Show($"Se ajustará el saldo para que la Deuda sea $ {deuda:N2}.\n\nEl saldo quedará en $ {deuda:N2}.\n\n¿Continuar?", "Confirmar Ajuste", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
                     {
                         _cuentaService.EstablecerSaldo(clienteId, nuevoSaldo);
                         LoadEstadoCuenta();
@@ -474,8 +475,8 @@ namespace PrivaNo.Forms
         }
 
         /// <summary>
-        /// Only designer components are disposed here. The database contexts created by this form
-        /// are not disposed in this method.
+        /// Disposes the designer components and the form's current database context (each load
+        /// disposes the one before it).
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -483,6 +484,7 @@ namespace PrivaNo.Forms
             {
                 components.Dispose();
             }
+            if (disposing) _context?.Dispose();
             base.Dispose(disposing);
         }
 

@@ -79,6 +79,7 @@ namespace PrivaNo.Forms
             {
                 components.Dispose();
             }
+            if (disposing) _context?.Dispose();
             base.Dispose(disposing);
         }
 

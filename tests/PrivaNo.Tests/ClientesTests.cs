@@ -96,10 +96,18 @@ namespace PrivaNo.Tests
             using (new Modal(Type("200"), Yes, Ok)) Click(form, "btnEditarImporte");
             Assert.Equal(1700m, cc.GetSaldo(id));
 
-            using (new Modal(f => { Ctl<NumericUpDown>(f, "numCantidad").Value = 2000; Click(f, "btnAceptar"); }, Yes))
+            using (var modal = new Modal(f => { Ctl<NumericUpDown>(f, "numCantidad").Value = 2000; Click(f, "btnAceptar"); }, Yes))
+            {
                 Click(form, "btnAjuste");
+                Assert.Contains("El saldo quedará en $ " + 2000m.ToString("N2"), modal.Seen[1]);
+            }
             Assert.Equal(2000m, cc.GetSaldo(id));
             Assert.Equal("Saldo: $ " + 2000m.ToString("N2"), Ctl<Label>(form, "lblSaldo").Text);
+
+            // Opened with no customer: the first one listed shows its account.
+            using var sinCliente = new FormCuentaCorriente();
+            sinCliente.Show();
+            Assert.Equal("Saldo: $ " + 2000m.ToString("N2"), Ctl<Label>(sinCliente, "lblSaldo").Text);
         }
     }
 }

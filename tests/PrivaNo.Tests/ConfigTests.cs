@@ -129,6 +129,13 @@ namespace PrivaNo.Tests
             cobro.Show();
             Ui.RunUntil(Get<Button>(cobro, "btnQR").PerformClick, () => Get<Label>(cobro, "lblEstadoQR").Text.StartsWith("POS"));
             Assert.Equal("POS Sincronizado OK. Esperando pago...", Get<Label>(cobro, "lblEstadoQR").Text);
+
+            // Cash chosen while the order is on its way: nothing polls for the QR payment.
+            using var efectivo = new FormCobro(250m);
+            efectivo.Show();
+            Ui.RunUntil(() => { Get<Button>(efectivo, "btnQR").PerformClick(); Get<Button>(efectivo, "btnEfectivo").PerformClick(); },
+                () => Get<Label>(efectivo, "lblEstadoQR").Text.StartsWith("POS"));
+            Assert.Equal(("Efectivo", false), (efectivo.MetodoPago, Ui.Ctl<Timer>(efectivo, "tmrVerificacion").Enabled));
         }
 
         [Fact]

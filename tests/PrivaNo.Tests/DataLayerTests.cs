@@ -146,14 +146,27 @@ namespace PrivaNo.Tests
             venta.Detalles.Add(Linea(a, 2m));
             venta.Detalles.Add(Linea(b, 3m));
 
-            var ex = Assert.Throws<Exception>(() => new VentaService().FinalizarVenta(venta));
+            var ventas = new VentaService();
+            var ex = Assert.Throws<Exception>(() => ventas.FinalizarVenta(venta));
             Assert.Contains("Stock insuficiente", ex.Message);
 
-            using var db = new AppDbContext();
-            Assert.Equal(10m, db.Productos.Find(a.Id).StockActual);
-            Assert.Empty(db.Ventas);
-            Assert.Empty(db.MovimientosStock);
-            Assert.Equal(0, db.Configuraciones.Find(1).UltimoNumeroTicket);
+            using (var db = new AppDbContext())
+            {
+                Assert.Equal(10m, db.Productos.Find(a.Id).StockActual);
+                Assert.Empty(db.Ventas);
+                Assert.Empty(db.MovimientosStock);
+                Assert.Equal(0, db.Configuraciones.Find(1).UltimoNumeroTicket);
+            }
+
+            // The next sale on the same service writes only itself.
+            var otra = new Venta();
+            otra.Detalles.Add(Linea(b, 1m));
+            ventas.FinalizarVenta(otra);
+            using (var db = new AppDbContext())
+            {
+                Assert.Equal((10m, 0m), (db.Productos.Find(a.Id).StockActual, db.Productos.Find(b.Id).StockActual));
+                Assert.Equal(1, db.Ventas.Single().NumeroFactura);
+            }
         }
 
         [Fact]
@@ -187,6 +200,15 @@ namespace PrivaNo.Tests
                 Assert.Equal(0m, cuotas[2].MontoPagado);
             }
             Assert.False(cc.PuedeComprar(clienteId, 9000m));
+
+            // Paid past the debt the customer is in credit (-500); a new debt of 200 leaves -300.
+            cc.RegistrarMovimiento(clienteId, 2000m, "Pago");
+            cc.RegistrarMovimiento(clienteId, -200m, "Venta #2");
+            using (var db = new AppDbContext())
+            {
+                var ultimo = db.MovimientosCuenta.OrderBy(m => m.Id).Last();
+                Assert.Equal((-500m, -300m), (ultimo.SaldoAnterior, ultimo.SaldoNuevo));
+            }
         }
 
         [Fact]

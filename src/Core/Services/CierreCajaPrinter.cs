@@ -36,7 +36,8 @@ namespace PrivaNo.Core.Services
             _maxWidth = _config.AnchoTicket == 80 ? 280 : 190;
             int fontSize = _config.AnchoTicket == 80 ? 9 : 7;
 
-            // New fonts are created on every page and never disposed here.
+            // New fonts on every page; the previous page's are disposed first.
+            _fontRegular?.Dispose(); _fontBold?.Dispose(); _fontHeader?.Dispose();
             _fontRegular = new Font("Consolas", fontSize);
             _fontBold = new Font("Consolas", fontSize, FontStyle.Bold);
             _fontHeader = new Font("Consolas", fontSize + 2, FontStyle.Bold);

@@ -43,8 +43,8 @@ public class CuentaCorrienteService
     {
         using var ctx = NewCtx();
         // Runs on a separate context before this movement is added, so the new row is not part of
-        // the balance.
-        decimal saldoActual = Math.Abs(GetSaldo(clienteId));
+        // the balance. Signed as GetSaldo: positive owed, negative in the customer's favour.
+        decimal saldoActual = GetSaldo(clienteId);
         // A negative amount means new debt; zero or positive means a payment.
         bool esDeuda = monto < 0;
         decimal valorAbs = Math.Abs(monto);
@@ -100,7 +100,7 @@ public class CuentaCorrienteService
                     }
                     else
                     {
-                        c.MontoPagado += dineroRestante;
+                        c.MontoPagado = (c.MontoPagado ?? 0) + dineroRestante;
                         dineroRestante = 0;
                     }
                 }
@@ -153,7 +153,7 @@ public class CuentaCorrienteService
         // An unknown instalment id does nothing and writes no payment.
         if (c == null) return;
 
-        decimal saldoActual = Math.Abs(GetSaldo(clienteId));
+        decimal saldoActual = GetSaldo(clienteId);
         decimal saldoNuevo = saldoActual - monto;
 
         var mov = new MovimientoCuenta
@@ -198,7 +198,7 @@ public class CuentaCorrienteService
         {
             ClienteId = clienteId,
             Fecha = hoy,
-            Descripcion = $"Mora {porcentaje:N0}% sobre saldo $ {saldoActual:N2}",
+            Descripcion = $"Mora {porcentaje:0.##}% sobre saldo $ {saldoActual:N2}",
             TipoMovimiento = "Interes",
             Monto = recargo,
             Cuotas = 1,

@@ -46,9 +46,9 @@ namespace PrivaNo.Core.Services
         private void PrintPage(object sender, PrintPageEventArgs e)
         {
             Graphics g = e.Graphics;
-            Font fontHeader = new Font("Courier New", 10, FontStyle.Bold);
-            Font fontNormal = new Font("Courier New", 8, FontStyle.Regular);
-            Font fontBold = new Font("Courier New", 8, FontStyle.Bold);
+            using Font fontHeader = new Font("Courier New", 10, FontStyle.Bold);
+            using Font fontNormal = new Font("Courier New", 8, FontStyle.Regular);
+            using Font fontBold = new Font("Courier New", 8, FontStyle.Bold);
             
             Brush brush = Brushes.Black;
             float startY = 10;

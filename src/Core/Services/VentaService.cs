@@ -91,8 +91,10 @@ namespace PrivaNo.Core.Services
                                 if (detalle.VarianteArticuloId.HasValue)
                                 {
                                     var variante = _context.VariantesArticulo.Find(detalle.VarianteArticuloId.Value);
-                                    // If the variant id is not found, the line skips both stock
-                                    // checks and only reduces the parent product.
+                                    // If the variant id is not found, the line is checked against
+                                    // the product's stock instead, as a plain line.
+                                    if (variante == null && producto.StockActual < detalle.Cantidad)
+                                        throw new Exception($"Stock insuficiente para {producto.Nombre}. Stock actual: {producto.StockActual}");
                                     if (variante != null)
                                     {
                                         // A variant line is checked against the variant's stock
