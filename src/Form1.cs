@@ -38,10 +38,11 @@ namespace PrivaNo
                 {
                     PrivaNo.Data.AfipConfig.Cuit = config.Cuit;
                     PrivaNo.Data.AfipConfig.AccessToken = config.AfipAccessToken;
+                    PrivaNo.Data.AfipConfig.IsProduction = config.AfipIsProduction;
                     try
                     {
                         var authService = new PrivaNo.Services.AfipAuthService { AccessToken = config.AfipAccessToken };
-                        (string t, string s, string error) = await authService.GetTokenAsync(config.Cuit, null, null, false, "wsfe");
+                        (string t, string s, string error) = await authService.GetTokenAsync(config.Cuit, null, null, config.AfipIsProduction, "wsfe");
                         if (error == null && !string.IsNullOrEmpty(t))
                         {
                             PrivaNo.Data.AfipConfig.Token = t;

@@ -81,6 +81,7 @@ namespace PrivaNo.Forms
             }
 
             btnConsultar.Enabled = false;
+            btnUltimo.Enabled = false; // one query fills the grid at a time
             btnConsultar.Text = "Consultando...";
             // Rows from the previous query are cleared before the new results are added.
             _dtComprobantes.Clear();
@@ -125,6 +126,7 @@ namespace PrivaNo.Forms
             }
 
             btnConsultar.Enabled = true;
+            btnUltimo.Enabled = true;
             btnConsultar.Text = "Consultar Rango";
             dgvComprobantes.Refresh();
         }
@@ -143,6 +145,7 @@ namespace PrivaNo.Forms
             }
 
             btnUltimo.Enabled = false;
+            btnConsultar.Enabled = false; // one query fills the grid at a time
             btnUltimo.Text = "Buscando...";
             _dtComprobantes.Clear();
 
@@ -158,6 +161,7 @@ namespace PrivaNo.Forms
             {
                 MessageBox.Show("Error: " + err, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 btnUltimo.Enabled = true;
+                btnConsultar.Enabled = true;
                 btnUltimo.Text = "Últimos 10";
                 return;
             }
@@ -200,6 +204,7 @@ namespace PrivaNo.Forms
             }
 
             btnUltimo.Enabled = true;
+            btnConsultar.Enabled = true;
             btnUltimo.Text = "Últimos 10";
             dgvComprobantes.Refresh();
         }
@@ -246,12 +251,12 @@ namespace PrivaNo.Forms
                 MessageBox.Show("PDF Generado en:\n" + pdfPath, "PDF Generado", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 // Abre el PDF automáticamente para que el operador pueda reimprimirlo
-                new System.Diagnostics.Process
+                using (var proceso = new System.Diagnostics.Process
                 {
                     // UseShellExecute lets the shell open the PDF with its default viewer. Without
                     // it, starting a .pdf path would fail on .NET 8.
                     StartInfo = new System.Diagnostics.ProcessStartInfo(pdfPath) { UseShellExecute = true }
-                }.Start();
+                }) proceso.Start();
             }
             catch (Exception ex)
             {

@@ -24,7 +24,7 @@ namespace PrivaNo.Forms
 
         private void btnGenerarFactura_Click(object sender, EventArgs e)
         {
-            var frm = new FormGenerarFactura();
+            using var frm = new FormGenerarFactura();
             // ShowDialog blocks until the dialog closes, so only one screen is open from this menu
             // at a time.
             frm.ShowDialog();
@@ -32,13 +32,13 @@ namespace PrivaNo.Forms
 
         private void btnConsultarComprobantes_Click(object sender, EventArgs e)
         {
-            var frm = new FormConsultarComprobantes();
+            using var frm = new FormConsultarComprobantes();
             frm.ShowDialog();
         }
 
         private void btnConfiguracion_Click(object sender, EventArgs e)
         {
-            var frm = new FormConfigAfip();
+            using var frm = new FormConfigAfip();
             frm.ShowDialog();
         }
 

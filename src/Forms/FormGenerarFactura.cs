@@ -212,6 +212,7 @@ namespace PrivaNo.Forms
             FormIconHelper.ApplyIcon(this);
             // Default selection
             cmbTipoComprobante.SelectedIndex = 0;
+            txtDocNro.TextChanged += (s, e) => _clienteActual = null; // the lookup was for another CUIT
         }
 
         private async void btnBuscarCuit_Click(object sender, EventArgs e)
@@ -372,11 +373,10 @@ namespace PrivaNo.Forms
                     btnGenerar.Enabled = false;
 
                     // The session is renewed with the stored access token for the "wsfe" service,
-                    // always against the non-production environment because false is passed,
-                    // unlike the lookup, which follows AfipConfig.IsProduction. The new pair is
-                    // cached in AfipConfig so later clicks skip this step.
+                    // in the environment AfipConfig.IsProduction names, as the lookup does. The
+                    // new pair is cached in AfipConfig so later clicks skip this step.
                     var (newToken, newSign, err) = await new AfipAuthService { AccessToken = refreshToken }
-                        .GetTokenAsync(cuitEmisor, null, null, false, "wsfe");
+                        .GetTokenAsync(cuitEmisor, null, null, AfipConfig.IsProduction, "wsfe");
 
                     if (err == null && !string.IsNullOrEmpty(newToken))
                     {
@@ -405,10 +405,10 @@ namespace PrivaNo.Forms
                 return;
             }
 
-            // double.TryParse uses the current culture, so the decimal separator follows the
-            // Windows regional settings. "1234,50" parses as 1234.5 under a comma culture and as
-            // 123450 under a culture that uses a period.
-            if (!double.TryParse(txtMonto.Text, out double monto) || monto <= 0)
+            // The decimal separator follows the regional settings, and no thousands separator is
+            // taken: "1234,50" is 1234.5 under a comma culture and refused under one that uses a
+            // period (not read as 123450).
+            if (!double.TryParse(txtMonto.Text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out double monto) || monto <= 0)
             {
                 MessageBox.Show("Ingrese un monto válido mayor a 0.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
@@ -461,8 +461,8 @@ namespace PrivaNo.Forms
                             docTipo = 80; // CUIT
                             // A C invoice with an 11-digit CUIT takes the VAT condition from the
                             // last lookup, falling back to 5 when no lookup succeeded.
-                            // _clienteActual is not cleared when txtDocNro is edited, so this
-                            // value can belong to a different CUIT than the one being sent.
+                            // _clienteActual is cleared when txtDocNro is edited, so this value
+                            // belongs to the CUIT being sent.
                             condIva = _clienteActual?.CondicionIvaId ?? 5;
                         }
                         else
@@ -525,13 +525,13 @@ namespace PrivaNo.Forms
                         // back as the last issued voucher of this cbteTipo for point of sale 1.
                         // This works only while nothing else issues a voucher of the same type
                         // between the two calls.
-                        var (nro, _) = await consultService.ObtenerUltimoComprobanteAsync(token, sign, cuitEmisor, cbteTipo, 1);
+                        var (nro, errNro) = await consultService.ObtenerUltimoComprobanteAsync(token, sign, cuitEmisor, cbteTipo, 1);
+                        if (errNro != null) throw new Exception(errNro);
 
                         var pdfService = new PdfBillingService();
                         string clienteNombre = !string.IsNullOrEmpty(txtNombreCliente.Text) ? txtNombreCliente.Text : "Consumidor Final";
-                        // For a B invoice to a final consumer the document is shown as "---". A C
-                        // invoice without a CUIT still prints whatever is in txtDocNro.
-                        string docDisplay = (tipoFactura == "B" && docNro == 0) ? "---" : txtDocNro.Text;
+                        // An invoice to a final consumer (no document sent) shows "---".
+                        string docDisplay = docNro == 0 ? "---" : txtDocNro.Text;
 
                         string path = pdfService.GenerarFacturaPdf(nro, cae, vto, monto, tipoFactura, clienteNombre, docDisplay);
                         MessageBox.Show($"PDF Generado en:\n{path}", "PDF Generado", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -106,7 +106,7 @@ namespace PrivaNo.Services
                     // service fields are not sent.
                     var payload = new
                     {
-                        environment = "dev",
+                        environment = PrivaNo.Data.AfipConfig.IsProduction ? "prod" : "dev",
                         tax_id = cuitEmisor,
                         wsid = "wsfe",
                         method = "FECAESolicitar",

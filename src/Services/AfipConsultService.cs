@@ -32,8 +32,8 @@ namespace PrivaNo.Services
                     client.DefaultRequestHeaders.Add("Authorization", "Bearer " + PrivaNo.Data.AfipConfig.AccessToken);
                 }
 
-                // Only @params of this object is sent; its environment, method and wsid are
-                // repeated in the outer body below.
+                // Only @params of this object is sent; its method and wsid are repeated in the
+                // outer body below, which names the environment AfipConfig.IsProduction selects.
                 var reqBody = new
                 {
                     environment = "dev",
@@ -42,7 +42,7 @@ namespace PrivaNo.Services
                     @params = new
                     {
                         Auth = new { Token = token, Sign = sign, Cuit = long.Parse(cuitEmisor) },
-                        FeCAEReq = new { CbteTipo = cbteTipo, CbteNro = cbteNro, PtoVta = ptoVta }
+                        FeCompConsReq = new { CbteTipo = cbteTipo, CbteNro = cbteNro, PtoVta = ptoVta }
                     }
                 };
 
@@ -50,7 +50,7 @@ namespace PrivaNo.Services
                 // number, so both come from cuitEmisor.
                 var json = JsonConvert.SerializeObject(new
                 {
-                    environment = "dev",
+                    environment = PrivaNo.Data.AfipConfig.IsProduction ? "prod" : "dev",
                     tax_id = cuitEmisor,
                     wsid = "wsfe",
                     method = "FECompConsultar",
@@ -111,7 +111,7 @@ namespace PrivaNo.Services
 
                 var json = JsonConvert.SerializeObject(new
                 {
-                    environment = "dev",
+                    environment = PrivaNo.Data.AfipConfig.IsProduction ? "prod" : "dev",
                     tax_id = cuitEmisor,
                     wsid = "wsfe",
                     method = "FECompUltimoAutorizado",

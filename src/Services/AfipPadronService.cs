@@ -49,7 +49,7 @@ namespace PrivaNo.Services
                     tax_id = cuitEmisor,
                     wsid = "ws_sr_padron_a13",
                     method = "getPersona",
-                    wsParams = new
+                    @params = new
                     {
                         TOKEN = token,
                         SIGN = sign,

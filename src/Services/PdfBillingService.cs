@@ -195,8 +195,8 @@ namespace PrivaNo.Services
                     {
                         try
                         {
-                            // CUIT + código fijo + CAE + VtoCAE
-                            string barcodeData = negocioCuit + "06000100001" + cae + vtoCae;
+                            // CUIT + tipo de comprobante (A 01, B 06, C 11) + código fijo + CAE + VtoCAE
+                            string barcodeData = negocioCuit + (tipoFactura == "A" ? "01" : tipoFactura == "C" ? "11" : "06") + "000100001" + cae + vtoCae;
                             // Any exception while building the barcode is caught below, so a bad
                             // code still yields a PDF with an error text in its place.
                             Barcode128 barcode = new Barcode128(pdf);

@@ -2,13 +2,15 @@
 // AfipPadronService call (POST afip/auth and afip/requests, JSON): it issues a ticket (token and
 // sign) per CUIT and service, numbers and authorises vouchers per CUIT, point of sale and voucher
 // type with a CAE and its due date, keeps them under data/afip, and answers the taxpayer registry
-// (ws_sr_padron_a13, getPersona) from padron.json beside it.
+// (ws_sr_padron_a13, getPersona) from padron.json beside it. Testing ("dev") and production
+// ("prod") are apart, as AFIP's are: a ticket serves only its environment, and each keeps its own
+// vouchers.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
 static class AfipSdk
 {
-    record Ticket(string Sign, string Cuit, string Service, DateTime Expires);
+    record Ticket(string Sign, string Cuit, string Service, string Env, DateTime Expires);
 
     static readonly Dictionary<string, Ticket> tickets = new();
     static readonly object gate = new();
@@ -24,11 +26,11 @@ static class AfipSdk
         {
             if (req.Headers.Authorization != "Bearer " + accessToken) return refused;
             var body = await JsonNode.ParseAsync(req.Body);
-            string cuit = (string?)body?["tax_id"] ?? "", service = (string?)body?["service"] ?? "";
+            string cuit = (string?)body?["tax_id"] ?? "", service = (string?)body?["service"] ?? "", env = (string?)body?["environment"] ?? "dev";
             if (!IsCuit(cuit)) return Results.Json(new { message = "CUIT inválido: " + cuit }, statusCode: 400);
             if (service is not ("wsfe" or "ws_sr_padron_a13")) return Results.Json(new { message = "Servicio desconocido: " + service }, statusCode: 400);
             string token = Convert.ToBase64String(RandomNumberGenerator.GetBytes(48));
-            var ticket = new Ticket(Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)), cuit, service, DateTime.Now.AddHours(12));
+            var ticket = new Ticket(Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)), cuit, service, env, DateTime.Now.AddHours(12));
             lock (gate) tickets[token] = ticket;
             return Results.Json(new { token, sign = ticket.Sign, expiration = ticket.Expires.ToString("s") });
         });
@@ -37,12 +39,12 @@ static class AfipSdk
         {
             if (req.Headers.Authorization != "Bearer " + accessToken) return refused;
             var body = (await JsonNode.ParseAsync(req.Body))!;
-            string method = (string?)body["method"] ?? "";
+            string method = (string?)body["method"] ?? "", env = (string?)body["environment"] ?? "dev";
 
             if ((string?)body["wsid"] == "ws_sr_padron_a13" && method == "getPersona")
             {
-                var p = body["wsParams"]!;
-                if (!Valid((string?)p["TOKEN"], (string?)p["SIGN"], p["cuitRepresentada"]?.ToString(), "ws_sr_padron_a13"))
+                var p = body["params"]!;
+                if (!Valid((string?)p["TOKEN"], (string?)p["SIGN"], p["cuitRepresentada"]?.ToString(), "ws_sr_padron_a13", env))
                     return Results.Json(new { error = "Token o firma inválidos para el CUIT representado" });
                 string id = p["idPersona"]?.ToString() ?? "";
                 var persona = padron.FirstOrDefault(x => x!["idPersona"]!.ToString() == id);
@@ -56,12 +58,12 @@ static class AfipSdk
             var prm = body["params"]!;
             var auth = prm["Auth"]!;
             string cuit = auth["Cuit"]!.ToString();
-            if (!Valid((string?)auth["Token"], (string?)auth["Sign"], cuit, "wsfe"))
+            if (!Valid((string?)auth["Token"], (string?)auth["Sign"], cuit, "wsfe", env))
                 return Results.Json(new JsonObject { [method + "Result"] = Errors(600, "ValidacionDeToken: token o firma inválidos para el CUIT") });
 
             lock (gate)
             {
-                string file = Path.Combine(folder, cuit + ".json");
+                string file = Path.Combine(folder, cuit + (env == "prod" ? ".prod.json" : ".json"));
                 var vouchers = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file))!.AsArray() : new JsonArray();
                 long Last(int pto, int tipo) => vouchers.Where(v => (int)v!["PtoVta"]! == pto && (int)v!["CbteTipo"]! == tipo)
                     .Select(v => (long)v!["CbteDesde"]!).DefaultIfEmpty(0).Max();
@@ -73,7 +75,7 @@ static class AfipSdk
                 }
                 if (method == "FECompConsultar")
                 {
-                    var q = prm["FeCAEReq"]!;
+                    var q = prm["FeCompConsReq"]!;
                     var found = vouchers.FirstOrDefault(v => (int)v!["PtoVta"]! == (int)q["PtoVta"]! && (int)v!["CbteTipo"]! == (int)q["CbteTipo"]! && (long)v!["CbteDesde"]! == (long)q["CbteNro"]!);
                     return Results.Json(new JsonObject { ["FECompConsultarResult"] = found == null
                         ? Errors(602, "No existen datos en nuestros registros para los parametros ingresados.")
@@ -124,10 +126,10 @@ static class AfipSdk
         });
     }
 
-    static bool Valid(string? token, string? sign, string? cuit, string service)
+    static bool Valid(string? token, string? sign, string? cuit, string service, string env)
     {
         lock (gate)
-            return token != null && tickets.TryGetValue(token, out var t) && t.Sign == sign && t.Cuit == cuit && t.Service == service && t.Expires > DateTime.Now;
+            return token != null && tickets.TryGetValue(token, out var t) && t.Sign == sign && t.Cuit == cuit && t.Service == service && t.Env == env && t.Expires > DateTime.Now;
     }
 
     static JsonObject Errors(int code, string msg) => new() { ["Errors"] = new JsonObject { ["Err"] = new JsonArray(new JsonObject { ["Code"] = code, ["Msg"] = msg }) } };

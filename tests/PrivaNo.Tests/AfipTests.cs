@@ -22,12 +22,13 @@ namespace PrivaNo.Tests
                 throw new InvalidOperationException("PRIVANO_AFIP_URL no apunta al servidor local: ejecute ./run.sh test");
             AfipConfig.AccessToken = Environment.GetEnvironmentVariable("PRIVANO_SERVERS_AFIP_TOKEN") ?? "privano-afip-token";
             AfipConfig.Cuit = Cuit;
+            AfipConfig.IsProduction = false;
         }
 
         // Como Form1 al arrancar: token y firma para wsfe con el Access Token configurado.
         private static async Task<(string token, string sign)> Conectar(string service = "wsfe")
         {
-            var (token, sign, error) = await new AfipAuthService { AccessToken = AfipConfig.AccessToken }.GetTokenAsync(Cuit, null, null, false, service);
+            var (token, sign, error) = await new AfipAuthService { AccessToken = AfipConfig.AccessToken }.GetTokenAsync(Cuit, null, null, AfipConfig.IsProduction, service);
             Assert.Null(error);
             Assert.False(string.IsNullOrEmpty(token) || string.IsNullOrEmpty(sign));
             return (token, sign);
@@ -65,6 +66,25 @@ namespace PrivaNo.Tests
                 Assert.Equal(cae1, (string)r["CodAutorizacion"]);
                 Assert.Equal(tipo == 11 ? 0.0 : 210.0, (double)r["ImpIVA"]);
             }
+        }
+
+        [Fact]
+        public async Task EnProduccion_LaFacturaYSuConsultaVanAProduccion()
+        {
+            AfipConfig.IsProduction = true;
+            try
+            {
+                var (token, sign) = await Conectar();
+                var consultas = new AfipConsultService();
+                var (ultimo, err) = await consultas.ObtenerUltimoComprobanteAsync(token, sign, Cuit, 6, 1);
+                Assert.Null(err);
+                var (cae, _, e) = await new AfipBillingService().GenerarFacturaAsync(token, sign, Cuit, 99, 0, 100.0, 6, 5);
+                Assert.Null(e);
+                var (resp, errC) = await consultas.ConsultarComprobanteAsync(token, sign, Cuit, 6, 1, ultimo + 1);
+                Assert.Null(errC);
+                Assert.Equal(cae, (string)((JObject)resp)["FECompConsultarResult"]["ResultGet"]["CodAutorizacion"]);
+            }
+            finally { AfipConfig.IsProduction = false; }
         }
 
         [Fact]

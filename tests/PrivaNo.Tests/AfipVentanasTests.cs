@@ -51,6 +51,7 @@ namespace PrivaNo.Tests
         {
             const string cuit = "20000000001";
             AfipConfig.Cuit = cuit;
+            AfipConfig.IsProduction = false;
             AfipConfig.AccessToken = Environment.GetEnvironmentVariable("PRIVANO_SERVERS_AFIP_TOKEN") ?? "privano-afip-token";
             (AfipConfig.Token, AfipConfig.Sign) = (null, null); // the window opens its own session
             var (token, sign, _) = Task.Run(() => new AfipAuthService { AccessToken = AfipConfig.AccessToken }.GetTokenAsync(cuit)).Result;
@@ -71,6 +72,11 @@ namespace PrivaNo.Tests
                 RunUntil(buscar.PerformClick, () => buscar.Enabled);
                 Assert.Contains("No existe persona con ese Id: 20111111112", modal.Seen.Single());
             }
+            // A registered taxpayer looked up, then another CUIT typed: the C invoice below does
+            // not carry the first one's VAT condition.
+            Ctl<TextBox>(form, "txtDocNro").Text = "30-71234567-1";
+            RunUntil(buscar.PerformClick, () => buscar.Enabled);
+            Ctl<TextBox>(form, "txtDocNro").Text = "20-28765432-5";
 
             var generar = Ctl<Button>(form, "btnGenerar");
             (long nro, string cae) = (0, null);
@@ -89,6 +95,17 @@ namespace PrivaNo.Tests
                 System.IO.File.Delete(pdf);
             }
 
+            var (consultada, _) = Task.Run(() => new AfipConsultService().ConsultarComprobanteAsync(token, sign, cuit, 11, 1, nro)).Result;
+            Assert.Equal(5, (int)((Newtonsoft.Json.Linq.JObject)consultada)["FECompConsultarResult"]["ResultGet"]["CondicionIvaReceptorId"]);
+
+            // An amount with a decimal comma on a machine whose culture uses a period is refused.
+            var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            Ctl<TextBox>(form, "txtMonto").Text = "1210,50";
+            try { Assert.Equal(new[] { "Error" }, AnswerMessageBoxes(generar.PerformClick)); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
+            Assert.StartsWith("✅ Factura C", Ctl<RichTextBox>(form, "txtResultados").Text); // nothing issued
+
             // The C invoice, consulted by its number and printed again.
             using (var consulta = new FormConsultarComprobantes())
             {
@@ -106,6 +123,15 @@ namespace PrivaNo.Tests
                 System.IO.File.Delete(pdf);
             }
 
+            // In production with no session yet, the window opens one there and the invoice is authorised.
+            AfipConfig.IsProduction = true;
+            (AfipConfig.Token, AfipConfig.Sign) = (null, null);
+            Ctl<ComboBox>(form, "cmbTipoComprobante").SelectedIndex = 0;
+            Ctl<TextBox>(form, "txtMonto").Text = "100";
+            try { using (new Modal(Answer(DialogResult.No))) RunUntil(generar.PerformClick, () => Ctl<RichTextBox>(form, "txtResultados").Text.StartsWith("✅ Factura B")); }
+            finally { AfipConfig.IsProduction = false; }
+            Assert.StartsWith("✅ Factura B", Ctl<RichTextBox>(form, "txtResultados").Text);
+
             string url = Environment.GetEnvironmentVariable("PRIVANO_AFIP_URL");
             Environment.SetEnvironmentVariable("PRIVANO_AFIP_URL", "http://127.0.0.1:9");
             try { using (new Modal(Ok)) RunUntil(generar.PerformClick, () => generar.Enabled); }
@@ -119,6 +145,7 @@ namespace PrivaNo.Tests
         {
             // A session as Form1 opens at start, and one invoice to find.
             AfipConfig.Cuit = "20000000001";
+            AfipConfig.IsProduction = false;
             AfipConfig.AccessToken = Environment.GetEnvironmentVariable("PRIVANO_SERVERS_AFIP_TOKEN") ?? "privano-afip-token";
             var (token, sign, _) = Task.Run(() => new AfipAuthService { AccessToken = AfipConfig.AccessToken }.GetTokenAsync(AfipConfig.Cuit)).Result;
             (AfipConfig.Token, AfipConfig.Sign) = (token, sign);

@@ -68,6 +68,7 @@ namespace PrivaNo.Tests
                 Assert.Contains("Razón Social: Cliente SA", text);
                 Assert.Contains("CAE: 74123456789012", text);
                 Assert.Contains("Vto CAE: 31/01/2025", text);
+                Assert.Contains("01000100001" + "74123456789012" + "20250131", text); // barcode: type 01 (A)
                 Assert.Contains($"$ {1000.0:N2}", text);
                 Assert.Contains($"$ {210.0:N2}", text);
                 Assert.Contains($"$ {1210.0:N2}", text);
