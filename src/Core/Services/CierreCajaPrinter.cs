@@ -36,8 +36,7 @@ namespace PrivaNo.Core.Services
             _maxWidth = _config.AnchoTicket == 80 ? 280 : 190;
             int fontSize = _config.AnchoTicket == 80 ? 9 : 7;
 
-            // New fonts on every page; the previous page's are disposed first.
-            _fontRegular?.Dispose(); _fontBold?.Dispose(); _fontHeader?.Dispose();
+            // New fonts on every page, disposed once it is drawn.
             _fontRegular = new Font("Consolas", fontSize);
             _fontBold = new Font("Consolas", fontSize, FontStyle.Bold);
             _fontHeader = new Font("Consolas", fontSize + 2, FontStyle.Bold);
@@ -92,6 +91,7 @@ namespace PrivaNo.Core.Services
             // Leaves blank vertical space for a handwritten signature above the line.
             _yPos += 30;
             DrawCenter("-----------------------", _fontRegular);
+            _fontRegular.Dispose(); _fontBold.Dispose(); _fontHeader.Dispose();
         }
 
         private void DrawCenter(string text, Font? font = null)

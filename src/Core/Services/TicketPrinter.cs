@@ -40,7 +40,6 @@ namespace PrivaNo.Core.Services
             _maxWidth = _config.AnchoTicket == 80 ? 280 : 190; 
             float fontSize = _config.AnchoTicket == 80 ? 9 : 7;
 
-            _fontRegular?.Dispose(); _fontBold?.Dispose(); _fontSmall?.Dispose();
             _fontRegular = new Font("Consolas", fontSize);
             _fontBold = new Font("Consolas", fontSize, FontStyle.Bold);
             _fontSmall = new Font("Consolas", fontSize - 2);
@@ -94,6 +93,7 @@ namespace PrivaNo.Core.Services
             // Footer
             DrawCenter("¡Gracias por su compra!");
             DrawCenter("SISTEMA DE VENTAS", _fontSmall);
+            _fontRegular.Dispose(); _fontBold.Dispose(); _fontSmall.Dispose();
         }
 
         /// <summary>
