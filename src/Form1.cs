@@ -13,8 +13,6 @@ namespace PrivaNo
     public partial class Form1 : Form
     {
         private Button currentButton;
-        private Random random;
-        private int tempIndex;
         private Form activeForm;
         private ContextMenuStrip ctxCaja;
         private bool _isDemoVersion = false;
@@ -23,7 +21,6 @@ namespace PrivaNo
         {
             InitializeComponent();
             PrivaNo.Helpers.FormIconHelper.ApplyIcon(this);
-            random = new Random();
             // Configurar pantalla completa
             this.MaximizedBounds = Screen.FromHandle(this.Handle).WorkingArea;
             this.Load += Form1_Load;
@@ -42,11 +39,11 @@ namespace PrivaNo
                     try
                     {
                         var authService = new PrivaNo.Services.AfipAuthService { AccessToken = config.AfipAccessToken };
-                        (string t, string s, string error) = await authService.GetTokenAsync(config.Cuit, null, null, config.AfipIsProduction, "wsfe");
-                        if (error == null && !string.IsNullOrEmpty(t))
+                        (string token, string sign, string error) = await authService.GetTokenAsync(config.Cuit, null, null, config.AfipIsProduction, "wsfe");
+                        if (error == null && !string.IsNullOrEmpty(token))
                         {
-                            PrivaNo.Data.AfipConfig.Token = t;
-                            PrivaNo.Data.AfipConfig.Sign = s;
+                            PrivaNo.Data.AfipConfig.Token = token;
+                            PrivaNo.Data.AfipConfig.Sign = sign;
                         }
                     }
                     catch { /* Ignorar errores en carga automática */ }

@@ -49,29 +49,29 @@ namespace PrivaNo.Data
             if (!optionsBuilder.IsConfigured)
             {
                 var configService = new Services.LocalConfigService();
-                var loc = configService.LoadConfig();
+                var localConfig = configService.LoadConfig();
 
                 // Any provider value other than exactly "MySQL" (case-sensitive) falls through to
                 // SQLite.
-                if (loc.DatabaseProvider == "MySQL")
+                if (localConfig.DatabaseProvider == "MySQL")
                 {
                     // AutoDetect opens a connection to read the server version, so construction
                     // fails if the server is unreachable at this point.
-                    optionsBuilder.UseMySql(loc.ConnectionString, ServerVersion.AutoDetect(loc.ConnectionString),
+                    optionsBuilder.UseMySql(localConfig.ConnectionString, ServerVersion.AutoDetect(localConfig.ConnectionString),
                         mySqlOptions => mySqlOptions.EnableRetryOnFailure(maxRetryCount: 5, maxRetryDelay: TimeSpan.FromSeconds(10), errorNumbersToAdd: null)
                     );
                 }
                 else
                 {
                     // SQLite (Default)
-                    string exeFolder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PrivaNo");
+                    string appDataFolder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PrivaNo");
 
                     // Ensure directory exists
-                    if (!System.IO.Directory.Exists(exeFolder)) System.IO.Directory.CreateDirectory(exeFolder);
+                    if (!System.IO.Directory.Exists(appDataFolder)) System.IO.Directory.CreateDirectory(appDataFolder);
 
                     // Only the single "Data Source=path" form is recognised; any extra keys after
                     // the path become part of the file name.
-                    string connString = loc.ConnectionString;
+                    string connString = localConfig.ConnectionString;
 
                     // Handle relative path where ConnectionString = "Data Source=PrivaNo_v3.db"
                     // which defaults to System32/SysWOW64 in Admin mode.
@@ -84,13 +84,13 @@ namespace PrivaNo.Data
                         // If not absolute, force it to local app data folder
                         if (!System.IO.Path.IsPathRooted(fileName))
                         {
-                            connString = "Data Source=" + System.IO.Path.Combine(exeFolder, fileName);
+                            connString = "Data Source=" + System.IO.Path.Combine(appDataFolder, fileName);
                         }
                     }
                     else
                     {
                         // Fallback if format is different
-                        connString = "Data Source=" + System.IO.Path.Combine(exeFolder, "PrivaNo_v3.db");
+                        connString = "Data Source=" + System.IO.Path.Combine(appDataFolder, "PrivaNo_v3.db");
                     }
 
                     // Rooted paths are passed through unchanged, so an absolute Data Source can

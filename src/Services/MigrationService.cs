@@ -135,7 +135,7 @@ namespace PrivaNo.Services
                     {
                         // Checks each id against the destination before adding, although the outer
                         // guard already ensures the table is empty.
-                        if(!destContext.Usuarios.Any(Existing => Existing.Id == u.Id))
+                        if(!destContext.Usuarios.Any(existing => existing.Id == u.Id))
                             destContext.Usuarios.Add(u);
                     }
                     destContext.SaveChanges();
