@@ -63,9 +63,9 @@ namespace PrivaNo.Forms
 
         private Label lblTitulo = null!;
         private Panel panelLogin = null!;
-        private Label label1 = null!;
+        private Label lblUsuario = null!;
         private TextBox txtUsuario = null!;
-        private Label label2 = null!;
+        private Label lblPassword = null!;
         private TextBox txtPassword = null!;
         private CheckBox chkRecordar = null!;
         private Button btnIngresar = null!;
@@ -75,9 +75,9 @@ namespace PrivaNo.Forms
         {
             lblTitulo = new Label();
             panelLogin = new Panel();
-            label1 = new Label();
+            lblUsuario = new Label();
             txtUsuario = new TextBox();
-            label2 = new Label();
+            lblPassword = new Label();
             txtPassword = new TextBox();
             chkRecordar = new CheckBox();
             btnIngresar = new Button();
@@ -98,9 +98,9 @@ namespace PrivaNo.Forms
             // PANEL: USUARIO Y CONTRASEÑA
             panelLogin.BackColor = Color.White;
             panelLogin.BorderStyle = BorderStyle.FixedSingle;
-            panelLogin.Controls.Add(label1);
+            panelLogin.Controls.Add(lblUsuario);
             panelLogin.Controls.Add(txtUsuario);
-            panelLogin.Controls.Add(label2);
+            panelLogin.Controls.Add(lblPassword);
             panelLogin.Controls.Add(txtPassword);
             panelLogin.Controls.Add(chkRecordar);
             panelLogin.Location = new Point(20, 70);
@@ -108,12 +108,12 @@ namespace PrivaNo.Forms
             panelLogin.Size = new Size(340, 180);
             panelLogin.TabIndex = 1;
 
-            label1.AutoSize = true;
-            label1.Font = new Font("Segoe UI", 10F);
-            label1.ForeColor = Color.DimGray;
-            label1.Location = new Point(10, 12);
-            label1.Name = "label1";
-            label1.Text = "Usuario:";
+            lblUsuario.AutoSize = true;
+            lblUsuario.Font = new Font("Segoe UI", 10F);
+            lblUsuario.ForeColor = Color.DimGray;
+            lblUsuario.Location = new Point(10, 12);
+            lblUsuario.Name = "lblUsuario";
+            lblUsuario.Text = "Usuario:";
 
             txtUsuario.BackColor = Color.WhiteSmoke;
             txtUsuario.BorderStyle = BorderStyle.FixedSingle;
@@ -124,12 +124,12 @@ namespace PrivaNo.Forms
             txtUsuario.Size = new Size(315, 27);
             txtUsuario.TabIndex = 0;
 
-            label2.AutoSize = true;
-            label2.Font = new Font("Segoe UI", 10F);
-            label2.ForeColor = Color.DimGray;
-            label2.Location = new Point(10, 72);
-            label2.Name = "label2";
-            label2.Text = "Contraseña:";
+            lblPassword.AutoSize = true;
+            lblPassword.Font = new Font("Segoe UI", 10F);
+            lblPassword.ForeColor = Color.DimGray;
+            lblPassword.Location = new Point(10, 72);
+            lblPassword.Name = "lblPassword";
+            lblPassword.Text = "Contraseña:";
 
             txtPassword.BackColor = Color.WhiteSmoke;
             txtPassword.BorderStyle = BorderStyle.FixedSingle;

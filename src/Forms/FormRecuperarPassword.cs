@@ -141,19 +141,19 @@ namespace PrivaNo.Forms
         private Label lblTitulo = null!;
         private Panel panelUsuario = null!;
         private TextBox txtUsuario = null!;
-        private Label label1 = null!;
+        private Label lblUsuario = null!;
         private Button btnBuscar = null!;
 
         private Panel panelPregunta = null!;
         private Button btnVerificar = null!;
         private TextBox txtRespuesta = null!;
         private Label lblPregunta = null!;
-        private Label label2 = null!;
+        private Label lblPreguntaSeguridad = null!;
 
         private Panel panelCambio = null!;
         private Button btnGuardar = null!;
         private TextBox txtNewPass = null!;
-        private Label label3 = null!;
+        private Label lblNewPass = null!;
         private Button btnVolver = null!;
 
         private void InitializeComponent()
@@ -162,16 +162,16 @@ namespace PrivaNo.Forms
             panelUsuario = new Panel();
             btnBuscar = new Button();
             txtUsuario = new TextBox();
-            label1 = new Label();
+            lblUsuario = new Label();
             panelPregunta = new Panel();
             btnVerificar = new Button();
             txtRespuesta = new TextBox();
             lblPregunta = new Label();
-            label2 = new Label();
+            lblPreguntaSeguridad = new Label();
             panelCambio = new Panel();
             btnGuardar = new Button();
             txtNewPass = new TextBox();
-            label3 = new Label();
+            lblNewPass = new Label();
             btnVolver = new Button();
 
             panelUsuario.SuspendLayout();
@@ -194,7 +194,7 @@ namespace PrivaNo.Forms
             panelUsuario.BorderStyle = BorderStyle.FixedSingle;
             panelUsuario.Controls.Add(btnBuscar);
             panelUsuario.Controls.Add(txtUsuario);
-            panelUsuario.Controls.Add(label1);
+            panelUsuario.Controls.Add(lblUsuario);
             panelUsuario.Location = new Point(20, 70);
             panelUsuario.Name = "panelUsuario";
             panelUsuario.Size = new Size(340, 100);
@@ -219,14 +219,14 @@ namespace PrivaNo.Forms
             txtUsuario.Size = new Size(200, 27);
             txtUsuario.TabIndex = 1;
 
-            label1.AutoSize = true;
-            label1.Font = new Font("Segoe UI", 10F);
-            label1.ForeColor = Color.DimGray;
-            label1.Location = new Point(10, 15);
-            label1.Name = "label1";
-            label1.Size = new Size(126, 19);
-            label1.TabIndex = 0;
-            label1.Text = "Ingrese su Usuario:";
+            lblUsuario.AutoSize = true;
+            lblUsuario.Font = new Font("Segoe UI", 10F);
+            lblUsuario.ForeColor = Color.DimGray;
+            lblUsuario.Location = new Point(10, 15);
+            lblUsuario.Name = "lblUsuario";
+            lblUsuario.Size = new Size(126, 19);
+            lblUsuario.TabIndex = 0;
+            lblUsuario.Text = "Ingrese su Usuario:";
 
             // PANEL 2: PREGUNTA
             panelPregunta.BackColor = Color.White;
@@ -234,7 +234,7 @@ namespace PrivaNo.Forms
             panelPregunta.Controls.Add(btnVerificar);
             panelPregunta.Controls.Add(txtRespuesta);
             panelPregunta.Controls.Add(lblPregunta);
-            panelPregunta.Controls.Add(label2);
+            panelPregunta.Controls.Add(lblPreguntaSeguridad);
             panelPregunta.Location = new Point(20, 185);
             panelPregunta.Name = "panelPregunta";
             panelPregunta.Size = new Size(340, 140);
@@ -270,21 +270,21 @@ namespace PrivaNo.Forms
             lblPregunta.TabIndex = 1;
             lblPregunta.Text = "...";
 
-            label2.AutoSize = true;
-            label2.Font = new Font("Segoe UI", 10F);
-            label2.ForeColor = Color.DimGray;
-            label2.Location = new Point(10, 10);
-            label2.Name = "label2";
-            label2.Size = new Size(152, 19);
-            label2.TabIndex = 0;
-            label2.Text = "Pregunta de Seguridad:";
+            lblPreguntaSeguridad.AutoSize = true;
+            lblPreguntaSeguridad.Font = new Font("Segoe UI", 10F);
+            lblPreguntaSeguridad.ForeColor = Color.DimGray;
+            lblPreguntaSeguridad.Location = new Point(10, 10);
+            lblPreguntaSeguridad.Name = "lblPreguntaSeguridad";
+            lblPreguntaSeguridad.Size = new Size(152, 19);
+            lblPreguntaSeguridad.TabIndex = 0;
+            lblPreguntaSeguridad.Text = "Pregunta de Seguridad:";
 
             // PANEL 3: CAMBIO CLAVE
             panelCambio.BackColor = Color.White;
             panelCambio.BorderStyle = BorderStyle.FixedSingle;
             panelCambio.Controls.Add(btnGuardar);
             panelCambio.Controls.Add(txtNewPass);
-            panelCambio.Controls.Add(label3);
+            panelCambio.Controls.Add(lblNewPass);
             panelCambio.Location = new Point(20, 340);
             panelCambio.Name = "panelCambio";
             panelCambio.Size = new Size(340, 110);
@@ -312,14 +312,14 @@ namespace PrivaNo.Forms
             txtNewPass.Size = new Size(200, 27);
             txtNewPass.TabIndex = 1;
 
-            label3.AutoSize = true;
-            label3.Font = new Font("Segoe UI", 10F);
-            label3.ForeColor = Color.DimGray;
-            label3.Location = new Point(10, 15);
-            label3.Name = "label3";
-            label3.Size = new Size(125, 19);
-            label3.TabIndex = 0;
-            label3.Text = "Nueva Contraseña:";
+            lblNewPass.AutoSize = true;
+            lblNewPass.Font = new Font("Segoe UI", 10F);
+            lblNewPass.ForeColor = Color.DimGray;
+            lblNewPass.Location = new Point(10, 15);
+            lblNewPass.Name = "lblNewPass";
+            lblNewPass.Size = new Size(125, 19);
+            lblNewPass.TabIndex = 0;
+            lblNewPass.Text = "Nueva Contraseña:";
 
             // BOTON VOLVER
             btnVolver.BackColor = Color.Transparent;
