@@ -655,7 +655,7 @@ namespace PrivaNo.Forms
                         destContext.Database.ExecuteSqlRaw("DELETE FROM Categorias");
                         destContext.Database.ExecuteSqlRaw("DELETE FROM Usuarios");
 
-                        // 6. Migrar Configuraciones
+                        // 2. Migrar Configuraciones
                         using (var cmd = new SqliteCommand("SELECT * FROM Configuraciones WHERE Id = 1", sqliteConn))
                         using (var reader = cmd.ExecuteReader())
                         {
@@ -708,7 +708,7 @@ namespace PrivaNo.Forms
 
                         // ===== MIGRACIÓN DIRECTA POR CAMPOS (Bypassing EF Query Builder) =====
                         
-                        // 2. Usuarios
+                        // 3. Usuarios
                         MigrarTabla<Core.Entities.Usuario>(sqliteConn, destContext, "Usuarios", r => new Core.Entities.Usuario {
                             Id = Convert.ToInt32(r["Id"]),
                             Username = r["Username"].ToString() ?? "",
@@ -735,7 +735,7 @@ namespace PrivaNo.Forms
                             Observaciones = r["Observaciones"]?.ToString()
                         });
                         
-                        // 7. Clientes
+                        // 6. Clientes
                         MigrarTabla<Core.Entities.Cliente>(sqliteConn, destContext, "Clientes", r => new Core.Entities.Cliente {
                             Id = Convert.ToInt32(r["Id"]),
                             Nombre = r["Nombre"].ToString() ?? "",
@@ -748,7 +748,7 @@ namespace PrivaNo.Forms
                             LimiteCredito = r.HasColumn("LimiteCredito") && r["LimiteCredito"] != DBNull.Value ? Convert.ToDecimal(r["LimiteCredito"]) : 0m
                         });
                         
-                        // 8. Productos
+                        // 7. Productos
                         var seenCodes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                         // Product codes are trimmed and compared case-insensitively. Repeats get a
                         // numbered suffix so every code is distinct in the destination. Example:
@@ -794,7 +794,7 @@ namespace PrivaNo.Forms
                             };
                         });
 
-                        // 9. Caja Sesiones
+                        // 8. Caja Sesiones
                         MigrarTabla<Core.Entities.CajaSesion>(sqliteConn, destContext, "CajaSesiones", r => new Core.Entities.CajaSesion {
                             Id = Convert.ToInt32(r["Id"]),
                             NumeroCaja = 1,
@@ -808,7 +808,7 @@ namespace PrivaNo.Forms
                             UsuarioApertura = r["UsuarioApertura"].ToString()
                         });
 
-                        // 10. Caja Movimientos
+                        // 9. Caja Movimientos
                         MigrarTabla<Core.Entities.CajaMovimiento>(sqliteConn, destContext, "CajaMovimientos", r => new Core.Entities.CajaMovimiento {
                             Id = Convert.ToInt32(r["Id"]),
                             CajaSesionId = Convert.ToInt32(r["CajaSesionId"]),
@@ -819,7 +819,7 @@ namespace PrivaNo.Forms
                             VentaId = r["VentaId"] == DBNull.Value ? (int?)null : Convert.ToInt32(r["VentaId"])
                         });
 
-                        // 11. Ventas
+                        // 10. Ventas
                         MigrarTabla<Core.Entities.Venta>(sqliteConn, destContext, "Ventas", r => new Core.Entities.Venta {
                             Id = Convert.ToInt32(r["Id"]),
                             NumeroFactura = Convert.ToInt32(r["NumeroFactura"]),
@@ -836,7 +836,7 @@ namespace PrivaNo.Forms
                             Cajero = r["Cajero"]?.ToString()
                         });
 
-                        // 12. Venta Detalles
+                        // 11. Venta Detalles
                         MigrarTabla<Core.Entities.VentaDetalle>(sqliteConn, destContext, "VentaDetalles", r => new Core.Entities.VentaDetalle {
                             Id = Convert.ToInt32(r["Id"]),
                             VentaId = Convert.ToInt32(r["VentaId"]),
@@ -848,7 +848,7 @@ namespace PrivaNo.Forms
                             Subtotal = r.ToDecimalSafe("Subtotal")
                         });
 
-                        // 13. Movimientos Cuenta y fix de montos negativos (heredados del bug original)
+                        // 12. Movimientos Cuenta y fix de montos negativos (heredados del bug original)
                         MigrarTabla<Core.Entities.MovimientoCuenta>(sqliteConn, destContext, "MovimientosCuenta", r => {
                             // A missing or NULL TipoMovimiento is treated as "Deuda".
                             string tipo = r.HasColumn("TipoMovimiento") && r["TipoMovimiento"] != DBNull.Value ? r["TipoMovimiento"].ToString() ?? "Deuda" : "Deuda";
@@ -939,7 +939,7 @@ namespace PrivaNo.Forms
         }
 
         // ==========================================
-        // DISEÑO INTERNO (Originalmente InitializeComponent)
+        // DISEÑO INTERNO
         // ==========================================
         protected override void Dispose(bool disposing)
         {

@@ -221,7 +221,7 @@ namespace PrivaNo.Forms
         private void BtnSave_Click(object? sender, EventArgs e)
         {
             // Only MySQL modes need a host and user; standalone mode skips validation.
-            if ((rbServer.Checked || rbClient.Checked))
+            if (rbServer.Checked || rbClient.Checked)
             {
                 if (string.IsNullOrWhiteSpace(txtServer.Text)) { MessageBox.Show("Ingrese IP del servidor"); return; }
                 if (string.IsNullOrWhiteSpace(txtUser.Text)) { MessageBox.Show("Ingrese Usuario"); return; }
