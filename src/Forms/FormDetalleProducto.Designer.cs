@@ -10,26 +10,26 @@ namespace PrivaNo.Forms
         private System.Windows.Forms.Button btnCancelar;
         private System.Windows.Forms.Button btnGuardar;
         private System.Windows.Forms.TextBox txtCodigo;
-        private System.Windows.Forms.Label label10;
-        private System.Windows.Forms.Label label9;
+        private System.Windows.Forms.Label lblCodigo;
+        private System.Windows.Forms.Label lblNombre;
         private System.Windows.Forms.TextBox txtNombre;
-        private System.Windows.Forms.Label label8;
+        private System.Windows.Forms.Label lblDescripcion;
         private System.Windows.Forms.TextBox txtDescripcion;
-        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.Label lblProveedor;
         private System.Windows.Forms.ComboBox cmbProveedor;
-        private System.Windows.Forms.Label label7;
+        private System.Windows.Forms.Label lblCategoria;
         private System.Windows.Forms.ComboBox cmbCategoria;
         private System.Windows.Forms.GroupBox groupBoxPrecios;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblCosto;
         private System.Windows.Forms.NumericUpDown numCosto;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lblPrecioVenta;
         private System.Windows.Forms.NumericUpDown numPrecio;
         private System.Windows.Forms.GroupBox groupBoxStock;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lblStockActual;
         private System.Windows.Forms.NumericUpDown numStock;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lblStockMinimo;
         private System.Windows.Forms.NumericUpDown numStockMin;
-        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label lblUnidad;
         private System.Windows.Forms.ComboBox cmbUnidad;
         private System.Windows.Forms.CheckBox chkFraccionable;
         private System.Windows.Forms.CheckBox chkActivo;
@@ -69,9 +69,9 @@ namespace PrivaNo.Forms
             lblTitulo = new System.Windows.Forms.Label();
             panelBody = new System.Windows.Forms.Panel();
             groupBoxPrecios = new System.Windows.Forms.GroupBox();
-            label1 = new System.Windows.Forms.Label();
+            lblCosto = new System.Windows.Forms.Label();
             numCosto = new System.Windows.Forms.NumericUpDown();
-            label2 = new System.Windows.Forms.Label();
+            lblPrecioVenta = new System.Windows.Forms.Label();
             numPrecio = new System.Windows.Forms.NumericUpDown();
             chkAutoCalcular = new System.Windows.Forms.CheckBox();
             btnConfigPorcentaje = new System.Windows.Forms.Button();
@@ -88,22 +88,22 @@ namespace PrivaNo.Forms
             numDatoPromo = new System.Windows.Forms.NumericUpDown();
             groupBoxStock = new System.Windows.Forms.GroupBox();
             chkFraccionable = new System.Windows.Forms.CheckBox();
-            label3 = new System.Windows.Forms.Label();
+            lblStockActual = new System.Windows.Forms.Label();
             numStock = new System.Windows.Forms.NumericUpDown();
             btnSumarStock = new System.Windows.Forms.Button();
-            label4 = new System.Windows.Forms.Label();
+            lblStockMinimo = new System.Windows.Forms.Label();
             numStockMin = new System.Windows.Forms.NumericUpDown();
-            label5 = new System.Windows.Forms.Label();
+            lblUnidad = new System.Windows.Forms.Label();
             cmbUnidad = new System.Windows.Forms.ComboBox();
-            label6 = new System.Windows.Forms.Label();
+            lblProveedor = new System.Windows.Forms.Label();
             cmbProveedor = new System.Windows.Forms.ComboBox();
-            label7 = new System.Windows.Forms.Label();
+            lblCategoria = new System.Windows.Forms.Label();
             cmbCategoria = new System.Windows.Forms.ComboBox();
-            label8 = new System.Windows.Forms.Label();
+            lblDescripcion = new System.Windows.Forms.Label();
             txtDescripcion = new System.Windows.Forms.TextBox();
-            label9 = new System.Windows.Forms.Label();
+            lblNombre = new System.Windows.Forms.Label();
             txtNombre = new System.Windows.Forms.TextBox();
-            label10 = new System.Windows.Forms.Label();
+            lblCodigo = new System.Windows.Forms.Label();
             txtCodigo = new System.Windows.Forms.TextBox();
             btnAgregarCategoria = new System.Windows.Forms.Button();
             btnAgregarProveedor = new System.Windows.Forms.Button();
@@ -160,15 +160,15 @@ namespace PrivaNo.Forms
             panelBody.Controls.Add(groupBoxPrecios);
             panelBody.Controls.Add(groupBoxPromociones);
             panelBody.Controls.Add(groupBoxStock);
-            panelBody.Controls.Add(label6);
+            panelBody.Controls.Add(lblProveedor);
             panelBody.Controls.Add(cmbProveedor);
-            panelBody.Controls.Add(label7);
+            panelBody.Controls.Add(lblCategoria);
             panelBody.Controls.Add(cmbCategoria);
-            panelBody.Controls.Add(label8);
+            panelBody.Controls.Add(lblDescripcion);
             panelBody.Controls.Add(txtDescripcion);
-            panelBody.Controls.Add(label9);
+            panelBody.Controls.Add(lblNombre);
             panelBody.Controls.Add(txtNombre);
-            panelBody.Controls.Add(label10);
+            panelBody.Controls.Add(lblCodigo);
             panelBody.Controls.Add(txtCodigo);
             panelBody.Controls.Add(btnAgregarCategoria);
             panelBody.Controls.Add(btnAgregarProveedor);
@@ -182,9 +182,9 @@ namespace PrivaNo.Forms
             // 
             // groupBoxPrecios
             // 
-            groupBoxPrecios.Controls.Add(label1);
+            groupBoxPrecios.Controls.Add(lblCosto);
             groupBoxPrecios.Controls.Add(numCosto);
-            groupBoxPrecios.Controls.Add(label2);
+            groupBoxPrecios.Controls.Add(lblPrecioVenta);
             groupBoxPrecios.Controls.Add(numPrecio);
             groupBoxPrecios.Controls.Add(chkAutoCalcular);
             groupBoxPrecios.Controls.Add(btnConfigPorcentaje);
@@ -197,15 +197,15 @@ namespace PrivaNo.Forms
             groupBoxPrecios.TabStop = false;
             groupBoxPrecios.Text = "Precios";
             // 
-            // label1
+            // lblCosto
             // 
-            label1.AutoSize = true;
-            label1.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label1.Location = new System.Drawing.Point(216, 29);
-            label1.Name = "label1";
-            label1.Size = new System.Drawing.Size(38, 15);
-            label1.TabIndex = 3;
-            label1.Text = "Costo";
+            lblCosto.AutoSize = true;
+            lblCosto.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblCosto.Location = new System.Drawing.Point(216, 29);
+            lblCosto.Name = "lblCosto";
+            lblCosto.Size = new System.Drawing.Size(38, 15);
+            lblCosto.TabIndex = 3;
+            lblCosto.Text = "Costo";
             // 
             // numCosto
             // 
@@ -217,15 +217,15 @@ namespace PrivaNo.Forms
             numCosto.Size = new System.Drawing.Size(180, 25);
             numCosto.TabIndex = 2;
             // 
-            // label2
+            // lblPrecioVenta
             // 
-            label2.AutoSize = true;
-            label2.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label2.Location = new System.Drawing.Point(13, 29);
-            label2.Name = "label2";
-            label2.Size = new System.Drawing.Size(72, 15);
-            label2.TabIndex = 1;
-            label2.Text = "Precio Venta";
+            lblPrecioVenta.AutoSize = true;
+            lblPrecioVenta.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblPrecioVenta.Location = new System.Drawing.Point(13, 29);
+            lblPrecioVenta.Name = "lblPrecioVenta";
+            lblPrecioVenta.Size = new System.Drawing.Size(72, 15);
+            lblPrecioVenta.TabIndex = 1;
+            lblPrecioVenta.Text = "Precio Venta";
             // 
             // numPrecio
             // 
@@ -398,12 +398,12 @@ namespace PrivaNo.Forms
             // groupBoxStock
             // 
             groupBoxStock.Controls.Add(chkFraccionable);
-            groupBoxStock.Controls.Add(label3);
+            groupBoxStock.Controls.Add(lblStockActual);
             groupBoxStock.Controls.Add(numStock);
             groupBoxStock.Controls.Add(btnSumarStock);
-            groupBoxStock.Controls.Add(label4);
+            groupBoxStock.Controls.Add(lblStockMinimo);
             groupBoxStock.Controls.Add(numStockMin);
-            groupBoxStock.Controls.Add(label5);
+            groupBoxStock.Controls.Add(lblUnidad);
             groupBoxStock.Controls.Add(cmbUnidad);
             groupBoxStock.Font = new System.Drawing.Font("Segoe UI", 10F, System.Drawing.FontStyle.Bold);
             groupBoxStock.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
@@ -425,15 +425,15 @@ namespace PrivaNo.Forms
             chkFraccionable.Text = "Es Fraccionable";
             chkFraccionable.UseVisualStyleBackColor = true;
             // 
-            // label3
+            // lblStockActual
             // 
-            label3.AutoSize = true;
-            label3.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label3.Location = new System.Drawing.Point(13, 21);
-            label3.Name = "label3";
-            label3.Size = new System.Drawing.Size(73, 15);
-            label3.TabIndex = 5;
-            label3.Text = "Stock Actual";
+            lblStockActual.AutoSize = true;
+            lblStockActual.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblStockActual.Location = new System.Drawing.Point(13, 21);
+            lblStockActual.Name = "lblStockActual";
+            lblStockActual.Size = new System.Drawing.Size(73, 15);
+            lblStockActual.TabIndex = 5;
+            lblStockActual.Text = "Stock Actual";
             // 
             // numStock
             // 
@@ -459,15 +459,15 @@ namespace PrivaNo.Forms
             btnSumarStock.Text = "+";
             btnSumarStock.UseVisualStyleBackColor = false;
             // 
-            // label4
+            // lblStockMinimo
             // 
-            label4.AutoSize = true;
-            label4.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label4.Location = new System.Drawing.Point(133, 21);
-            label4.Name = "label4";
-            label4.Size = new System.Drawing.Size(81, 15);
-            label4.TabIndex = 3;
-            label4.Text = "Stock Mínimo";
+            lblStockMinimo.AutoSize = true;
+            lblStockMinimo.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblStockMinimo.Location = new System.Drawing.Point(133, 21);
+            lblStockMinimo.Name = "lblStockMinimo";
+            lblStockMinimo.Size = new System.Drawing.Size(81, 15);
+            lblStockMinimo.TabIndex = 3;
+            lblStockMinimo.Text = "Stock Mínimo";
             // 
             // numStockMin
             // 
@@ -479,15 +479,15 @@ namespace PrivaNo.Forms
             numStockMin.Size = new System.Drawing.Size(100, 25);
             numStockMin.TabIndex = 2;
             // 
-            // label5
+            // lblUnidad
             // 
-            label5.AutoSize = true;
-            label5.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label5.Location = new System.Drawing.Point(310, 21);
-            label5.Name = "label5";
-            label5.Size = new System.Drawing.Size(45, 15);
-            label5.TabIndex = 1;
-            label5.Text = "Unidad";
+            lblUnidad.AutoSize = true;
+            lblUnidad.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblUnidad.Location = new System.Drawing.Point(310, 21);
+            lblUnidad.Name = "lblUnidad";
+            lblUnidad.Size = new System.Drawing.Size(45, 15);
+            lblUnidad.TabIndex = 1;
+            lblUnidad.Text = "Unidad";
             // 
             // cmbUnidad
             // 
@@ -500,15 +500,15 @@ namespace PrivaNo.Forms
             cmbUnidad.Size = new System.Drawing.Size(121, 25);
             cmbUnidad.TabIndex = 0;
             // 
-            // label6
+            // lblProveedor
             // 
-            label6.AutoSize = true;
-            label6.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label6.Location = new System.Drawing.Point(347, 178);
-            label6.Name = "label6";
-            label6.Size = new System.Drawing.Size(61, 15);
-            label6.TabIndex = 9;
-            label6.Text = "Proveedor";
+            lblProveedor.AutoSize = true;
+            lblProveedor.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblProveedor.Location = new System.Drawing.Point(347, 178);
+            lblProveedor.Name = "lblProveedor";
+            lblProveedor.Size = new System.Drawing.Size(61, 15);
+            lblProveedor.TabIndex = 9;
+            lblProveedor.Text = "Proveedor";
             // 
             // cmbProveedor
             // 
@@ -520,15 +520,15 @@ namespace PrivaNo.Forms
             cmbProveedor.Size = new System.Drawing.Size(210, 25);
             cmbProveedor.TabIndex = 8;
             // 
-            // label7
+            // lblCategoria
             // 
-            label7.AutoSize = true;
-            label7.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label7.Location = new System.Drawing.Point(23, 178);
-            label7.Name = "label7";
-            label7.Size = new System.Drawing.Size(58, 15);
-            label7.TabIndex = 7;
-            label7.Text = "Categoría";
+            lblCategoria.AutoSize = true;
+            lblCategoria.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblCategoria.Location = new System.Drawing.Point(23, 178);
+            lblCategoria.Name = "lblCategoria";
+            lblCategoria.Size = new System.Drawing.Size(58, 15);
+            lblCategoria.TabIndex = 7;
+            lblCategoria.Text = "Categoría";
             // 
             // cmbCategoria
             // 
@@ -540,15 +540,15 @@ namespace PrivaNo.Forms
             cmbCategoria.Size = new System.Drawing.Size(210, 25);
             cmbCategoria.TabIndex = 6;
             // 
-            // label8
+            // lblDescripcion
             // 
-            label8.AutoSize = true;
-            label8.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label8.Location = new System.Drawing.Point(23, 103);
-            label8.Name = "label8";
-            label8.Size = new System.Drawing.Size(69, 15);
-            label8.TabIndex = 5;
-            label8.Text = "Descripción";
+            lblDescripcion.AutoSize = true;
+            lblDescripcion.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblDescripcion.Location = new System.Drawing.Point(23, 103);
+            lblDescripcion.Name = "lblDescripcion";
+            lblDescripcion.Size = new System.Drawing.Size(69, 15);
+            lblDescripcion.TabIndex = 5;
+            lblDescripcion.Text = "Descripción";
             // 
             // txtDescripcion
             // 
@@ -559,15 +559,15 @@ namespace PrivaNo.Forms
             txtDescripcion.Size = new System.Drawing.Size(580, 45);
             txtDescripcion.TabIndex = 4;
             // 
-            // label9
+            // lblNombre
             // 
-            label9.AutoSize = true;
-            label9.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label9.Location = new System.Drawing.Point(203, 29);
-            label9.Name = "label9";
-            label9.Size = new System.Drawing.Size(51, 15);
-            label9.TabIndex = 3;
-            label9.Text = "Nombre";
+            lblNombre.AutoSize = true;
+            lblNombre.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblNombre.Location = new System.Drawing.Point(203, 29);
+            lblNombre.Name = "lblNombre";
+            lblNombre.Size = new System.Drawing.Size(51, 15);
+            lblNombre.TabIndex = 3;
+            lblNombre.Text = "Nombre";
             // 
             // txtNombre
             // 
@@ -578,15 +578,15 @@ namespace PrivaNo.Forms
             txtNombre.Size = new System.Drawing.Size(400, 25);
             txtNombre.TabIndex = 2;
             // 
-            // label10
+            // lblCodigo
             // 
-            label10.AutoSize = true;
-            label10.Font = new System.Drawing.Font("Segoe UI", 9F);
-            label10.Location = new System.Drawing.Point(23, 29);
-            label10.Name = "label10";
-            label10.Size = new System.Drawing.Size(46, 15);
-            label10.TabIndex = 1;
-            label10.Text = "Código";
+            lblCodigo.AutoSize = true;
+            lblCodigo.Font = new System.Drawing.Font("Segoe UI", 9F);
+            lblCodigo.Location = new System.Drawing.Point(23, 29);
+            lblCodigo.Name = "lblCodigo";
+            lblCodigo.Size = new System.Drawing.Size(46, 15);
+            lblCodigo.TabIndex = 1;
+            lblCodigo.Text = "Código";
             // 
             // txtCodigo
             // 
