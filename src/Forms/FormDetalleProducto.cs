@@ -353,7 +353,7 @@ namespace PrivaNo.Forms
                     cmbProveedor.SelectedValue = p.ProveedorId.Value;
                 }
 
-                // New: Promociones
+                // Promociones
                 chkOferta.Checked = p.OfertaActiva;
                 numPrecioOferta.Value = p.PrecioOferta;
 
@@ -428,8 +428,7 @@ namespace PrivaNo.Forms
                 {
                     try
                     {
-                        byte[] imageBytes = File.ReadAllBytes(ofd.FileName);
-                        _currentImageBytes = imageBytes;
+                        _currentImageBytes = File.ReadAllBytes(ofd.FileName);
                         DisplayImage(_currentImageBytes);
                     }
                     catch (Exception ex)
@@ -499,15 +498,15 @@ namespace PrivaNo.Forms
 
                 p.TieneVariantes = chkTieneVariantes.Checked;
 
-                // New properties handling
+                // Categoría y proveedor
                 p.CategoriaId = cmbCategoria.SelectedValue as int?;
                 p.ProveedorId = cmbProveedor.SelectedValue as int?;
 
-                // New: Promociones
+                // Promociones
                 p.OfertaActiva = chkOferta.Checked;
                 p.PrecioOferta = numPrecioOferta.Value;
 
-                // New: Promoción por Cantidad
+                // Promoción por Cantidad
                 p.TienePromocionCantidad = chkPromoCantidad.Checked;
                 p.CantidadPromocion = numCantidadPromo.Value;
                 p.TipoPromocion = rbPrecioFijo.Checked ? "PrecioFijo" : "Porcentaje";
@@ -662,8 +661,7 @@ namespace PrivaNo.Forms
 
         private void BtnAgregarProveedor_Click(object sender, EventArgs e)
         {
-            var frm = new FormProveedor();
-            try
+            using (var frm = new FormProveedor())
             {
                 if (frm.ShowDialog() == DialogResult.OK)
                 {
@@ -672,10 +670,6 @@ namespace PrivaNo.Forms
                     var lastId = _context.Proveedores.OrderByDescending(p => p.Id).FirstOrDefault()?.Id;
                     LoadProveedores(lastId);
                 }
-            }
-            finally
-            {
-                frm?.Dispose();
             }
         }
 
