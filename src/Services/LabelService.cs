@@ -100,8 +100,7 @@ namespace PrivaNo.Services
             {
                 widths[i] = 1f; // Porcentaje relativo igual para todas las columnas
             }
-            Table table = new Table(UnitValue.CreatePercentArray(widths)).UseAllAvailableWidth();
-            return table;
+            return new Table(UnitValue.CreatePercentArray(widths)).UseAllAvailableWidth();
         }
 
         private Cell CreateLabelCell(PdfDocument pdf, Producto producto, float width, float height, PdfFont boldFont, PdfFont regularFont, LabelPrintConfig config)

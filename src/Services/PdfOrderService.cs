@@ -30,10 +30,10 @@ namespace PrivaNo.Services
             Table headerTable = new Table(UnitValue.CreatePercentArray(new float[] { 1, 1 })).UseAllAvailableWidth();
             headerTable.SetBorder(Border.NO_BORDER);
 
-            Cell clientCell = new Cell()
+            Cell comercioCell = new Cell()
                 .Add(new Paragraph(nombreComercio.ToUpper()).SetFont(fontBold).SetFontSize(18).SetFontColor(ColorConstants.DARK_GRAY))
                 .SetBorder(Border.NO_BORDER);
-            clientCell.Add(new Paragraph(direccionComercio + "\n" + telefonoComercio).SetFont(fontNormal).SetFontSize(10).SetFontColor(ColorConstants.GRAY));
+            comercioCell.Add(new Paragraph(direccionComercio + "\n" + telefonoComercio).SetFont(fontNormal).SetFontSize(10).SetFontColor(ColorConstants.GRAY));
 
             Cell titleCell = new Cell()
                 .Add(new Paragraph("ORDEN DE COMPRA")
@@ -45,7 +45,7 @@ namespace PrivaNo.Services
             titleCell.Add(new Paragraph($"Fecha: {DateTime.Now:dd/MM/yyyy}\nNro: {DateTime.Now:yyyyMMdd}-{proveedor.Id}")
                 .SetFont(fontNormal).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
 
-            headerTable.AddCell(clientCell);
+            headerTable.AddCell(comercioCell);
             headerTable.AddCell(titleCell);
             document.Add(headerTable);
             document.Add(new Paragraph("\n"));

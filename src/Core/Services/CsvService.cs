@@ -39,7 +39,7 @@ namespace PrivaNo.Core.Services
             sb.AppendLine("sep=;");
             sb.AppendLine(string.Join(Separator, AllColumns));
 
-            foreach (dynamic p in productos)
+            foreach (var p in productos)
             {
                 var line = new List<string>();
                 line.Add(FormatForExcel(GetProp(p, "Codigo")));
