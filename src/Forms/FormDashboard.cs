@@ -20,11 +20,11 @@ namespace PrivaNo.Forms
         private Label lblKpiDiaValue, lblKpiMesValue, lblKpiCantValue, lblKpiStockValue;
 
         // Charts
-        private FormsPlot formsPlot1; // Ventas Line
-        private FlowLayoutPanel flowEx;
+        private FormsPlot plotVentasSemana; // Ventas Line
+        private FlowLayoutPanel flowKpis;
         private TableLayoutPanel tableCharts;
-        private FormsPlot formsPlot2; // Top Products Bar
-        private FormsPlot formsPlot3; // Medios Pago Pie
+        private FormsPlot plotTopProductos; // Top Products Bar
+        private FormsPlot plotMediosPago; // Medios Pago Pie
         
         private Panel pnlVencimientos;
         private Label lblVencimientosTitulo;
@@ -36,7 +36,7 @@ namespace PrivaNo.Forms
             Helpers.FormIconHelper.ApplyIcon(this);
             
             // The service is created after InitializeComponent because the KPI cards below are
-            // added to flowEx, which exists only once that call has run.
+            // added to flowKpis, which exists only once that call has run.
             _service = new DashboardService();
 
             // 1. Crear KPIs (Elementos Simples)
@@ -45,10 +45,10 @@ namespace PrivaNo.Forms
             pnlKpiCant = CreateKpiCard("📦 Cantidad", Color.FromArgb(255, 152, 0), Color.FromArgb(255, 183, 77), out lblKpiCantValue);
             pnlKpiStock = CreateKpiCard("⚠️ Stock Bajo", Color.FromArgb(211, 47, 47), Color.FromArgb(239, 83, 80), out lblKpiStockValue);
 
-            flowEx.Controls.Add(pnlKpiDia);
-            flowEx.Controls.Add(pnlKpiMes);
-            flowEx.Controls.Add(pnlKpiCant);
-            flowEx.Controls.Add(pnlKpiStock);
+            flowKpis.Controls.Add(pnlKpiDia);
+            flowKpis.Controls.Add(pnlKpiMes);
+            flowKpis.Controls.Add(pnlKpiCant);
+            flowKpis.Controls.Add(pnlKpiStock);
 
             // Cargar datos al mostrar
             this.Shown += FormDashboard_Shown;
@@ -60,11 +60,11 @@ namespace PrivaNo.Forms
 
         private void InitializeComponent()
         {
-            this.flowEx = new FlowLayoutPanel();
+            this.flowKpis = new FlowLayoutPanel();
             this.tableCharts = new TableLayoutPanel();
-            this.formsPlot1 = new FormsPlot();
-            this.formsPlot2 = new FormsPlot();
-            this.formsPlot3 = new FormsPlot();
+            this.plotVentasSemana = new FormsPlot();
+            this.plotTopProductos = new FormsPlot();
+            this.plotMediosPago = new FormsPlot();
             this.pnlVencimientos = new Panel();
             this.lblVencimientosTitulo = new Label();
             this.gridVencimientos = new DataGridView();
@@ -74,16 +74,16 @@ namespace PrivaNo.Forms
             this.SuspendLayout();
 
             // 
-            // flowEx
+            // flowKpis
             // 
-            this.flowEx.BackColor = Color.Transparent;
-            this.flowEx.Dock = DockStyle.Top;
-            this.flowEx.Location = new Point(0, 0);
-            this.flowEx.Name = "flowEx";
-            this.flowEx.Padding = new Padding(20, 15, 20, 15);
-            this.flowEx.Size = new Size(1000, 140);
-            this.flowEx.TabIndex = 0;
-            this.flowEx.WrapContents = true;
+            this.flowKpis.BackColor = Color.Transparent;
+            this.flowKpis.Dock = DockStyle.Top;
+            this.flowKpis.Location = new Point(0, 0);
+            this.flowKpis.Name = "flowKpis";
+            this.flowKpis.Padding = new Padding(20, 15, 20, 15);
+            this.flowKpis.Size = new Size(1000, 140);
+            this.flowKpis.TabIndex = 0;
+            this.flowKpis.WrapContents = true;
 
             // 
             // tableCharts
@@ -98,40 +98,40 @@ namespace PrivaNo.Forms
             this.tableCharts.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 33.33f));
             this.tableCharts.RowCount = 1;
             this.tableCharts.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
-            this.tableCharts.Controls.Add(this.formsPlot1, 0, 0);
-            this.tableCharts.Controls.Add(this.formsPlot2, 1, 0);
-            this.tableCharts.Controls.Add(this.formsPlot3, 2, 0);
+            this.tableCharts.Controls.Add(this.plotVentasSemana, 0, 0);
+            this.tableCharts.Controls.Add(this.plotTopProductos, 1, 0);
+            this.tableCharts.Controls.Add(this.plotMediosPago, 2, 0);
             this.tableCharts.TabIndex = 1;
 
             // 
-            // formsPlot1
+            // plotVentasSemana
             // 
-            this.formsPlot1.BackColor = Color.FromArgb(40, 40, 60);
-            this.formsPlot1.DisplayScale = 1F;
-            this.formsPlot1.Dock = DockStyle.Fill;
-            this.formsPlot1.Margin = new Padding(10);
-            this.formsPlot1.Name = "formsPlot1";
-            this.formsPlot1.TabIndex = 0;
+            this.plotVentasSemana.BackColor = Color.FromArgb(40, 40, 60);
+            this.plotVentasSemana.DisplayScale = 1F;
+            this.plotVentasSemana.Dock = DockStyle.Fill;
+            this.plotVentasSemana.Margin = new Padding(10);
+            this.plotVentasSemana.Name = "plotVentasSemana";
+            this.plotVentasSemana.TabIndex = 0;
 
             // 
-            // formsPlot2
+            // plotTopProductos
             // 
-            this.formsPlot2.BackColor = Color.FromArgb(40, 40, 60);
-            this.formsPlot2.DisplayScale = 1F;
-            this.formsPlot2.Dock = DockStyle.Fill;
-            this.formsPlot2.Margin = new Padding(10);
-            this.formsPlot2.Name = "formsPlot2";
-            this.formsPlot2.TabIndex = 1;
+            this.plotTopProductos.BackColor = Color.FromArgb(40, 40, 60);
+            this.plotTopProductos.DisplayScale = 1F;
+            this.plotTopProductos.Dock = DockStyle.Fill;
+            this.plotTopProductos.Margin = new Padding(10);
+            this.plotTopProductos.Name = "plotTopProductos";
+            this.plotTopProductos.TabIndex = 1;
 
             // 
-            // formsPlot3
+            // plotMediosPago
             // 
-            this.formsPlot3.BackColor = Color.FromArgb(40, 40, 60);
-            this.formsPlot3.DisplayScale = 1F;
-            this.formsPlot3.Dock = DockStyle.Fill;
-            this.formsPlot3.Margin = new Padding(10);
-            this.formsPlot3.Name = "formsPlot3";
-            this.formsPlot3.TabIndex = 2;
+            this.plotMediosPago.BackColor = Color.FromArgb(40, 40, 60);
+            this.plotMediosPago.DisplayScale = 1F;
+            this.plotMediosPago.Dock = DockStyle.Fill;
+            this.plotMediosPago.Margin = new Padding(10);
+            this.plotMediosPago.Name = "plotMediosPago";
+            this.plotMediosPago.TabIndex = 2;
 
             // 
             // pnlVencimientos
@@ -199,7 +199,7 @@ namespace PrivaNo.Forms
             this.ClientSize = new Size(1000, 700);
             this.Controls.Add(this.tableCharts);
             this.Controls.Add(this.pnlVencimientos);
-            this.Controls.Add(this.flowEx);
+            this.Controls.Add(this.flowKpis);
             this.Name = "FormDashboard";
             this.Text = "Inicio";
             this.tableCharts.ResumeLayout(false);
@@ -295,20 +295,20 @@ namespace PrivaNo.Forms
                 var vSemana = await _service.GetVentasSemana();
                 if (this.IsDisposed) return;
 
-                formsPlot1.Plot.Clear();
-                formsPlot1.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
-                formsPlot1.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#1E1E2E");
+                plotVentasSemana.Plot.Clear();
+                plotVentasSemana.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
+                plotVentasSemana.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#1E1E2E");
 
-                formsPlot1.Plot.Axes.Bottom.Label.Text = "Fecha";
-                formsPlot1.Plot.Axes.Left.Label.Text = "Ventas ($)";
-                formsPlot1.Plot.Axes.Bottom.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
-                formsPlot1.Plot.Axes.Left.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
-                formsPlot1.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
-                formsPlot1.Plot.Axes.Left.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
+                plotVentasSemana.Plot.Axes.Bottom.Label.Text = "Fecha";
+                plotVentasSemana.Plot.Axes.Left.Label.Text = "Ventas ($)";
+                plotVentasSemana.Plot.Axes.Bottom.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
+                plotVentasSemana.Plot.Axes.Left.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
+                plotVentasSemana.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
+                plotVentasSemana.Plot.Axes.Left.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
 
-                formsPlot1.Plot.Title("Ventas - Últimos 7 Días");
-                formsPlot1.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
-                formsPlot1.Plot.Axes.Title.Label.FontSize = 18;
+                plotVentasSemana.Plot.Title("Ventas - Últimos 7 Días");
+                plotVentasSemana.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
+                plotVentasSemana.Plot.Axes.Title.Label.FontSize = 18;
 
                 double[] values = vSemana.Select(x => (double)x.Total).ToArray();
                 double[] positions = Enumerable.Range(0, vSemana.Count).Select(x => (double)x).ToArray();
@@ -322,11 +322,11 @@ namespace PrivaNo.Forms
                     .Select((x, idx) => (x, values[idx], 0d))
                     .ToArray();
                 // The fill is added before the scatter so the line and markers are drawn over it.
-                var fillPlot = formsPlot1.Plot.Add.FillY(fillTuples);
+                var fillPlot = plotVentasSemana.Plot.Add.FillY(fillTuples);
                 fillPlot.FillColor = fillColor;
                 fillPlot.LineWidth = 0;
 
-                var scatter = formsPlot1.Plot.Add.Scatter(positions, values);
+                var scatter = plotVentasSemana.Plot.Add.Scatter(positions, values);
                 scatter.LineWidth = 2.5f;
                 scatter.MarkerSize = 9;
                 scatter.Color = lineColor;
@@ -347,7 +347,7 @@ namespace PrivaNo.Forms
                             : values[i] >= 1000
                                 ? $"${values[i] / 1000:0.#}k"
                                 : $"${values[i]:0}";
-                        var txt = formsPlot1.Plot.Add.Text(label, positions[i], values[i]);
+                        var txt = plotVentasSemana.Plot.Add.Text(label, positions[i], values[i]);
                         txt.LabelFontColor = ScottPlot.Color.FromHex("#FFFFFF");
                         txt.LabelFontSize = 9;
                         txt.LabelBold = true;
@@ -364,7 +364,7 @@ namespace PrivaNo.Forms
                     // text under index i matches day i of vSemana.
                     dateTicks.AddMajor(i, vSemana[i].Fecha);
                 }
-                formsPlot1.Plot.Axes.Bottom.TickGenerator = dateTicks;
+                plotVentasSemana.Plot.Axes.Bottom.TickGenerator = dateTicks;
                 
                 // With no data or an all-zero week the top falls back to 1, so the Y range never
                 // collapses to zero height; the extra 30% headroom leaves room for the value
@@ -372,25 +372,25 @@ namespace PrivaNo.Forms
                 double maxVal = values.Length > 0 && values.Max() > 0 ? values.Max() : 1;
                 // X limits pad 0.3 on each side of the first and last index: for 7 days the range
                 // is -0.3 to 6.3, so the end markers are not cut off at the frame.
-                formsPlot1.Plot.Axes.SetLimits(-0.3, vSemana.Count - 0.7, 0, maxVal * 1.3);
+                plotVentasSemana.Plot.Axes.SetLimits(-0.3, vSemana.Count - 0.7, 0, maxVal * 1.3);
                 
                 // Forzar redibujado para que aparezca sin necesidad de redimensionar
-                formsPlot1.Refresh();
+                plotVentasSemana.Refresh();
 
                 // 3. Bar Chart (Top Productos)
                 var tProd = await _service.GetTopProductos();
                 if (this.IsDisposed) return;
 
-                formsPlot2.Plot.Clear();
-                formsPlot2.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
-                formsPlot2.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#1E1E2E");
-                formsPlot2.Plot.Title("Top 5 Productos");
-                formsPlot2.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
-                formsPlot2.Plot.Axes.Title.Label.FontSize = 18;
+                plotTopProductos.Plot.Clear();
+                plotTopProductos.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
+                plotTopProductos.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#1E1E2E");
+                plotTopProductos.Plot.Title("Top 5 Productos");
+                plotTopProductos.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
+                plotTopProductos.Plot.Axes.Title.Label.FontSize = 18;
                 
                 // Asegurar visualización de labels
-                formsPlot2.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
-                formsPlot2.Plot.Axes.Left.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
+                plotTopProductos.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
+                plotTopProductos.Plot.Axes.Left.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#888888");
 
                 if (tProd.Count > 0)
                 {
@@ -407,7 +407,7 @@ namespace PrivaNo.Forms
                             Label = tProd[i].Cantidad.ToString()
                         });
                     }
-                    var bp = formsPlot2.Plot.Add.Bars(bars.ToArray());
+                    var bp = plotTopProductos.Plot.Add.Bars(bars.ToArray());
                     bp.ValueLabelStyle.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
                     bp.ValueLabelStyle.FontSize = 11;
                     bp.ValueLabelStyle.Bold = true;
@@ -421,44 +421,44 @@ namespace PrivaNo.Forms
                         if (prodName.Length > 15) prodName = prodName.Substring(0, 15) + "...";
                         barTicks.AddMajor(i, prodName);
                     }
-                    formsPlot2.Plot.Axes.Bottom.TickGenerator = barTicks;
-                    formsPlot2.Plot.Axes.Bottom.TickLabelStyle.Rotation = 30;
-                    formsPlot2.Plot.Axes.Bottom.TickLabelStyle.Alignment = ScottPlot.Alignment.MiddleLeft;
-                    formsPlot2.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#CCCCCC");
-                    formsPlot2.Plot.Axes.Left.Label.Text = "Cant. Vendida";
-                    formsPlot2.Plot.Axes.Left.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
+                    plotTopProductos.Plot.Axes.Bottom.TickGenerator = barTicks;
+                    plotTopProductos.Plot.Axes.Bottom.TickLabelStyle.Rotation = 30;
+                    plotTopProductos.Plot.Axes.Bottom.TickLabelStyle.Alignment = ScottPlot.Alignment.MiddleLeft;
+                    plotTopProductos.Plot.Axes.Bottom.TickLabelStyle.ForeColor = ScottPlot.Color.FromHex("#CCCCCC");
+                    plotTopProductos.Plot.Axes.Left.Label.Text = "Cant. Vendida";
+                    plotTopProductos.Plot.Axes.Left.Label.ForeColor = ScottPlot.Color.FromHex("#AAAAAA");
                     
                     // The X range is fitted around the bars; then only the bottom and top are set.
                     // The 20% headroom keeps the value labels inside the plot.
-                    formsPlot2.Plot.Axes.AutoScaleX();
-                    formsPlot2.Plot.Axes.SetLimits(bottom: -0.5, top: tProd.Max(d => d.Cantidad) * 1.2);
+                    plotTopProductos.Plot.Axes.AutoScaleX();
+                    plotTopProductos.Plot.Axes.SetLimits(bottom: -0.5, top: tProd.Max(d => d.Cantidad) * 1.2);
                 }
                 
                 // Forzar redibujado para que aparezca sin necesidad de redimensionar
-                formsPlot2.Refresh();
+                plotTopProductos.Refresh();
 
                 // 4. Pie Chart (Medios de Pago Mes)
                 var vMedios = await _service.GetVentasMediosPagoMes();
                 if (this.IsDisposed) return;
 
-                formsPlot3.Plot.Clear();
-                formsPlot3.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
-                formsPlot3.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#282840");
-                formsPlot3.Plot.Title("Medios de Pago");
-                formsPlot3.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
-                formsPlot3.Plot.Axes.Title.Label.FontSize = 14;
-                formsPlot3.Plot.Axes.Bottom.IsVisible = false;
-                formsPlot3.Plot.Axes.Left.IsVisible = false;
-                formsPlot3.Plot.Axes.Right.IsVisible = false;
-                formsPlot3.Plot.Axes.Top.IsVisible = false;
-                formsPlot3.Plot.HideLegend();
+                plotMediosPago.Plot.Clear();
+                plotMediosPago.Plot.FigureBackground.Color = ScottPlot.Color.FromHex("#282840");
+                plotMediosPago.Plot.DataBackground.Color = ScottPlot.Color.FromHex("#282840");
+                plotMediosPago.Plot.Title("Medios de Pago");
+                plotMediosPago.Plot.Axes.Title.Label.ForeColor = ScottPlot.Color.FromHex("#FFFFFF");
+                plotMediosPago.Plot.Axes.Title.Label.FontSize = 14;
+                plotMediosPago.Plot.Axes.Bottom.IsVisible = false;
+                plotMediosPago.Plot.Axes.Left.IsVisible = false;
+                plotMediosPago.Plot.Axes.Right.IsVisible = false;
+                plotMediosPago.Plot.Axes.Top.IsVisible = false;
+                plotMediosPago.Plot.HideLegend();
 
                 // With no payment data no pie is added, and the refresh below draws an empty,
                 // axis-less frame under the title.
                 if (vMedios.Count > 0)
                 {
                     double[] mediosValues = vMedios.Select(x => (double)x.Total).ToArray();
-                    var pie = formsPlot3.Plot.Add.Pie(mediosValues);
+                    var pie = plotMediosPago.Plot.Add.Pie(mediosValues);
                     pie.ExplodeFraction = 0;
 
                     var slicesColors = new[] { 
@@ -484,12 +484,12 @@ namespace PrivaNo.Forms
                     }
                     
                     // Quitar márgenes innecesarios
-                    formsPlot3.Plot.Axes.Margins(0, 0);
-                    formsPlot3.Plot.Layout.Frameless();
+                    plotMediosPago.Plot.Axes.Margins(0, 0);
+                    plotMediosPago.Plot.Layout.Frameless();
                 }
                 
                 // Forzar redibujado para que aparezca sin necesidad de redimensionar
-                formsPlot3.Refresh();
+                plotMediosPago.Refresh();
 
                 // 5. Vencimientos
                 var vVenc = await _service.GetProximosVencimientos(7);
