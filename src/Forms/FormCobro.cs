@@ -202,8 +202,6 @@ namespace PrivaNo.Forms
             btnCuentaCorriente.BackColor = (metodo == "Cuenta Corriente") ? Color.FromArgb(0, 122, 204) : Color.Gray;
             btnTransferencia.BackColor = (metodo == "Transferencia") ? Color.FromArgb(0, 122, 204) : Color.Gray;
 
-            btnTransferencia.BackColor = (metodo == "Transferencia") ? Color.FromArgb(0, 122, 204) : Color.Gray;
-
             if (metodo == "Efectivo")
             {
                 grpEfectivo.Visible = true;

@@ -259,11 +259,11 @@ public class CuentaCorrienteService
                 // across the parent and every child.
                 if (movModificado.MovimientoPadreId == null && (movModificado.Cuotas ?? 1) > 1)
                 {
-                    decimal decmontoHijos = nuevoMontoAbs / (movModificado.Cuotas ?? 1);
-                    movModificado.MontoCuota = decmontoHijos;
+                    decimal montoPorCuota = nuevoMontoAbs / (movModificado.Cuotas ?? 1);
+                    movModificado.MontoCuota = montoPorCuota;
                     var hijos = ctx.MovimientosCuenta.Where(m => m.MovimientoPadreId == movModificado.Id).ToList();
                     foreach(var hijo in hijos)
-                        hijo.MontoCuota = decmontoHijos;
+                        hijo.MontoCuota = montoPorCuota;
                 }
                 else if (movModificado.MontoCuota != null)
                 {
@@ -278,13 +278,13 @@ public class CuentaCorrienteService
         using (var ctx = NewCtx())
         {
             var historial = ctx.MovimientosCuenta.Where(m => m.ClienteId == clienteId).OrderBy(m => m.Id).ToList();
-            decimal balanceSynthetizador = 0;
+            decimal saldoAcumulado = 0;
             foreach (var h in historial)
             {
-                h.SaldoAnterior = balanceSynthetizador;
-                balanceSynthetizador += h.Monto;
-                h.SaldoNuevo = balanceSynthetizador;
-                h.SaldoHistorico = balanceSynthetizador;
+                h.SaldoAnterior = saldoAcumulado;
+                saldoAcumulado += h.Monto;
+                h.SaldoNuevo = saldoAcumulado;
+                h.SaldoHistorico = saldoAcumulado;
             }
             ctx.SaveChanges();
         }
