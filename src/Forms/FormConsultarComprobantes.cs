@@ -16,8 +16,8 @@ namespace PrivaNo.Forms
         private DataTable _dtComprobantes = null!;
 
         private System.ComponentModel.IContainer? components = null;
-        private Label label1 = null!;
-        private Label label2 = null!;
+        private Label lblDesde = null!;
+        private Label lblHasta = null!;
         private TextBox txtDesde = null!;
         private TextBox txtHasta = null!;
         private Button btnConsultar = null!;
@@ -275,8 +275,8 @@ namespace PrivaNo.Forms
 
         private void InitializeComponent()
         {
-            label1 = new Label();
-            label2 = new Label();
+            lblDesde = new Label();
+            lblHasta = new Label();
             txtDesde = new TextBox();
             txtHasta = new TextBox();
             btnConsultar = new Button();
@@ -287,27 +287,27 @@ namespace PrivaNo.Forms
             ((System.ComponentModel.ISupportInitialize)dgvComprobantes).BeginInit();
             SuspendLayout();
             // 
-            // label1
+            // lblDesde
             // 
-            label1.AutoSize = true;
-            label1.ForeColor = Color.White;
-            label1.Location = new Point(39, 27);
-            label1.Margin = new Padding(4, 0, 4, 0);
-            label1.Name = "label1";
-            label1.Size = new Size(56, 20);
-            label1.TabIndex = 0;
-            label1.Text = "Desde:";
+            lblDesde.AutoSize = true;
+            lblDesde.ForeColor = Color.White;
+            lblDesde.Location = new Point(39, 27);
+            lblDesde.Margin = new Padding(4, 0, 4, 0);
+            lblDesde.Name = "lblDesde";
+            lblDesde.Size = new Size(56, 20);
+            lblDesde.TabIndex = 0;
+            lblDesde.Text = "Desde:";
             // 
-            // label2
+            // lblHasta
             // 
-            label2.AutoSize = true;
-            label2.ForeColor = Color.White;
-            label2.Location = new Point(193, 27);
-            label2.Margin = new Padding(4, 0, 4, 0);
-            label2.Name = "label2";
-            label2.Size = new Size(53, 20);
-            label2.TabIndex = 1;
-            label2.Text = "Hasta:";
+            lblHasta.AutoSize = true;
+            lblHasta.ForeColor = Color.White;
+            lblHasta.Location = new Point(193, 27);
+            lblHasta.Margin = new Padding(4, 0, 4, 0);
+            lblHasta.Name = "lblHasta";
+            lblHasta.Size = new Size(53, 20);
+            lblHasta.TabIndex = 1;
+            lblHasta.Text = "Hasta:";
             // 
             // txtDesde
             // 
@@ -394,8 +394,8 @@ namespace PrivaNo.Forms
             Controls.Add(btnConsultar);
             Controls.Add(txtHasta);
             Controls.Add(txtDesde);
-            Controls.Add(label2);
-            Controls.Add(label1);
+            Controls.Add(lblHasta);
+            Controls.Add(lblDesde);
             Font = new Font("Segoe UI", 11.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             Margin = new Padding(4, 4, 4, 4);
             Name = "FormConsultarComprobantes";

@@ -13,7 +13,7 @@ namespace PrivaNo.Forms
         private Button btnGenerarFactura;
         private Button btnConsultarComprobantes;
         private Button btnConfiguracion;
-        private Label label1;
+        private Label lblTitulo;
 
         public FormFacturacionArca()
         {
@@ -58,7 +58,7 @@ namespace PrivaNo.Forms
             btnGenerarFactura = new Button();
             btnConsultarComprobantes = new Button();
             btnConfiguracion = new Button();
-            label1 = new Label();
+            lblTitulo = new Label();
             SuspendLayout();
             
             btnGenerarFactura.BackColor = Color.FromArgb(0, 122, 204);
@@ -100,20 +100,20 @@ namespace PrivaNo.Forms
             btnConfiguracion.UseVisualStyleBackColor = false;
             btnConfiguracion.Click += btnConfiguracion_Click;
 
-            label1.AutoSize = true;
-            label1.Font = new Font("Segoe UI", 15.75F, FontStyle.Bold, GraphicsUnit.Point);
-            label1.ForeColor = Color.White;
-            label1.Location = new Point(45, 30);
-            label1.Name = "label1";
-            label1.Size = new Size(359, 30);
-            label1.TabIndex = 3;
-            label1.Text = "Integración Facturación ARCA/AFIP";
+            lblTitulo.AutoSize = true;
+            lblTitulo.Font = new Font("Segoe UI", 15.75F, FontStyle.Bold, GraphicsUnit.Point);
+            lblTitulo.ForeColor = Color.White;
+            lblTitulo.Location = new Point(45, 30);
+            lblTitulo.Name = "lblTitulo";
+            lblTitulo.Size = new Size(359, 30);
+            lblTitulo.TabIndex = 3;
+            lblTitulo.Text = "Integración Facturación ARCA/AFIP";
 
             AutoScaleDimensions = new SizeF(7F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = Color.FromArgb(30, 30, 46);
             ClientSize = new Size(800, 450);
-            Controls.Add(label1);
+            Controls.Add(lblTitulo);
             Controls.Add(btnConfiguracion);
             Controls.Add(btnConsultarComprobantes);
             Controls.Add(btnGenerarFactura);

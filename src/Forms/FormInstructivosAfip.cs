@@ -19,7 +19,7 @@ public class FormInstructivosAfip : Form
         this.Size = new Size(600, 500);
         this.StartPosition = FormStartPosition.CenterScreen;
 
-        var lblContenido = new RichTextBox
+        var txtContenido = new RichTextBox
         {
             Dock = DockStyle.Fill,
             ReadOnly = true,
@@ -56,6 +56,6 @@ public class FormInstructivosAfip : Form
                    "NOTA: Si utiliza un proveedor de servicios (API intermedia), siga los pasos de su proveedor para obtener el AccessToken directamente."
         };
         
-        this.Controls.Add(lblContenido);
+        this.Controls.Add(txtContenido);
     }
 }
