@@ -6,7 +6,7 @@ namespace PrivaNo.Data
     /// </summary>
     public static class AfipConfig
     {
-        // --- VARIABLES PARA MERCADO PAGO ---
+        // --- ACCESS TOKEN DE LA API DE AFIP ---
         public static string AccessToken { get; set; }
         // -----------------------------------
 

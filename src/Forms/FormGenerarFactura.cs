@@ -14,7 +14,7 @@ namespace PrivaNo.Forms
 
         private void InitializeComponent()
         {
-            label1 = new Label();
+            lblCuit = new Label();
             txtDocNro = new TextBox();
             btnBuscarCuit = new Button();
             lblCondicionIva = new Label();
@@ -22,23 +22,23 @@ namespace PrivaNo.Forms
             txtNombreCliente = new TextBox();
             lblDomicilio = new Label();
             txtDomicilio = new TextBox();
-            label2 = new Label();
+            lblMonto = new Label();
             txtMonto = new TextBox();
-            label3 = new Label();
+            lblTipoComprobante = new Label();
             cmbTipoComprobante = new ComboBox();
             btnGenerar = new Button();
             txtResultados = new RichTextBox();
             btnCopiar = new Button();
             SuspendLayout();
             //
-            // label1
+            // lblCuit
             //
-            label1.AutoSize = true;
-            label1.Location = new Point(24, 20);
-            label1.Name = "label1";
-            label1.Size = new Size(42, 17);
-            label1.TabIndex = 0;
-            label1.Text = "CUIT:";
+            lblCuit.AutoSize = true;
+            lblCuit.Location = new Point(24, 20);
+            lblCuit.Name = "lblCuit";
+            lblCuit.Size = new Size(42, 17);
+            lblCuit.TabIndex = 0;
+            lblCuit.Text = "CUIT:";
             //
             // txtDocNro
             //
@@ -102,14 +102,14 @@ namespace PrivaNo.Forms
             txtDomicilio.Size = new Size(230, 25);
             txtDomicilio.TabIndex = 7;
             //
-            // label2
+            // lblMonto
             //
-            label2.AutoSize = true;
-            label2.Location = new Point(24, 145);
-            label2.Name = "label2";
-            label2.Size = new Size(85, 17);
-            label2.TabIndex = 8;
-            label2.Text = "Monto Total:";
+            lblMonto.AutoSize = true;
+            lblMonto.Location = new Point(24, 145);
+            lblMonto.Name = "lblMonto";
+            lblMonto.Size = new Size(85, 17);
+            lblMonto.TabIndex = 8;
+            lblMonto.Text = "Monto Total:";
             //
             // txtMonto
             //
@@ -118,14 +118,14 @@ namespace PrivaNo.Forms
             txtMonto.Size = new Size(150, 25);
             txtMonto.TabIndex = 9;
             //
-            // label3
+            // lblTipoComprobante
             //
-            label3.AutoSize = true;
-            label3.Location = new Point(200, 145);
-            label3.Name = "label3";
-            label3.Size = new Size(125, 17);
-            label3.TabIndex = 10;
-            label3.Text = "Tipo Comprobante:";
+            lblTipoComprobante.AutoSize = true;
+            lblTipoComprobante.Location = new Point(200, 145);
+            lblTipoComprobante.Name = "lblTipoComprobante";
+            lblTipoComprobante.Size = new Size(125, 17);
+            lblTipoComprobante.TabIndex = 10;
+            lblTipoComprobante.Text = "Tipo Comprobante:";
             //
             // cmbTipoComprobante
             //
@@ -184,9 +184,9 @@ namespace PrivaNo.Forms
             Controls.Add(txtResultados);
             Controls.Add(btnGenerar);
             Controls.Add(cmbTipoComprobante);
-            Controls.Add(label3);
+            Controls.Add(lblTipoComprobante);
             Controls.Add(txtMonto);
-            Controls.Add(label2);
+            Controls.Add(lblMonto);
             Controls.Add(txtDomicilio);
             Controls.Add(lblDomicilio);
             Controls.Add(txtNombreCliente);
@@ -194,7 +194,7 @@ namespace PrivaNo.Forms
             Controls.Add(lblCondicionIva);
             Controls.Add(btnBuscarCuit);
             Controls.Add(txtDocNro);
-            Controls.Add(label1);
+            Controls.Add(lblCuit);
             Font = new Font("Segoe UI Semibold", 9.75F, FontStyle.Bold, GraphicsUnit.Point, 0);
             ForeColor = Color.White;
             FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -342,12 +342,12 @@ namespace PrivaNo.Forms
             string cuitEmisor = AfipConfig.Cuit;
             string token = AfipConfig.Token;
             string sign = AfipConfig.Sign;
-            string? refreshToken = AfipConfig.AccessToken;
+            string? accessToken = AfipConfig.AccessToken;
 
             // Auto-Reconectar si no hay sesión válida
             if (string.IsNullOrEmpty(token) || string.IsNullOrEmpty(sign))
             {
-                if (!string.IsNullOrEmpty(refreshToken))
+                if (!string.IsNullOrEmpty(accessToken))
                 {
                     // Asegurar CUIT
                     if (string.IsNullOrEmpty(cuitEmisor))
@@ -375,7 +375,7 @@ namespace PrivaNo.Forms
                     // The session is renewed with the stored access token for the "wsfe" service,
                     // in the environment AfipConfig.IsProduction names, as the lookup does. The
                     // new pair is cached in AfipConfig so later clicks skip this step.
-                    var (newToken, newSign, err) = await new AfipAuthService { AccessToken = refreshToken }
+                    var (newToken, newSign, err) = await new AfipAuthService { AccessToken = accessToken }
                         .GetTokenAsync(cuitEmisor, null, null, AfipConfig.IsProduction, "wsfe");
 
                     if (err == null && !string.IsNullOrEmpty(newToken))
@@ -561,7 +561,7 @@ namespace PrivaNo.Forms
         }
 
         private System.ComponentModel.IContainer components = null;
-        private Label label1;
+        private Label lblCuit;
         private TextBox txtDocNro;
         private Button btnBuscarCuit;
         private Label lblCondicionIva;
@@ -569,9 +569,9 @@ namespace PrivaNo.Forms
         private TextBox txtNombreCliente;
         private Label lblDomicilio;
         private TextBox txtDomicilio;
-        private Label label2;
+        private Label lblMonto;
         private TextBox txtMonto;
-        private Label label3;
+        private Label lblTipoComprobante;
         private ComboBox cmbTipoComprobante;
         private Button btnGenerar;
         private RichTextBox txtResultados;

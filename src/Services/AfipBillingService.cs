@@ -137,22 +137,22 @@ namespace PrivaNo.Services
                         // Only the first entry is read, because exactly one record is requested.
                         if (dRes.FECAESolicitarResult.FeDetResp != null && dRes.FECAESolicitarResult.FeDetResp.FECAEDetResponse != null)
                         {
-                            dynamic feCabResp = dRes.FECAESolicitarResult.FeDetResp.FECAEDetResponse[0];
+                            dynamic feDetResp = dRes.FECAESolicitarResult.FeDetResp.FECAEDetResponse[0];
                             // Only "A" counts as approved. Any other result is reported as a
                             // rejection together with its observations.
-                            if ((string)feCabResp.Resultado == "A")
+                            if ((string)feDetResp.Resultado == "A")
                             {
                                 return (
-                                    (string)feCabResp.CAE,
-                                    (string)feCabResp.CAEFchVto,
+                                    (string)feDetResp.CAE,
+                                    (string)feDetResp.CAEFchVto,
                                     null
                                 );
                             }
                             else
                             {
                                 string obs = "";
-                                if (feCabResp.Observaciones != null && feCabResp.Observaciones.Obs != null)
-                                    obs = (string)feCabResp.Observaciones.ToString();
+                                if (feDetResp.Observaciones != null && feDetResp.Observaciones.Obs != null)
+                                    obs = (string)feDetResp.Observaciones.ToString();
                                 return (null, null, $"Rechazado: {obs}");
                             }
                         }
@@ -189,10 +189,10 @@ namespace PrivaNo.Services
                         // from the detail. If they are missing, they stay empty strings.
                         if (dRes.FECAEASolicitarResult.FeDetResp != null && dRes.FECAEASolicitarResult.FeDetResp.FECAEDetResponse != null)
                         {
-                            dynamic feCabResp = dRes.FECAEASolicitarResult.FeDetResp.FECAEDetResponse[0];
+                            dynamic feDetResp = dRes.FECAEASolicitarResult.FeDetResp.FECAEDetResponse[0];
                             string cae = "";
                             string fch = "";
-                            string resultado = (string)feCabResp.Resultado;
+                            string resultado = (string)feDetResp.Resultado;
                             if (dRes.FECAEASolicitarResult.CAE != null)
                                 cae = (string)dRes.FECAEASolicitarResult.CAE;
                             if (dRes.FECAEASolicitarResult.CAEFchVto != null)
@@ -204,8 +204,8 @@ namespace PrivaNo.Services
                             else
                             {
                                 string obs = "";
-                                if (feCabResp.Observaciones != null && feCabResp.Observaciones.Obs != null)
-                                    obs = (string)feCabResp.Observaciones.Obs.ToString();
+                                if (feDetResp.Observaciones != null && feDetResp.Observaciones.Obs != null)
+                                    obs = (string)feDetResp.Observaciones.Obs.ToString();
                                 return (null, null, $"Rechazado (Detalle CAEA): {obs}");
                             }
                         }

@@ -110,10 +110,9 @@ namespace PrivaNo.Services
                         var dom = persona.domicilioFiscal;
                         info.Domicilio = dom.direccion ?? "";
                         info.Localidad = dom.localidad ?? "";
-                        string prov = dom.descripcionProvincia
+                        info.Provincia = dom.descripcionProvincia
                                        ?? dom.idProvincia?.ToString()
                                        ?? "";
-                        info.Provincia = prov;
                         info.CodigoPostal = dom.codPostal ?? "";
                     }
                 }

@@ -47,13 +47,13 @@ namespace PrivaNo.Services
             }
 
             // Calcular importes según tipo
-            bool esFacturaA = tipoFactura != "C";
+            bool discriminaIva = tipoFactura != "C";
             // Every type except "C" has the VAT taken out of the total, so "B" is split too. For
             // 121.00 the net is 100.00; for 100.00 it is 82.64.
-            double importeNeto = esFacturaA ? Math.Round(importe / 1.21, 2) : importe;
+            double importeNeto = discriminaIva ? Math.Round(importe / 1.21, 2) : importe;
             // VAT is the total minus the rounded net, not net × 0.21, so net + VAT always equals
             // the total shown. For 100.00 that is 17.36.
-            double iva = esFacturaA ? Math.Round(importe - importeNeto, 2) : 0;
+            double iva = discriminaIva ? Math.Round(importe - importeNeto, 2) : 0;
 
             // The writer opens the file here. If the file is locked or the folder is missing, the
             // exception propagates before any layout runs.
@@ -136,7 +136,7 @@ namespace PrivaNo.Services
 
                     // For split types the line item shows the net, so item subtotal + VAT matches
                     // the TOTAL row. Type "C" shows the full amount.
-                    double precioUnitario = esFacturaA ? importeNeto : importe;
+                    double precioUnitario = discriminaIva ? importeNeto : importe;
                     itemsTable.AddCell(new Cell().Add(new Paragraph("Productos / Servicios Varios")));
                     itemsTable.AddCell(new Cell().Add(new Paragraph("1").SetTextAlignment(TextAlignment.CENTER)));
                     // Quantity is fixed at 1, so unit price and subtotal are the same value.
@@ -153,7 +153,7 @@ namespace PrivaNo.Services
                     
                     // Net and VAT rows appear only when the total was split. Type "C" shows just
                     // the TOTAL.
-                    if (esFacturaA)
+                    if (discriminaIva)
                     {
                         totalesTable.AddCell(new Cell().SetBorder(Border.NO_BORDER).SetTextAlignment(TextAlignment.RIGHT)
                             .Add(new Paragraph("Subtotal Neto:").SetFont(fontNormal)));
