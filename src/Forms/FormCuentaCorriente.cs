@@ -320,9 +320,9 @@ namespace PrivaNo.Forms
 
                 if (MessageBox.Show($"¿Confirma modificar el importe seleccionado de $ {movimiento.Monto:N2} a -> $ {nuevoMonto:N2}?\n\nEl sistema recalculará todo el historial del cliente a partir de esta fecha hacia el presente.", "Advertencia de Recálculo", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
                 {
-                    // The service recalculates the history from this entry onward, as the
-                    // confirmation text states.
-                    _cuentaService.EditarImporteYRecalcular(id, nuevoMonto);
+                    // The service takes the unsigned amount, gives it the entry's sign and
+                    // recalculates the history, as the confirmation text states.
+                    _cuentaService.EditarImporteYRecalcular(id, Math.Abs(nuevoMonto));
                     MessageBox.Show("Importe actualizado y saldos recalculados exitosamente.", "Éxito", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     LoadEstadoCuenta();
                 }

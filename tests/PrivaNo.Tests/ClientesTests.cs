@@ -96,6 +96,12 @@ namespace PrivaNo.Tests
             using (new Modal(Type("200"), Yes, Ok)) Click(form, "btnEditarImporte");
             Assert.Equal(1700m, cc.GetSaldo(id));
 
+            // The 500 payment edited to 400 stays a payment: 3000, 2600, 1600, 1800.
+            Seleccionar(movimientos, 2);
+            using (new Modal(Type("400"), Yes, Ok)) Click(form, "btnEditarImporte");
+            Assert.Equal("$ " + 1800m.ToString("N2"), movimientos.Rows[0].Cells["Saldo"].Value);
+            Assert.Equal(1800m, cc.GetSaldo(id));
+
             using (var modal = new Modal(f => { Ctl<NumericUpDown>(f, "numCantidad").Value = 2000; Click(f, "btnAceptar"); }, Yes))
             {
                 Click(form, "btnAjuste");
